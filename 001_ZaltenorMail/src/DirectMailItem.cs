@@ -646,9 +646,12 @@ namespace Zaltenor.Mail {
 
 		public bool MoveNext() {
 			// The previous MailItem is disposed before advancing, so at most one item stays alive
-			// during enumeration.
+			// during enumeration; the next link's message is then loaded.
 			ReleaseCurrent();
-			return einfo.MoveNext();
+			bool moved = einfo.MoveNext();
+			if (moved && null != einfo.Current)
+				current = new MailManager().LoadMailUnsafe((MailLink)einfo.Current);
+			return moved;
 		}
 
 		public void Reset() {

@@ -1,0 +1,218 @@
+/*
+ * Tests of the mail library (001_ZaltenorMail) through its own classes: one per job (reading a
+ * whole file with its folder tree, collecting headers, loading/saving/walking messages, a message's
+ * parts, text forms of addresses and container paths, the controls), then the rules they rest on.
+ */
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+using Zaltenor.Mail.Controls;
+using Zaltenor.Mail.Details;
+using Zaltenor.Toys;
+using static Zaltenor.Mail.Tests.LibraryMailFiles;
+
+namespace Zaltenor.Mail.Tests
+{
+    [Collection("Library")]
+    public class LibraryJobTests
+    {
+        private readonly string dir = NewDir();
+
+        private string TreePst(string name = "box.pst")
+        {
+            return Pst(dir, name, "a.eml", Message("root"), "Inbox/b.eml", Message("inbox"),
+                "Inbox/Work/c.eml", Message("work"), "Sent/d.eml", Message("sent"));
+        }
+
+        [Fact]
+        public void ReadsEveryMessageOfAContainerWithItsFolderTree()
+        {
+            var manager = new MailManagerEx();
+            long total = -1;
+            bool finished = false;
+            var read = new List<MailReadEventArgs>();
+            var subjects = new List<string>();
+            manager.OnMailFileReadBegin += (s, n) => total = n;
+            manager.OnMailRead += (s, e) => { read.Add(e); subjects.Add(e.MailItem.Header.Subject); };
+            manager.OnMailFileReadFinished += (s, e) => finished = true;
+            string err = null;
+            var folders = new List<Folder>();
+
+            Assert.True(manager.MailItemsFromFileNew(TreePst(), ref err, ref folders, false));
+
+            Assert.Equal(4, total);
+            Assert.True(finished);
+            Assert.Equal(new[] { "root", "inbox", "work", "sent" }, subjects);
+            Assert.Equal(new long[] { 0, 1, 2, 3 }, read.Select(e => e.CurrentMailIndex));
+            Assert.Null(read[0].MailFolder);
+            Assert.Equal(@"\Inbox\Work", read[2].MailFolder.Path);
+            // Counts bubble up: Inbox holds its own message and Work's.
+            Assert.Equal(new[] { "Inbox", "Sent" }, folders.Select(f => f.Name));
+            Assert.Equal(2, folders[0].ItemCount);
+            Assert.Equal(1, folders[0].SubFolders.Single().ItemCount);
+            Assert.Equal(1, folders[1].ItemCount);
+        }
+
+        [Fact]
+        public void ReadsSingleFilesAndAMailboxWithoutExtension()
+        {
+            var manager = new MailManagerEx();
+            var subjects = new List<string>();
+            manager.OnMailRead += (s, e) => subjects.Add(e.MailItem.Header.Subject);
+            string err = null;
+            var folders = new List<Folder>();
+            string thunderbird = Mbox(dir, "Inbox", Message("t1"), Message("t2"));
+            Assert.True(manager.MailItemsFromFileNew(thunderbird, ref err, ref folders, true));
+            Assert.True(manager.MailItemsFromFileNew(Eml(dir, "a.eml", Message("eml")), ref err, ref folders, false));
+            Assert.True(manager.MailItemsFromFileNew(Msg(dir, "a.msg", "msg"), ref err, ref folders, false));
+            Assert.Equal(new[] { "t1", "t2", "eml", "msg" }, subjects);
+
+            List<MailItem> items;
+            Assert.True(new MailManager().GetMailItemsFromFile(Mbox(dir, "b.mbox", Message("m1"), Message("m2")), out items));
+            Assert.Equal(new[] { "m1", "m2" }, items.Select(i => i.Header.Subject));
+        }
+
+        [Fact]
+        public void CollectsHeadersOfFilesAndLinksWithProgressAndFailures()
+        {
+            var manager = new MailManager();
+            var steps = new List<string>();
+            var failed = new List<string>();
+            manager.ProgressStep += (s, e) => steps.Add(e.Status.Step + "/" + e.Status.Total);
+            manager.ProgressException += (s, e) => failed.Add(Path.GetFileName(e.Path));
+            string mbox = Mbox(dir, "a.mbox", Message("m1"), Message("m2"));
+            string damaged = Path.Combine(dir, "bad.pst");
+            File.WriteAllText(damaged, "not a mail store");
+            var headers = new List<MailHeader>();
+
+            long n = manager.CollectHeaders(new[] { mbox, damaged, Eml(dir, "a.eml", Message("e")), Path.Combine(dir, "gone.eml") }, headers);
+
+            Assert.Equal(3, n);
+            Assert.Equal(new[] { "m1", "m2", "e" }, headers.Select(h => h.Subject));
+            Assert.Equal(new[] { "0/2", "1/2", "2/2", "3/2" }, steps);
+            Assert.Equal(new[] { "bad.pst" }, failed);
+
+            var again = new List<MailHeader>();
+            Assert.Equal(2, manager.CollectHeaders(new MailLink[] { headers[1] }, again));
+            Assert.Equal(headers[0].EntryId, again[0].EntryId);
+        }
+
+        [Fact]
+        public void LoadsSavesAndWalksMessages()
+        {
+            var manager = new MailManager();
+            string mbox = Mbox(dir, "a.mbox", Message("m1"), Message("m2"));
+            string eml = Eml(dir, "a.eml", Message("e"));
+            var headers = new List<MailHeader>();
+            manager.CollectHeaders(new[] { mbox, eml }, headers);
+
+            using (var item = manager.LoadMail(headers[1]))
+                Assert.Equal("plain m2", item.BodyAsPlainText.Trim());
+            using (var item = manager.LoadMail(eml, "", MailFileFormat.EML))
+                Assert.Equal("e", item.Header.Subject);
+
+            manager.SaveMail(headers[0], Path.Combine(dir, "saved.eml"));
+            manager.SaveMail(headers[2], Path.Combine(dir, "copied.eml"));
+            Assert.Equal("m1", MimeKit.MimeMessage.Load(Path.Combine(dir, "saved.eml")).Subject);
+            Assert.Equal(File.ReadAllBytes(eml), File.ReadAllBytes(Path.Combine(dir, "copied.eml")));
+
+            var walked = new List<string>();
+            using (var e = manager.EnumerateMails(headers.ToArray()))
+            {
+                Assert.Equal(3, e.Count);
+                foreach (MailItem item in e)
+                    walked.Add(item.Header.Subject);
+            }
+            Assert.Equal(new[] { "m1", "m2", "e" }, walked);
+        }
+
+        [Fact]
+        public void GivesTheMessagesParts()
+        {
+            string eml = Eml(dir, "h.eml", Message("html", true));
+            var manager = new MailManager();
+            using (var item = manager.LoadMail(eml, "", MailFileFormat.EML))
+            using (var direct = new DirectMailItem(new MVCOM.Broker2Class().ReadItem(eml)))
+            {
+                Assert.Equal(BodyType.HTML, item.BodyType);
+                Assert.Contains("cid:img1", item.Body);
+                Assert.Contains("plain html", item.BodyAsPlainText);
+                Assert.Contains("Subject: html", item.TransportHeader);
+                Assert.Contains(item.Properties, p => p.MAPITag == 0x007D001F);
+                Assert.Equal(2, item.AttachmentCount);
+                int img = item.GetAttachmentCID(0) == "img1" ? 0 : 1;
+                Assert.Equal("logo.png", item.GetAttachmentName(img));
+                Assert.Equal("note.txt", item.GetAttachmentFileName(1 - img));
+                Assert.Equal(AttachmentType.Data, item.GetAttachmentType(img));
+                Assert.Equal(Png.Length, item.GetAttachmentSize(img));
+                item.SaveAttachment(img, Path.Combine(dir, "logo.png"));
+                Assert.Equal(Png, File.ReadAllBytes(Path.Combine(dir, "logo.png")));
+                item.SaveBody(Path.Combine(dir, "body.html"));
+                Assert.Contains("<img", File.ReadAllText(Path.Combine(dir, "body.html")));
+                item.Save(Path.Combine(dir, "saved.msg"));
+                Assert.True(new FileInfo(Path.Combine(dir, "saved.msg")).Length > 0);
+                item.SaveToEML(Path.Combine(dir, "copy.eml"));
+                item.CopyTo(Path.Combine(dir, "sub", "copy2.eml"));
+                Assert.Equal(File.ReadAllBytes(eml), File.ReadAllBytes(Path.Combine(dir, "sub", "copy2.eml")));
+                Assert.Equal(File.ReadAllBytes(eml), File.ReadAllBytes(Path.Combine(dir, "copy.eml")));
+                Assert.Throws<ErrorException>(() => item.SaveToEML(Path.Combine(dir, "copy.eml")));
+
+                Assert.Equal(item.Body, direct.Body);
+                Assert.Equal(item.Header.PackHeaderToString(), direct.Header.PackHeaderToString());
+                Assert.Equal(item.GetAttachmentFileName(img), direct.GetAttachmentFileName(img));
+            }
+        }
+
+        [Fact]
+        public void AddressesAndContainerPathsGoToTextAndBack()
+        {
+            var list = new MailAddresses { new MailAddress("Ann", "ann@example.com", MailAddressType.SMTP), new MailAddress("Ex", "", MailAddressType.Exchange) };
+            Assert.Equal("Ann <ann@example.com>; Ex", list.ToString());
+            var back = MailAddresses.UnpackFromString(list.PackToString());
+            Assert.Equal("ann@example.com", back.Single().Address);
+
+            var path = MailContainerPath.Parse(new MailContainerPath("a.pst", @"\Inbox\Sub", true).ToString());
+            Assert.Equal(new object[] { "a.pst", @"\Inbox\Sub", true }, new object[] { path.FilePath, path.Folder, path.Recursively });
+            Assert.Equal("Sub", MailContainerPath.GetLastFolder(MailContainerPath.CombinePath(@"\Inbox\", @"\Sub")));
+            Assert.Null(MailContainerPath.Parse("::x"));
+        }
+
+        [Fact]
+        public void ControlsShowAHeaderALinkAndADamagedFile()
+        {
+            string eml = Eml(dir, "c.eml", Message("shown & told"));
+            MailHeader header = new MailManager().LoadMailHeader(eml);
+            using (var control = new HeaderInfoControl("yyyy-MM-dd HH:mm"))
+            {
+                control.Header = header;
+                Assert.Equal("shown && told", control.Controls["labelSubjectInfo"].Text);
+                Assert.Equal("Ann <ann@example.com>", control.Controls["labelFromInfo"].Text);
+                Assert.Equal(new DateTime(2024, 5, 6, 7, 8, 9, DateTimeKind.Utc).ToLocalTime().ToString("yyyy-MM-dd HH:mm"),
+                    control.Controls["labelSubmitTimeInfo"].Text);
+                string caption = Localizer.Control_HeaderInfo_Subject;
+                Localizer.Control_HeaderInfo_Subject = "Topic:";
+                LocalizerContext.Update();
+                Localizer.Control_HeaderInfo_Subject = caption;
+                Assert.Equal("Topic:", control.Controls["labelSubject"].Text);
+                control.Header = null;
+                Assert.Equal("", control.Controls["labelSubjectInfo"].Text);
+            }
+            using (var control = new LinkInfoControl())
+            {
+                control.Link = header;
+                Assert.Equal(eml, control.Controls["labelPathInfo"].Text);
+                Assert.Equal("EML", control.Controls["labelFormatInfo"].Text);
+                Assert.Equal(new FileInfo(eml).Length.ToString("N00") + " bytes", control.Controls["labelFileSizeInfo"].Text);
+            }
+            using (var form = new ProblemFileForm("bad.pst"))
+            {
+                Assert.Equal("Error", form.Text);
+                Assert.NotNull(((Label)form.Controls["label1"]).Image);
+                Assert.Contains("\"bad.pst\"", form.Controls["laUnableToReadFile"].Text);
+            }
+        }
+    }
+}
