@@ -68,7 +68,7 @@ namespace Zaltenor.Mail.Tests
             return path;
         }
 
-        /// <summary>The PST/OST stand-in; entries are pairs of a ZIP entry name and its message.</summary>
+        /// <summary>The PST/OST stand-in; entries are pairs of a ZIP entry name and its message (null: an empty, unreadable entry).</summary>
         public static string Pst(string dir, string name, params object[] entries)
         {
             string path = Path.Combine(dir, name);
@@ -77,7 +77,7 @@ namespace Zaltenor.Mail.Tests
                 for (int i = 0; i < entries.Length; i += 2)
                 {
                     using (var s = zip.CreateEntry((string)entries[i]).Open())
-                        ((MimeMessage)entries[i + 1]).WriteTo(s);
+                        (entries[i + 1] as MimeMessage)?.WriteTo(s);
                 }
             }
             return path;

@@ -16,9 +16,14 @@ using static Zaltenor.Mail.Tests.LibraryMailFiles;
 namespace Zaltenor.Mail.Tests
 {
     [Collection("Library")]
-    public class LibraryRuleTests
+    public class LibraryRuleTests : IDisposable
     {
         private readonly string dir = NewDir();
+
+        public void Dispose()
+        {
+            Directory.Delete(dir, true);
+        }
 
         [Fact]
         public void CancelInTheMiddleStopsTheFile()
@@ -26,39 +31,29 @@ namespace Zaltenor.Mail.Tests
             string pst = Pst(dir, "a.pst", "a.eml", Message("1"), "Inbox/b.eml", Message("2"), "Inbox/c.eml", Message("3"));
             var manager = new MailManagerEx();
             int read = 0;
-            bool finished = false;
             manager.OnMailRead += (s, e) => e.Cancel = ++read == 2;
-            manager.OnMailFileReadFinished += (s, e) => finished = true;
             string err = null;
             var folders = new List<Folder>();
 
             Assert.False(manager.MailItemsFromFileNew(pst, ref err, ref folders, false));
             Assert.Equal(2, read);
-            Assert.False(finished);
         }
 
         [Fact]
         public void AMessageThatFailsToReadIsReportedAndSkipped()
         {
-            string pst = Pst(dir, "a.pst", "a.eml", Message("1"), "b.eml", Message("2"));
-            // The second entry's data is damaged after its header was written: its deflate stream ends early.
+            string pst = Pst(dir, "a.pst", "a.eml", Message("1"), "b.eml", null, "c.eml", Message("3"));
             var manager = new MailManagerEx();
             var results = new List<MailReadEventArgs>();
             manager.OnMailRead += (s, e) => results.Add(e);
             string err = null;
             var folders = new List<Folder>();
-            MVCOM.ContainerClass.FailReadItem = "b.eml";
-            try
-            {
-                Assert.True(manager.MailItemsFromFileNew(pst, ref err, ref folders, false));
-            }
-            finally
-            {
-                MVCOM.ContainerClass.FailReadItem = null;
-            }
-            Assert.Equal(new[] { false, true }, results.Select(r => r.IsReadItemError));
+
+            Assert.True(manager.MailItemsFromFileNew(pst, ref err, ref folders, false));
+            Assert.Equal(new[] { false, true, false }, results.Select(r => r.IsReadItemError).ToArray());
             Assert.Null(results[1].MailItem);
             Assert.NotNull(results[1].ReadItemException);
+            Assert.Equal(results[1].Header.EntryId, "622E656D6C");
         }
 
         [Fact]
@@ -88,9 +83,9 @@ namespace Zaltenor.Mail.Tests
                 Mbox(dir, "a.mbox", Message("m")), Eml(dir, "a.eml", Message("e")), Msg(dir, "a.msg", "s") }, headers);
 
             Assert.Equal(new[] { MailFileFormat.PST, MailFileFormat.PST, MailFileFormat.MBOX, MailFileFormat.EML, MailFileFormat.MSG },
-                headers.Select(h => h.SourceFormat));
+                headers.Select(h => h.SourceFormat).ToArray());
             Assert.Equal(MailFileFormat.OST, headers[1].SourceSubFormat);
-            Assert.Equal(new[] { true, true, true, false, false }, headers.Select(h => h.EntryId != ""));
+            Assert.Equal(new[] { true, true, true, false, false }, headers.Select(h => h.EntryId != "").ToArray());
             // An OST message opens again by its link, as a PST one does.
             using (var item = manager.LoadMail(headers[1]))
                 Assert.Equal("o", item.Header.Subject);

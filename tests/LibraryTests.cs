@@ -17,9 +17,14 @@ using static Zaltenor.Mail.Tests.LibraryMailFiles;
 namespace Zaltenor.Mail.Tests
 {
     [Collection("Library")]
-    public class LibraryJobTests
+    public class LibraryJobTests : IDisposable
     {
         private readonly string dir = NewDir();
+
+        public void Dispose()
+        {
+            Directory.Delete(dir, true);
+        }
 
         private string TreePst(string name = "box.pst")
         {

@@ -201,10 +201,10 @@ namespace Zaltenor.Mail
 						_transportHeader = String.Empty;
 					else
 						this._transportHeader = p.Value;
-					System.Runtime.InteropServices.Marshal.ReleaseComObject(props);
+					Marshal.ReleaseComObject(props);
 					if (p != null)
 					{
-						System.Runtime.InteropServices.Marshal.ReleaseComObject(p);
+						Marshal.ReleaseComObject(p);
 						p = null;
 					}
 				}
@@ -238,11 +238,11 @@ namespace Zaltenor.Mail
 
                         // Each property's values are copied into MailProperty before its COM
                         // object is released, so the cached array holds no COM references.
-                        System.Runtime.InteropServices.Marshal.ReleaseComObject(prop);
+                        Marshal.ReleaseComObject(prop);
                     }
 
                     this._properties = properties.ToArray();
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(props);
+                    Marshal.ReleaseComObject(props);
                 }
 
                 return this._properties;
@@ -575,17 +575,17 @@ namespace Zaltenor.Mail
 				// MailAddresses, and each of its items is released inside _ExtractRecipients.
 				rDim = mail.To;
 				h.To = _ExtractRecipients(rDim);
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(rDim);
+				Marshal.ReleaseComObject(rDim);
 				rDim = null;
 
 				rDim = mail.CC;
 				h.CC = _ExtractRecipients(rDim);
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(rDim);
+				Marshal.ReleaseComObject(rDim);
 				rDim = null;
 
 				rDim = mail.BCC;
 				h.BCC = _ExtractRecipients(rDim);
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(rDim);
+				Marshal.ReleaseComObject(rDim);
 				rDim = null;
 
 				return h;
@@ -644,7 +644,7 @@ namespace Zaltenor.Mail
 			foreach (RecipientItem it in rDim)
 			{
 				r.Add(new MailAddress(it.Name, it.Address, _ExtractAddrType(it.AddressType)));
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(it);				
+				Marshal.ReleaseComObject(it);				
             }
             return r;
         }
@@ -828,12 +828,12 @@ namespace Zaltenor.Mail
 			{
 				foreach (var attachment in _atts)
 				{
-					System.Runtime.InteropServices.Marshal.ReleaseComObject(attachment);
+					Marshal.ReleaseComObject(attachment);
 				}
 				_atts = null;
 			}
 
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(ItemHandler);
+			Marshal.ReleaseComObject(ItemHandler);
 
 			base._Destroy();
 		}

@@ -634,7 +634,7 @@ namespace Zaltenor.Mail
     {
       MVCOM.MailItem mitem = (new Broker2Class()).ReadHeaderAsItem(path);
       MailHeader mailHeader = MailReader._ExtractHeader(mitem, dateFormat);
-      System.Runtime.InteropServices.Marshal.ReleaseComObject(mitem);
+      Marshal.ReleaseComObject(mitem);
       return mailHeader;
     }
 

@@ -5,6 +5,7 @@
  * messages of a folder (CountDir) and of the whole file (Count). Callers that share a reader
  * across threads lock SyncObj. Headers are built by MailItem's own header extraction.
  */
+using System;
 using System.IO;
 
 namespace Zaltenor.Mail {
@@ -124,13 +125,27 @@ namespace Zaltenor.Mail {
 			_next = 0;
 		}
 
-		/// <summary>The next header of the current folder, null after the last.</summary>
+		/// <summary>
+		/// The next header of the current folder, null after the last. A message whose header can't
+		/// be read still gives its link (file, entry id, format), so that the caller's ReadItem
+		/// reports it and the walk goes on.
+		/// </summary>
 		public MailHeader ReadNextHeader() {
 			if (_entries == null)
 				Reset();
 			if (_next >= _entries.Length)
 				return null;
-			return _ExtractHeader(_container.ReadHeaderAsItem(_entries[_next++]), _dateFormat);
+			string entryId = _entries[_next++];
+			try {
+				return _ExtractHeader(_container.ReadHeaderAsItem(entryId), _dateFormat);
+			}
+			catch (Exception) {
+				MailHeader link = new MailHeader(_dateFormat);
+				link.SourcePath = _path;
+				link.EntryId = entryId;
+				link.SourceFormat = Helper.IsMailContainer(_path) ? Helper.GetFileTypeByExtension(_path) : MailFileFormat.MBOX;
+				return link;
+			}
 		}
 
 		public MailItem ReadItem(string entryId) {
