@@ -8,7 +8,7 @@ using System.IO;
 namespace Zaltenor.Mail {
 	public static class Helper {
 		/// <summary>The OST extension, upper case and without its dot.</summary>
-		public static string OstExtension = "OST";
+		public static readonly string OstExtension = "OST";
 
 		/// <summary>
 		/// ".pst" and ".ost" give PST, ".mbox" MBOX, ".msg" MSG, ".mht" MHT, ".mhtml" MHTML; any
