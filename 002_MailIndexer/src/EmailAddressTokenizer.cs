@@ -8,7 +8,7 @@ using System.IO;
 
 namespace MailIndexer
 {
-    public class EmailAddressTokenizer : CharTokenizer
+    public sealed class EmailAddressTokenizer : CharTokenizer
     {
         public EmailAddressTokenizer(Lucene.Net.Util.LuceneVersion version, TextReader input) : base(version, input)
         {

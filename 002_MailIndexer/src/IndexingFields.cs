@@ -8,7 +8,6 @@
 using System.Collections.Generic;
 using System.Runtime.Remoting.Messaging;
 using System.Windows.Forms;
-using Zaltenor.SmartFormats.Templates.Mail;
 using Lucene.Net.Documents;
 using Lucene.Net.Search;
 using Field = Lucene.Net.Documents.Field;

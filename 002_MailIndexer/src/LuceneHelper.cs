@@ -32,7 +32,7 @@ using MailIndexer.Search;
 using MailIndexer.Converters;
 using Field = Lucene.Net.Documents.Field;
 using LuceneVersion = Lucene.Net.Util.LuceneVersion;
-using Localization = MailIndexer.IndexingResource.Localizer;
+using Localization = MailIndexer.Localizer;
 using log4net;
 using MarkupConverter;
 
@@ -148,8 +148,8 @@ namespace MailIndexer
             // The sender is indexed in the form its ToString produces and is tokenized by
             // MailAddressAnalyzer through the writer's per-field setup.
             doc.Add(IndexingFieldsMap.CreateField(MessageIndexingFields.SENDER, header.From.ToString()));
-            doc.Add(IndexingFieldsMap.CreateField(MessageIndexingFields.SUBMITTIME, DateTools.DateToString(header.SubmitTime, DateTools.Resolution.SECOND)));
-            doc.Add(IndexingFieldsMap.CreateField(MessageIndexingFields.DELIVERYTIME, DateTools.DateToString(header.DeliveryTime, DateTools.Resolution.SECOND)));
+            doc.Add(IndexingFieldsMap.CreateField(MessageIndexingFields.SUBMITTIME, DateTools.DateToString(header.SubmitTime, DateResolution.SECOND)));
+            doc.Add(IndexingFieldsMap.CreateField(MessageIndexingFields.DELIVERYTIME, DateTools.DateToString(header.DeliveryTime, DateResolution.SECOND)));
             // A message without a folder gets no MAILFOLDER field, so it never matches a folder
             // query.
             if (mailFolder != null)

@@ -22,7 +22,7 @@ using MailIndexer.IndexingResource;
 using MailIndexer.Converters;
 using Field = Lucene.Net.Documents.Field;
 using Folder = Zaltenor.Mail.Details.Folder;
-using Localization = MailIndexer.IndexingResource.Localizer;
+using Localization = MailIndexer.Localizer;
 using log4net;
 using MarkupConverter;
 
@@ -63,8 +63,8 @@ namespace MailIndexer
             doc.Add(bodyField);
             // The sender value is composed as the name followed by the address in angle brackets.
             doc.Add(IndexingFieldsMap.CreateField(MessageIndexingFields.SENDER, mailItem.SenderName + " <" + mailItem.SenderEmailAddress + ">"));
-            doc.Add(IndexingFieldsMap.CreateField(MessageIndexingFields.SUBMITTIME, DateTools.DateToString(mailItem.ClientSubmitTime, DateTools.Resolution.SECOND)));
-            doc.Add(IndexingFieldsMap.CreateField(MessageIndexingFields.DELIVERYTIME, DateTools.DateToString(mailItem.MessageDeliveryTime, DateTools.Resolution.SECOND)));
+            doc.Add(IndexingFieldsMap.CreateField(MessageIndexingFields.SUBMITTIME, DateTools.DateToString(mailItem.ClientSubmitTime, DateResolution.SECOND)));
+            doc.Add(IndexingFieldsMap.CreateField(MessageIndexingFields.DELIVERYTIME, DateTools.DateToString(mailItem.MessageDeliveryTime, DateResolution.SECOND)));
             if (mailFolder != null)
                 doc.Add(IndexingFieldsMap.CreateField(MessageIndexingFields.MAILFOLDER, mailFolder?.Path));
 

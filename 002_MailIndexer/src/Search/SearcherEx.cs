@@ -77,6 +77,7 @@ namespace MailIndexer.Search
             
             Query query = CreateQueryRec(rootGroup);
             finalQuery.Add(query, Occur.MUST);
+            LuceneQueryReady?.Invoke(this, new LuceneQueryReadyEventArgs { Query = finalQuery.ToString() });
 
             List<MailDescriptor> mailDescriptors = new List<MailDescriptor>();
 
@@ -288,7 +289,7 @@ namespace MailIndexer.Search
         {
             Query query = null;
 
-            if (clause.ComparisonOperator == ComparisonOperator.EQUALS)
+            if (clause.ComparisonOperator == ComparisonOperator.EQ)
             {
                 if (clause.Field == MessageIndexingFields.DELIVERYTIME || clause.Field == MessageIndexingFields.SUBMITTIME)
                 {
@@ -305,13 +306,13 @@ namespace MailIndexer.Search
                     // second short of a day later; a value at 00:00:00 covers through 23:59:59.
                     if (onlyDateGiven)
                     {
-                        string from = DateTools.DateToString(parsedDateTime.Value, DateTools.Resolution.SECOND);
+                        string from = DateTools.DateToString(parsedDateTime.Value, DateResolution.SECOND);
                         query = new TermQuery(new Term(clause.Field, from));
                     }
                     else
                     {
-                        string from = DateTools.DateToString(parsedDateTime.Value, DateTools.Resolution.SECOND);
-                        string to = DateTools.DateToString(parsedDateTime.Value.AddDays(1).AddSeconds(-1), DateTools.Resolution.SECOND);
+                        string from = DateTools.DateToString(parsedDateTime.Value, DateResolution.SECOND);
+                        string to = DateTools.DateToString(parsedDateTime.Value.AddDays(1).AddSeconds(-1), DateResolution.SECOND);
                         query = TermRangeQuery.NewStringRange(clause.Field, from, to, true, true);
                     }
                 }
@@ -347,7 +348,7 @@ namespace MailIndexer.Search
 
                 if (clause.Field == MessageIndexingFields.DELIVERYTIME || clause.Field == MessageIndexingFields.SUBMITTIME)
                 {
-                    minValue = DateTools.DateToString(DateTime.Parse(clause.Value), DateTools.Resolution.DAY);
+                    minValue = DateTools.DateToString(DateTime.Parse(clause.Value), DateResolution.DAY);
                 }
                 else
                     minValue = clause.Value;
@@ -360,7 +361,7 @@ namespace MailIndexer.Search
 
                 if (clause.Field == MessageIndexingFields.DELIVERYTIME || clause.Field == MessageIndexingFields.SUBMITTIME)
                 {
-                    maxValue = DateTools.DateToString(DateTime.Parse(clause.Value), DateTools.Resolution.DAY);
+                    maxValue = DateTools.DateToString(DateTime.Parse(clause.Value), DateResolution.DAY);
                 }
                 else
                     maxValue = clause.Value;

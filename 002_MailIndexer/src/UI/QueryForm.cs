@@ -7,11 +7,9 @@
  * on every save or delete. Choosing a saved query loads a deep copy into the tree, so edits change
  * the stored list only when Save runs.
  */
-using DevExpress.Data.Async.Helpers;
 using DevExpress.XtraEditors;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;
-using Zaltenor.Mail.Indexer;
 using Zaltenor.Toys;
 using MailIndexer.ProjectManagement;
 using MarkupConverter;
