@@ -1,0 +1,90 @@
+/*
+ * Engine tests, background indexing: IndexingManager's thread over MBOX, EML, MSG and PST files,
+ * a changed and a removed file, and a failed file rolled back (ResourceWatcher, Indexer).
+ */
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using MailIndexer.IndexingResource;
+using MailIndexer.UI;
+using Xunit;
+using static MailIndexer.Tests.EngineMail;
+
+namespace MailIndexer.Tests
+{
+    public partial class EngineTests
+    {
+        /// <summary>Runs last (EngineOrderer): Stop ends the Indexer for the rest of the process.</summary>
+        [Fact]
+        public void IndexingManagerIndexesEveryMessageAndSavesProjectsWhenStopped()
+        {
+            var pm = Fresh();
+            var p = pm.CreateIndexingProject("Managed");
+            p.IndexAttachments = true;
+            var dir = Dir("managed");
+            Eml(Path.Combine(dir, "a.eml"), Msg("alice@example.com", "Budget", "quarterly budget review", "2024-01-15 10:30:00", Att("notes.txt", "zebra crossing")));
+            MsgFile(Path.Combine(dir, "e.msg"), "dave@example.com", "Lunch", "pizza for everyone");
+            pm.AddDirectoryToProject(p.Uid, dir);
+            pm.AddFileToProject(p.Uid, Mbox(Path.Combine(Root, "managed.mbox"),
+                Msg("gina@example.com", "News", "colleague joins", "2023-12-01 10:00:00"),
+                Msg("hank@example.com", "Team", "pizza again", "2023-12-24 10:00:00")));
+            pm.AddFileToProject(p.Uid, Pst(Path.Combine(Root, "managed.pst"),
+                ("Inbox/c.eml", Msg("erin@example.com", "Invoice", "payment due", "2024-04-01 12:00:00"))));
+
+            IndexingManager.Instance.Start();
+            var sw = Stopwatch.StartNew();
+            while (p.ProjectStatus.IndexedCount < 4 && sw.Elapsed.TotalSeconds < 60)
+                Thread.Sleep(200);
+            IndexingManager.Instance.Stop();
+
+            pm.LoadProjects();
+            var q = pm.Projects.Single();
+            foreach (var (name, count) in new[] { ("a.eml", 1L), ("e.msg", 1L), ("managed.mbox", 2L), ("managed.pst", 1L) })
+                Assert.Equal((name, IndexingStatus.Indexed, count), (name, FileRes(q, name).Status, FileRes(q, name).TotalItems));
+            Assert.Equal("\\Inbox", FileRes(q, "managed.pst").MailFolders.Single().Path);
+            Assert.Equal(new[] { "dave", "hank" }, Find(q, G(C(MessageIndexingFields.BODY, ComparisonOperator.EQ, "pizza"))));
+            Assert.Equal(new[] { "alice" }, Find(q, G(C(AttachmentIndexingFields.CONTENT, ComparisonOperator.EQ, "zebra"))));
+        }
+
+        [Fact]
+        public void ChangedFileIsReindexedAndRemovedFileLeavesTheIndex()
+        {
+            var pm = Fresh();
+            var p = pm.CreateIndexingProject("Changing");
+            var path = Eml(Path.Combine(Root, "changing.eml"), Msg("alice@example.com", "s", "apple", "2024-01-01 00:00:00"));
+            pm.AddFileToProject(p.Uid, path);
+            Pass();
+            var body = G(C(MessageIndexingFields.BODY, ComparisonOperator.REG_EXP, "apple|cherry"));
+            Assert.Equal(new[] { "alice" }, Find(p, body));
+
+            Eml(path, Msg("carol@example.com", "s", "cherry tree", "2024-01-01 00:00:00"));
+            Pass();
+            Assert.Equal(new[] { "carol" }, Find(p, body));
+            Assert.Equal((1, 1L), (p.ProjectStatus.IndexedCount, p.ProjectStatus.IndexedMailCount));
+
+            File.Delete(path);
+            Pass();
+            Assert.Empty(Find(p, body));
+            Assert.True(p.IsEmpty);
+            Assert.Equal((0, 0, 0L), (p.ProjectStatus.TotalCount, p.ProjectStatus.IndexedCount, p.ProjectStatus.IndexedMailCount));
+        }
+
+        [Fact]
+        public void FailedFileIsRolledBackAndRecorded()
+        {
+            var pm = Fresh();
+            var p = pm.CreateIndexingProject("Rollback");
+            var path = Pst(Path.Combine(Root, "rollback.pst"), ("Inbox/c.eml", Msg("erin@example.com", "Invoice", "payment", "2024-04-01 12:00:00")));
+            var res = pm.AddFileToProject(p.Uid, path);
+            Pass();
+            File.WriteAllText(path, "damaged, no longer a zip archive");
+            Pass();
+            Assert.Equal(IndexingStatus.IndexingError, res.Status);
+            Assert.Equal((0, 1), (p.ProjectStatus.IndexedCount, p.ProjectStatus.InError));
+            // The delete that preceded the failed reading is rolled back with it.
+            Assert.Equal(new[] { "erin" }, Find(p, G(C(MessageIndexingFields.SUBJECT, ComparisonOperator.EQ, "invoice"))));
+        }
+    }
+}

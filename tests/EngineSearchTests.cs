@@ -1,0 +1,142 @@
+/*
+ * Engine tests, search and top terms: SearcherEx over group trees (each comparison and logical
+ * operator, dates, scopes, attachment joins), LuceneHelper's top terms and StatsLogic's CSV, on one
+ * project indexed once (a folder of EML and MSG files, a PST stand-in, an MBOX file).
+ */
+using System;
+using System.IO;
+using System.Linq;
+using MailIndexer.IndexingResource;
+using MailIndexer.ProjectManagement;
+using MailIndexer.Search;
+using MailIndexer.UI;
+using UglyToad.PdfPig.Writer;
+using Xunit;
+using static MailIndexer.Tests.EngineMail;
+using F = MailIndexer.MessageIndexingFields;
+using CO = MailIndexer.UI.ComparisonOperator;
+using LO = MailIndexer.UI.LogicalOperator;
+
+namespace MailIndexer.Tests
+{
+    public partial class EngineTests
+    {
+        static readonly Lazy<Project> searched = new Lazy<Project>(() =>
+        {
+            var pm = Fresh();
+            var p = pm.CreateIndexingProject("Search");
+            p.IndexAttachments = true;
+            var dir = Dir("search");
+            var pdf = new PdfDocumentBuilder();
+            var font = pdf.AddStandard14Font(UglyToad.PdfPig.Fonts.Standard14Fonts.Standard14Font.Helvetica);
+            pdf.AddPage(UglyToad.PdfPig.Content.PageSize.A4).AddText("walrus", 12, new UglyToad.PdfPig.Core.PdfPoint(25, 700), font);
+            Eml(Path.Combine(dir, "a.eml"), Msg("alice@example.com", "Quarterly budget", "the budget meeting is tomorrow", "2024-01-15 10:30:00",
+                Att("notes.txt", "zebra crossing"), Att("plan.html", "<p>giraffe</p>"), Att("memo.rtf", @"{\rtf1\ansi hippo}"), ("scan.pdf", pdf.Build()), Att("bad.pdf", "no pdf")));
+            Eml(Path.Combine(dir, "b.eml"), Msg("carol@example.com", "Holiday plans", "beach trip in summer", "2024-03-02 08:00:00"));
+            MsgFile(Path.Combine(dir, "e.msg"), "dave@example.com", "Lunch order", "pizza for everyone");
+            pm.AddDirectoryToProject(p.Uid, dir);
+            pm.AddFileToProject(p.Uid, Pst(Path.Combine(Root, "search.pst"),
+                ("Inbox/c.eml", Msg("erin@example.com", "Invoice march", "payment due", "2024-04-01 12:00:00", Att("list.txt", "kangaroo"))),
+                ("Inbox/Archive/d.eml", Msg("frank@example.com", "Invoice april", "payment late", "2024-04-20 12:00:00"))));
+            pm.AddFileToProject(p.Uid, Mbox(Path.Combine(Root, "search.mbox"),
+                Msg("gina@example.com", "Team news", "new colleague joins", "2023-12-01 10:00:00"),
+                Msg("hank@example.com", "Team lunch", "pizza again", "2023-12-24 10:00:00")));
+            Pass();
+            return p;
+        });
+
+        static string[] S(params string[] senders) => senders;
+
+        [Fact]
+        public void QueryFindsMessagesAndRaisesLuceneQueryReady()
+        {
+            var p = searched.Value;
+            var searcher = new SearcherEx { MaxMailsToReturn = 100 };
+            string lucene = null;
+            searcher.LuceneQueryReady += (s, e) => lucene = e.Query;
+            var found = searcher.Query(new SearchSubject { DbPath = p.DatabaseLocation }, null, G(C(F.SUBJECT, CO.EQ, "Budget")), false);
+            Assert.Contains("alice@example.com", found.Single().Sender);
+            Assert.Contains("subject:budget", lucene);
+        }
+
+        [Fact]
+        public void EachComparisonOperatorSelects()
+        {
+            var p = searched.Value;
+            Assert.Equal(S("erin", "frank"), Find(p, G(C(F.SUBJECT, CO.EQ, "invoice"))));
+            Assert.Equal(S("carol"), Find(p, G(C(F.SENDER, CO.EQ, "Carol@Example.com"))));
+            Assert.Equal(S("carol"), Find(p, G(C(F.SUBJECT, CO.SW, "holi"))));
+            Assert.Equal(S("dave", "hank"), Find(p, G(C(F.BODY, CO.REG_EXP, "piz+a"))));
+            Assert.Equal(S("carol", "erin", "frank"), Find(p, G(C(F.SUBMITTIME, CO.GT, "2024-03-01"))));
+            Assert.Equal(S("gina", "hank"), Find(p, G(C(F.SUBMITTIME, CO.LT, "2024-01-01"))));
+        }
+
+        [Fact]
+        public void DateClauseWithoutTimeTakesTheDayWithTimeTheSecond()
+        {
+            var p = searched.Value;
+            Assert.Equal(S("alice"), Find(p, G(C(F.SUBMITTIME, CO.EQ, "01/15/2024"))));
+            Assert.Equal(S("alice"), Find(p, G(C(F.SUBMITTIME, CO.EQ, "01/15/2024 10:30:00"))));
+            Assert.Empty(Find(p, G(C(F.SUBMITTIME, CO.EQ, "01/15/2024 10:31:00"))));
+            Assert.Throws<ArgumentException>(() => Find(p, G(C(F.SUBMITTIME, CO.EQ, "soon"))));
+        }
+
+        [Fact]
+        public void LogicalOperatorsAndNestedGroupsCombine()
+        {
+            var p = searched.Value;
+            Assert.Equal(S("hank"), Find(p, G(C(F.SUBJECT, CO.EQ, "team"), C(F.BODY, CO.EQ, "pizza"))));
+            Assert.Equal(S("alice", "carol"), Find(p, G(C(F.SUBJECT, CO.EQ, "budget", LO.OR), C(F.SUBJECT, CO.EQ, "holiday"))));
+            Assert.Equal(S("gina"), Find(p, G(C(F.SUBJECT, CO.EQ, "team", LO.AND_NOT), C(F.BODY, CO.EQ, "pizza"))));
+            var either = G(LO.AND_NOT, C(F.SUBJECT, CO.EQ, "invoice", LO.OR), C(F.SUBJECT, CO.EQ, "team"));
+            Assert.Equal(S("erin", "frank", "gina"), Find(p, G(either, C(F.BODY, CO.EQ, "pizza"))));
+        }
+
+        [Fact]
+        public void SearchIsScopedToProjectFileFolderAndMailFolder()
+        {
+            var p = searched.Value;
+            var all = G(C(F.SUBJECT, CO.REG_EXP, ".*"));
+            Assert.Equal(S("alice", "carol", "dave", "erin", "frank", "gina", "hank"), Find(p, all));
+            var pst = Path.Combine(Root, "search.pst");
+            Assert.Equal(S("erin", "frank"), Find(p, all, pst));
+            Assert.Equal(S("alice", "carol", "dave"), Find(p, all, Path.Combine(Root, "search") + Path.DirectorySeparatorChar + "*", true));
+            var inbox = FileRes(p, "search.pst").MailFolders.Single();
+            Assert.Equal(S("erin"), Find(p, all, pst, false, inbox, false));
+            Assert.Equal(S("erin", "frank"), Find(p, all, pst, false, inbox, true));
+        }
+
+        [Fact]
+        public void AttachmentClauseFindsTheMessageThroughItsAttachment()
+        {
+            var p = searched.Value;
+            foreach (var word in new[] { "zebra", "giraffe", "hippo", "walrus" })
+                Assert.Equal(S("alice"), Find(p, G(C(AttachmentIndexingFields.CONTENT, CO.EQ, word))));
+            Assert.Equal(S("erin"), Find(p, G(C(AttachmentIndexingFields.CONTENT, CO.EQ, "kangaroo"))));
+            Assert.Equal(S("alice"), Find(p, G(C(AttachmentIndexingFields.FILE_NAME, CO.SW, "Notes"))));
+            Assert.Empty(Find(p, G(C(F.SUBJECT, CO.EQ, "holiday"), C(AttachmentIndexingFields.CONTENT, CO.EQ, "zebra"))));
+        }
+
+        [Fact]
+        public void AttachmentThatFailsToConvertIsRecordedWhileTheMessageIsIndexed()
+        {
+            var a = FileRes(searched.Value, "a.eml");
+            Assert.Equal(IndexingStatus.Indexed, a.Status);
+            var error = a.Errors.Single();
+            Assert.Equal(("bad.pdf", Localizer.Error_converting_attachment_to_text_), (error.AttachmentName, error.ErrorMessage));
+            Assert.Equal((5, 0, 7L), (searched.Value.ProjectStatus.IndexedCount, searched.Value.ProjectStatus.InError, searched.Value.ProjectStatus.IndexedMailCount));
+        }
+
+        [Fact]
+        public void TopTermsOfTheProjectAndTheirCsvReport()
+        {
+            LuceneHelper.GetTopTermsForProjectDb(searched.Value, out var bodyDf, out var subjectDf, out var bodyTtf, out var subjectTtf);
+            Assert.Equal(new[] { ("payment", 2L), ("pizza", 2L) }, bodyDf.Take(2).Select(t => (t.Term, t.Freq)));
+            Assert.Equal(new[] { ("invoice", 2L), ("lunch", 2L), ("team", 2L) }, subjectTtf.Take(3).Select(t => (t.Term, t.Freq)));
+            var csv = Path.Combine(Root, "terms.csv");
+            new StatsLogic().WriteTermScoreReportToCsv(csv, bodyTtf.Take(2).ToDictionary(t => t.Term, t => t.Freq));
+            Assert.Equal(new[] { "Term, Total Term Freq", "payment, 2", "pizza, 2" }, File.ReadAllLines(csv));
+            Assert.Throws<IOException>(() => new StatsLogic().WriteTermScoreReportToCsv(csv, bodyTtf.ToDictionary(t => t.Term, t => t.Freq)));
+        }
+    }
+}
