@@ -133,15 +133,16 @@ namespace MailIndexer
         }
 
         /// <summary>
-        /// IndexedCount is lowered here because updateResAndProjectStats raises it again on
-        /// success. Without this step, reindexing an already indexed file would count it twice. The
-        /// write time and size passed in by the caller are stored on the resource.
+        /// IndexedCount and IndexedMailCount are lowered here because updateResAndProjectStats raises
+        /// them again on success. Without this step, reindexing an already indexed file would count it
+        /// twice. The write time and size passed in by the caller are stored on the resource.
         /// </summary>
         public void Reindex(FileResource resource, Project proj, DateTime fileLastWriteTime, long fileSize)
         {
             if (resource.Status == IndexingStatus.Indexed)
             {
                 proj.ProjectStatus.IndexedCount--;
+                proj.ProjectStatus.IndexedMailCount -= resource.TotalItems;
             }
             
             resource.Status = IndexingStatus.Queued;

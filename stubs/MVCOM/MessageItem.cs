@@ -130,6 +130,8 @@ namespace MVCOM {
 		public int Type { get; set; }
 		public int Size { get { return data.Length; } }
 		public string CID { get; set; }
+		// As from COM: a missing Content-ID reads as an empty string, not null.
+		string AttachmentItem.CID { get { return CID ?? ""; } }
 
 		public void Save(string path) {
 			File.WriteAllBytes(path, data);
