@@ -1,7 +1,7 @@
 /*
  * Engine tests, search and top terms: SearcherEx over group trees (each comparison and logical
  * operator, dates, scopes, attachment joins), LuceneHelper's top terms and StatsLogic's CSV, on one
- * project indexed once (a folder of EML and MSG files, a PST stand-in, an MBOX file).
+ * project indexed once (a folder of EML, MSG and MHT files, a PST and an OST stand-in, an MBOX file).
  */
 using System;
 using System.IO;
@@ -10,7 +10,10 @@ using MailIndexer.IndexingResource;
 using MailIndexer.ProjectManagement;
 using MailIndexer.Search;
 using MailIndexer.UI;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Packaging;
 using UglyToad.PdfPig.Writer;
+using W = DocumentFormat.OpenXml.Wordprocessing;
 using Xunit;
 using static MailIndexer.Tests.EngineMail;
 using F = MailIndexer.MessageIndexingFields;
@@ -30,10 +33,16 @@ namespace MailIndexer.Tests
             var pdf = new PdfDocumentBuilder();
             var font = pdf.AddStandard14Font(UglyToad.PdfPig.Fonts.Standard14Fonts.Standard14Font.Helvetica);
             pdf.AddPage(UglyToad.PdfPig.Content.PageSize.A4).AddText("walrus", 12, new UglyToad.PdfPig.Core.PdfPoint(25, 700), font);
+            var docx = new MemoryStream();
+            using (var w = WordprocessingDocument.Create(docx, WordprocessingDocumentType.Document))
+                w.AddMainDocumentPart().Document = new W.Document(new W.Body(new W.Paragraph(new W.Run(new W.Text("koala")))));
             Eml(Path.Combine(dir, "a.eml"), Msg("alice@example.com", "Quarterly budget", "the budget meeting is tomorrow", "2024-01-15 10:30:00",
-                Att("notes.txt", "zebra crossing"), Att("plan.html", "<p>giraffe</p>"), Att("memo.rtf", @"{\rtf1\ansi hippo}"), ("scan.pdf", pdf.Build()), Att("bad.pdf", "no pdf")));
+                Att("notes.txt", "zebra crossing"), Att("plan.html", "<p>giraffe</p>"), Att("memo.rtf", @"{\rtf1\ansi hippo}"), ("scan.pdf", pdf.Build()), ("k.docx", docx.ToArray()), Att("bad.pdf", "no pdf")));
             Eml(Path.Combine(dir, "b.eml"), Msg("carol@example.com", "Holiday plans", "beach trip in summer", "2024-03-02 08:00:00"));
             MsgFile(Path.Combine(dir, "e.msg"), "dave@example.com", "Lunch order", "pizza for everyone");
+            var mht = Msg("fay@example.com", "Garden", "", "2024-02-10 10:00:00");
+            mht.Body = new MimeKit.TextPart("html") { Text = "<html><body><p>orchid&amp;garden</p></body></html>" };
+            Eml(Path.Combine(dir, "f.mht"), mht);
             pm.AddDirectoryToProject(p.Uid, dir);
             pm.AddFileToProject(p.Uid, Pst(Path.Combine(Root, "search.pst"),
                 ("Inbox/c.eml", Msg("erin@example.com", "Invoice march", "payment due", "2024-04-01 12:00:00", Att("list.txt", "kangaroo"))),
@@ -41,6 +50,7 @@ namespace MailIndexer.Tests
             pm.AddFileToProject(p.Uid, Mbox(Path.Combine(Root, "search.mbox"),
                 Msg("gina@example.com", "Team news", "new colleague joins", "2023-12-01 10:00:00"),
                 Msg("hank@example.com", "Team lunch", "pizza again", "2023-12-24 10:00:00")));
+            pm.AddFileToProject(p.Uid, Pst(Path.Combine(Root, "search.ost"), ("Inbox/i.eml", Msg("ivan@example.com", "Note", "tulip field", "2024-02-11 10:00:00"))));
             Pass();
             return p;
         });
@@ -67,6 +77,7 @@ namespace MailIndexer.Tests
             Assert.Equal(S("carol"), Find(p, G(C(F.SENDER, CO.EQ, "Carol@Example.com"))));
             Assert.Equal(S("carol"), Find(p, G(C(F.SUBJECT, CO.SW, "holi"))));
             Assert.Equal(S("dave", "hank"), Find(p, G(C(F.BODY, CO.REG_EXP, "piz+a"))));
+            Assert.Equal(S("fay", "ivan"), Find(p, G(C(F.BODY, CO.EQ, "orchid", LO.OR), C(F.BODY, CO.EQ, "tulip"))));
             Assert.Equal(S("carol", "erin", "frank"), Find(p, G(C(F.SUBMITTIME, CO.GT, "2024-03-01"))));
             Assert.Equal(S("gina", "hank"), Find(p, G(C(F.SUBMITTIME, CO.LT, "2024-01-01"))));
         }
@@ -97,10 +108,10 @@ namespace MailIndexer.Tests
         {
             var p = searched.Value;
             var all = G(C(F.SUBJECT, CO.REG_EXP, ".*"));
-            Assert.Equal(S("alice", "carol", "dave", "erin", "frank", "gina", "hank"), Find(p, all));
+            Assert.Equal(S("alice", "carol", "dave", "erin", "fay", "frank", "gina", "hank", "ivan"), Find(p, all));
             var pst = Path.Combine(Root, "search.pst");
             Assert.Equal(S("erin", "frank"), Find(p, all, pst));
-            Assert.Equal(S("alice", "carol", "dave"), Find(p, all, Path.Combine(Root, "search") + Path.DirectorySeparatorChar + "*", true));
+            Assert.Equal(S("alice", "carol", "dave", "fay"), Find(p, all, Path.Combine(Root, "search") + Path.DirectorySeparatorChar + "*", true));
             var inbox = FileRes(p, "search.pst").MailFolders.Single();
             Assert.Equal(S("erin"), Find(p, all, pst, false, inbox, false));
             Assert.Equal(S("erin", "frank"), Find(p, all, pst, false, inbox, true));
@@ -110,7 +121,7 @@ namespace MailIndexer.Tests
         public void AttachmentClauseFindsTheMessageThroughItsAttachment()
         {
             var p = searched.Value;
-            foreach (var word in new[] { "zebra", "giraffe", "hippo", "walrus" })
+            foreach (var word in new[] { "zebra", "giraffe", "hippo", "walrus", "koala" })
                 Assert.Equal(S("alice"), Find(p, G(C(AttachmentIndexingFields.CONTENT, CO.EQ, word))));
             Assert.Equal(S("erin"), Find(p, G(C(AttachmentIndexingFields.CONTENT, CO.EQ, "kangaroo"))));
             Assert.Equal(S("alice"), Find(p, G(C(AttachmentIndexingFields.FILE_NAME, CO.SW, "Notes"))));
@@ -124,7 +135,7 @@ namespace MailIndexer.Tests
             Assert.Equal(IndexingStatus.Indexed, a.Status);
             var error = a.Errors.Single();
             Assert.Equal(("bad.pdf", Localizer.Error_converting_attachment_to_text_), (error.AttachmentName, error.ErrorMessage));
-            Assert.Equal((5, 0, 7L), (searched.Value.ProjectStatus.IndexedCount, searched.Value.ProjectStatus.InError, searched.Value.ProjectStatus.IndexedMailCount));
+            Assert.Equal((7, 0, 9L), (searched.Value.ProjectStatus.IndexedCount, searched.Value.ProjectStatus.InError, searched.Value.ProjectStatus.IndexedMailCount));
         }
 
         [Fact]
