@@ -82,11 +82,13 @@ namespace DevExpress.Utils.Text {
 
 		/// <summary>Draws the blocks where Calc put them; links blue and underlined.</summary>
 		internal void Draw(Graphics g, Font font, Color foreColor) {
-			using (Font linkFont = new Font(font, font.Style | FontStyle.Underline))
 			using (Brush text = new SolidBrush(foreColor)) {
 				for (int i = 0; i < Blocks.Count; i++) {
+					Rectangle r = BlocksBounds[i];
 					bool link = Blocks[i].Type == StringBlockType.Link;
-					g.DrawString(Blocks[i].Text, link ? linkFont : font, link ? Brushes.Blue : text, BlocksBounds[i].Location, Format);
+					g.DrawString(Blocks[i].Text, font, link ? Brushes.Blue : text, r.Location, Format);
+					if (link)
+						g.DrawLine(Pens.Blue, r.Left, r.Bottom - 1, r.Right - 1, r.Bottom - 1);
 				}
 			}
 		}

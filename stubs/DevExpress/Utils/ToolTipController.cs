@@ -41,7 +41,7 @@ namespace DevExpress.Utils {
 		Control _control;
 		Point _mouse;
 		DateTime _lastMove, _objectLeft;
-		bool _asked;
+		bool _asked, _inside;
 		TipForm _tip;
 
 		public ToolTipController() {
@@ -68,8 +68,10 @@ namespace DevExpress.Utils {
 				_mouse = e.Location;
 				_lastMove = DateTime.Now;
 				_asked = false;
+				_inside = true;
 				_timer.Start();
 			};
+			control.MouseLeave += (s, e) => _inside = false;
 			control.MouseDown += (s, e) => HideTip();
 		}
 
@@ -82,7 +84,7 @@ namespace DevExpress.Utils {
 		/// <summary>Polls the mouse: shows a tip once it rests, hides it once the mouse has left the tip's object.</summary>
 		void Tick(object sender, EventArgs e) {
 			Point screen = Control.MousePosition;
-			bool overControl = _control.IsHandleCreated && _control.Visible && _control.RectangleToScreen(_control.ClientRectangle).Contains(screen);
+			bool overControl = _inside && _control.IsHandleCreated && _control.Visible && _control.RectangleToScreen(_control.ClientRectangle).Contains(screen);
 			if (_tip == null) {
 				if (!overControl)
 					_timer.Stop();

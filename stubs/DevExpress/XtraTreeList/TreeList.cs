@@ -239,6 +239,11 @@ namespace DevExpress.XtraTreeList {
 			else if (node.Selected)
 				Appearance.SelectedRow.ApplyTo(a);
 			NodeCellStyle?.Invoke(this, new GetCustomNodeCellStyleEventArgs { Node = node, Column = column, Appearance = a });
+			// A colour set to Color.Empty means none: the tree list's own applies.
+			if (a.BackColor.IsEmpty)
+				a.BackColor = BackColor;
+			if (a.ForeColor.IsEmpty)
+				a.ForeColor = ForeColor;
 			return a;
 		}
 
@@ -522,11 +527,13 @@ namespace DevExpress.XtraTreeList {
 
 		void ShowError(string text) {
 			if (_error == null) {
-				_error = new Label { AutoSize = true, ForeColor = Color.DarkRed, BackColor = Color.FromArgb(255, 255, 225), BorderStyle = BorderStyle.FixedSingle };
+				_error = new Label { ForeColor = Color.DarkRed, BackColor = Color.FromArgb(255, 255, 225), BorderStyle = BorderStyle.FixedSingle };
 				Controls.Add(_error);
 			}
-			_error.MaximumSize = new Size(Math.Max(60, ClientSize.Width - 4), 0);
 			_error.Text = string.IsNullOrEmpty(text) ? "Invalid value." : text;
+			int width = Math.Max(60, ClientSize.Width - 4);
+			Size size = TextRenderer.MeasureText(_error.Text, _error.Font, new Size(width - 8, int.MaxValue), TextFormatFlags.WordBreak);
+			_error.Size = new Size(Math.Min(width, size.Width + 8), size.Height + 6);
 			_error.Location = new Point(2, _editor.Bottom + _error.Height < ClientSize.Height ? _editor.Bottom + 1 : Math.Max(0, _editor.Top - _error.Height - 1));
 			_error.BringToFront();
 			_editor.Focus();
