@@ -14,6 +14,7 @@ using DevExpress.Utils.Text;
 using DevExpress.Utils.Text.Internal;
 
 namespace DevExpress.Utils {
+	/// <summary>The tip always shows by the mouse cursor, the one anchor the program asks for.</summary>
 	public enum ToolTipAnchor { Default, Cursor }
 
 	public delegate void ToolTipControllerGetActiveObjectInfoEventHandler(object sender, ToolTipControllerGetActiveObjectInfoEventArgs e);
@@ -42,7 +43,7 @@ namespace DevExpress.Utils {
 		Point _mouse;
 		DateTime _lastMove, _objectLeft;
 		bool _asked, _inside;
-		TipForm _tip;
+		TipControl _tip;
 
 		public ToolTipController() {
 			_timer.Tick += Tick;
@@ -94,7 +95,7 @@ namespace DevExpress.Utils {
 				}
 				return;
 			}
-			if (KeepWhileHovered && _tip.Bounds.Contains(screen)) {
+			if (KeepWhileHovered && _tip.RectangleToScreen(_tip.ClientRectangle).Contains(screen)) {
 				_objectLeft = DateTime.MaxValue;
 				return;
 			}
@@ -113,21 +114,24 @@ namespace DevExpress.Utils {
 		}
 
 		void ShowTip(ToolTipControlInfo info, Point screen) {
-			if (info == null || info.SuperTip == null || info.SuperTip.Items.List.Count == 0)
+			Form form = _control.FindForm();
+			if (form == null || info == null || info.SuperTip == null || info.SuperTip.Items.List.Count == 0)
 				return;
 			ActiveObject = info.Object;
 			_objectLeft = DateTime.MaxValue;
-			_tip = new TipForm(this, info.SuperTip);
-			Rectangle area = Screen.FromPoint(screen).WorkingArea;
-			_tip.Location = new Point(Math.Max(area.Left, Math.Min(screen.X + 8, area.Right - _tip.Width)),
-				screen.Y + 12 + _tip.Height <= area.Bottom ? screen.Y + 12 : Math.Max(area.Top, screen.Y - 4 - _tip.Height));
-			_tip.Show();
+			_tip = new TipControl(this, info.SuperTip);
+			Point p = form.PointToClient(screen);
+			Size area = form.ClientSize;
+			_tip.Location = new Point(Math.Max(0, Math.Min(p.X + 8, area.Width - _tip.Width)),
+				p.Y + 12 + _tip.Height <= area.Height ? p.Y + 12 : Math.Max(0, p.Y - 4 - _tip.Height));
+			form.Controls.Add(_tip);
+			_tip.BringToFront();
 		}
 
 		void HideTip() {
 			if (_tip == null)
 				return;
-			_tip.Close();
+			_tip.Parent?.Controls.Remove(_tip);
 			_tip.Dispose();
 			_tip = null;
 		}
@@ -145,22 +149,21 @@ namespace DevExpress.Utils {
 			base.Dispose(disposing);
 		}
 
-		/// <summary>The popup: title (bold, with its image), separators and items, one line each.</summary>
-		class TipForm : Form {
+		/// <summary>
+		/// The popup, laid over the window's other controls (a window of its own would take the keyboard
+		/// focus under Mono): title (bold, with its image), separators and items, one line each.
+		/// </summary>
+		class TipControl : Control {
 			const int Pad = 6;
 			readonly ToolTipController _owner;
 			readonly List<Action<Graphics>> _paint = new List<Action<Graphics>>();
 			readonly List<StringInfo> _lines = new List<StringInfo>();
 			readonly Font _bold;
 
-			public TipForm(ToolTipController owner, SuperToolTip tip) {
+			public TipControl(ToolTipController owner, SuperToolTip tip) {
 				_owner = owner;
-				FormBorderStyle = FormBorderStyle.None;
-				ShowInTaskbar = false;
-				StartPosition = FormStartPosition.Manual;
-				TopMost = true;
 				BackColor = Color.FromArgb(255, 255, 240);
-				SetStyle(ControlStyles.OptimizedDoubleBuffer | ControlStyles.AllPaintingInWmPaint, true);
+				SetStyle(ControlStyles.UserPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.AllPaintingInWmPaint, true);
 				_bold = new Font(Font, FontStyle.Bold);
 				int y = Pad, width = 0;
 				foreach (ToolTipItem item in tip.Items.List) {
@@ -187,10 +190,6 @@ namespace DevExpress.Utils {
 					y += h + 2;
 				}
 				ClientSize = new Size(Math.Min(width + Pad, 900), y + Pad - 2);
-			}
-
-			protected override bool ShowWithoutActivation {
-				get { return true; }
 			}
 
 			StringBlock LinkAt(Point p) {
