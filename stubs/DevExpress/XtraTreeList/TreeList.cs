@@ -478,13 +478,6 @@ namespace DevExpress.XtraTreeList {
 			Controls.Add(_editor);
 			_editor.BringToFront();
 			_editor.Focus();
-			// Again once a menu that opened it has closed: under Mono the window must be activated again.
-			BeginInvoke((Action)(() => {
-				if (_editor == null)
-					return;
-				FindForm()?.Activate();
-				_editor.Focus();
-			}));
 			ShownEditor?.Invoke(this, EventArgs.Empty);
 		}
 
