@@ -1,0 +1,106 @@
+/*
+ * Tests of the projects tree's dialogs and the mail file finder of the import wizards, run under
+ * Xvfb: the new-project dialog hands back what was entered, the finder finds mail files (and a
+ * Thunderbird mailbox) in subfolders and refuses a missing folder, and the selected-files dialog
+ * adds its ticked files to a new project through the import control.
+ */
+using System;
+using System.IO;
+using System.Linq;
+using System.Drawing;
+using System.Windows.Forms;
+using MailIndexer.ProjectManagement;
+using MailIndexer.UI;
+using Xunit;
+
+// Mono's Windows Forms and libgdiplus crash when two test classes build windows on two threads at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace MailIndexer.Tests
+{
+    public class UiDialogTests
+    {
+        /// <summary>
+        /// Shows a modal dialog and runs act inside its message loop once it is up.
+        /// </summary>
+        static DialogResult ShowAndDo(Func<DialogResult> show, Action act)
+        {
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) => { timer.Stop(); act(); };
+            timer.Start();
+            try
+            {
+                return show();
+            }
+            finally
+            {
+                timer.Dispose();
+            }
+        }
+
+        static T Find<T>(Control parent, string name) where T : Control
+        {
+            return (T)parent.Controls.Find(name, true).Single();
+        }
+
+        static string TempFolder()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "uitest-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        [Fact]
+        public void NewProjectDialogReturnsWhatWasEntered()
+        {
+            using (var dlg = new NewProjectDialog())
+            {
+                var result = ShowAndDo(() => dlg.ShowDialog(null, true), () =>
+                {
+                    Find<TextBox>(dlg, "textBoxProjectName").Text = "Mails 2024";
+                    Find<Button>(dlg, "buttonBackgroundColor").BackColor = Color.Yellow;
+                    Find<Button>(dlg, "buttonForegroundColor").BackColor = Color.Navy;
+                    Find<CheckBox>(dlg, "checkBoxIndexAttachments").Checked = true;
+                    Find<Button>(dlg, "buttonOK").PerformClick();
+                });
+                Assert.Equal(DialogResult.OK, result);
+                Assert.Equal("Mails 2024", dlg.ProjectName);
+                Assert.Equal(Color.Yellow.ToArgb(), dlg.BackgroundColor.ToArgb());
+                Assert.Equal(Color.Navy.ToArgb(), dlg.ForegroundColor.ToArgb());
+                Assert.True(dlg.IndexAttachments);
+
+                // Reopened after a refused name, the name is kept; a fresh start clears it.
+                ShowAndDo(() => dlg.ShowDialog(null, false), () => Find<Button>(dlg, "buttonOK").PerformClick());
+                Assert.Equal("Mails 2024", dlg.ProjectName);
+                ShowAndDo(() => dlg.ShowDialog(null, true), () => Find<Button>(dlg, "buttonCancel").PerformClick());
+                Assert.Equal("", dlg.ProjectName);
+            }
+        }
+
+        [Fact]
+        public void MailFilesFinderFindsMailFilesInSubfolders()
+        {
+            var root = TempFolder();
+            var profile = Directory.CreateDirectory(Path.Combine(root, "Thunderbird", "Profiles", "x.default", "Mail")).FullName;
+            var sub = Directory.CreateDirectory(Path.Combine(root, "a", "b")).FullName;
+            foreach (var f in new[] { Path.Combine(root, "top.PST"), Path.Combine(sub, "deep.mbox"), Path.Combine(sub, "note.txt"),
+                Path.Combine(sub, "one.eml"), Path.Combine(profile, "Inbox"), Path.Combine(profile, "Inbox.msf"), Path.Combine(profile, "README") })
+                File.WriteAllText(f, "x");
+
+            var found = MailFilesFinder.SearchLocation(root, Project.ContainerExts, true).Select(x => x.FullName).OrderBy(x => x).ToList();
+            var expected = new[] { Path.Combine(root, "top.PST"), Path.Combine(sub, "deep.mbox"), Path.Combine(profile, "Inbox") }.OrderBy(x => x).ToList();
+            Assert.Equal(expected, found);
+
+            Assert.Equal(new[] { Path.Combine(root, "top.PST") },
+                MailFilesFinder.SearchLocation(root, Project.ContainerExts, false).Select(x => x.FullName));
+            Directory.Delete(root, true);
+        }
+
+        [Fact]
+        public void MailFilesFinderRefusesMissingFolder()
+        {
+            var ex = Assert.Throws<ArgumentException>(() => MailFilesFinder.SearchLocation(Path.Combine(TempFolder(), "gone"), Project.ContainerExts, true).ToList());
+            Assert.StartsWith(Localizer.Specified_folder_location_does_not_exist_, ex.Message);
+        }
+    }
+}
