@@ -97,9 +97,52 @@ namespace MailIndexer.Tests
         }
 
         [Fact]
+        public void SelectedFilesDialogAddsTickedFilesToNewProject()
+        {
+            // The projects file lives under ApplicationData, which Mono takes from XDG_CONFIG_HOME.
+            if (ProjectManager.Instance.Projects == null)
+            {
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", TempFolder());
+                ProjectManager.Instance.LoadProjects();
+            }
+            var dir = TempFolder();
+            var kept = Path.Combine(dir, "kept.mbox");
+            var unticked = Path.Combine(dir, "unticked.mbox");
+            File.WriteAllText(kept, "From a@b.c Mon Jan  1 00:00:00 2024\nSubject: hi\n\nbody\n");
+            File.WriteAllText(unticked, File.ReadAllText(kept));
+            var name = "Imported " + Guid.NewGuid().ToString("N").Substring(0, 8);
+
+            using (var dlg = new ImportSelectedFilesDialog())
+            {
+                Project added = null;
+                var files = new System.Collections.Generic.List<string>();
+                dlg.ProjectAdded += (s, e) => added = e.Project;
+                dlg.FileAdded += (s, e) => files.Add(e.Resource.Path);
+                var result = ShowAndDo(() => dlg.ShowDialog(null, new[] { kept, unticked }), () =>
+                {
+                    Find<Button>(dlg, "buttonNext").PerformClick();
+                    var import = Find<ImportFilesControl>(dlg, "importFilesControl1");
+                    Find<ListView>(import, "listViewFiles").Items.Cast<ListViewItem>().Single(x => x.Text == unticked).Checked = false;
+                    Find<TextBox>(dlg, "textBoxNewProject").Text = name;
+                    Find<Button>(dlg, "buttonOK").PerformClick();
+                });
+
+                Assert.Equal(DialogResult.OK, result);
+                Assert.Equal(name, added.ProjectName);
+                Assert.Same(added, ProjectManager.Instance.Projects.Single(p => p.ProjectName == name));
+                Assert.Equal(new[] { kept }, files);
+                var inProject = new System.Collections.Generic.List<string>();
+                added.ForEachInAllFiles(r => inProject.Add(r.Path));
+                Assert.Equal(new[] { kept }, inProject);
+                ProjectManager.Instance.RemoveProject(added.Uid);
+            }
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
         public void MailFilesFinderRefusesMissingFolder()
         {
-            var ex = Assert.Throws<ArgumentException>(() => MailFilesFinder.SearchLocation(Path.Combine(TempFolder(), "gone"), Project.ContainerExts, true).ToList());
+            var ex = Assert.Throws<ArgumentException>(() => MailFilesFinder.SearchLocation(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")), Project.ContainerExts, true).ToList());
             Assert.StartsWith(Localizer.Specified_folder_location_does_not_exist_, ex.Message);
         }
     }
