@@ -99,12 +99,8 @@ namespace MailIndexer.Tests
         [Fact]
         public void SelectedFilesDialogAddsTickedFilesToNewProject()
         {
-            // The projects file lives under ApplicationData, which Mono takes from XDG_CONFIG_HOME.
-            if (ProjectManager.Instance.Projects == null)
-            {
-                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", TempFolder());
-                ProjectManager.Instance.LoadProjects();
-            }
+            // A new projects file in the engine tests' temporary folder.
+            EngineMail.Fresh();
             var dir = TempFolder();
             var kept = Path.Combine(dir, "kept.mbox");
             var unticked = Path.Combine(dir, "unticked.mbox");
