@@ -222,5 +222,8 @@ namespace MailIndexer
         public static string Message_ID = "Message ID";
         public static string Attachment_Name = "Attachment Name";
         public static string Error_Report = "Error Report";
+        public static string Top_Terms_Report = "Top Terms Report...";
+        public static string Select_a_project__a_file_or_a_folder_to_search_in_ = "Select a project, a file or a folder to search in.";
+        public static string The_project_is_not_indexed_yet_ = "The project is not indexed yet.";
     }
 }

@@ -1,8 +1,11 @@
 /*
- * The program's start: creates the main window and runs the message loop until it is closed.
+ * The program's start: loads the projects file (a damaged one is replaced only when the user says
+ * so), then creates the main window, handing it the files that the shell asked the program to open,
+ * and runs the message loop until it is closed.
  */
 using System;
 using System.Windows.Forms;
+using MailIndexer.ProjectManagement;
 
 namespace MailIndexer
 {
@@ -13,7 +16,17 @@ namespace MailIndexer
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            Application.Run(new MainForm());
+            try
+            {
+                ProjectManager.Instance.LoadProjects();
+            }
+            catch (UnableToLoadProjectsFileException ex)
+            {
+                if (MessageBox.Show(ex.Message, Localizer.Error, MessageBoxButtons.YesNo, MessageBoxIcon.Error) != DialogResult.Yes)
+                    return;
+                ProjectManager.Instance.NewProjects();
+            }
+            Application.Run(new MainForm(args));
         }
     }
 }

@@ -9,6 +9,7 @@
  */
 using DevExpress.XtraEditors;
 using DevExpress.XtraTreeList;
+using DevExpress.XtraTreeList.Columns;
 using DevExpress.XtraTreeList.Nodes;
 using Zaltenor.Toys;
 using MailIndexer.ProjectManagement;
