@@ -183,7 +183,14 @@ namespace MailIndexer
             {
                 if (dialog.ShowDialog(this) != DialogResult.OK)
                     return;
-                WriteTopTermsReport(project, dialog.FileName);
+                try
+                {
+                    WriteTopTermsReport(project, dialog.FileName);
+                }
+                catch (Exception ex) when (ex is IndexNotFoundException || ex is DirectoryNotFoundException)
+                {
+                    MessageBox.Show(this, Localizer.The_project_is_not_indexed_yet_, Localizer.Top_Terms_Report, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                }
             }
         }
 
