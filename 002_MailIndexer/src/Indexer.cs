@@ -683,10 +683,7 @@ namespace MailIndexer
             }
             else
             {
-                // Only the folder's name and item count are copied into a new Folder, and its
-                // parent is left empty.
-                var messageDocument = LuceneHelperNewParser.CreateMessageDoc(margs.MailItem, _currentOperation.Resource.Path, 
-                    new Folder(){ItemCount = margs.MailFolder.ItemCount, Name = margs.MailFolder.Name, Parent = null});
+                var messageDocument = LuceneHelperNewParser.CreateMessageDoc(margs.MailItem, _currentOperation.Resource.Path, margs.MailFolder);
                 _currentWriter.AddDocument(messageDocument);
             }
 

@@ -204,15 +204,15 @@ namespace MailIndexer.Search
         }
 
         /// <summary>
-        /// NONE and AND_NOT behave as "and with the next entry" and "and not the next entry"; any
-        /// other operator is handled as OR. The operator stored at the end is applied when the next
-        /// entry arrives.
+        /// NONE (or AND, kept as NONE) and AND_NOT behave as "and with the next entry" and "and not
+        /// the next entry"; any other operator is handled as OR. The operator stored at the end is
+        /// applied when the next entry arrives.
         /// </summary>
         private void processClause(UI.Group group, Clause clause, ref LogicalOperator lastOperator, ref BooleanQuery groupQuery, ref BooleanQuery subgroupQuery)
         {
             bool lastInGrp = group.GroupsAndClauses.Count - 1 == group.GroupsAndClauses.IndexOf(clause);
 
-            if ((clause.LogicalOperator == LogicalOperator.NONE || clause.LogicalOperator == LogicalOperator.AND_NOT))
+            if ((clause.LogicalOperator == LogicalOperator.NONE || clause.LogicalOperator == LogicalOperator.AND || clause.LogicalOperator == LogicalOperator.AND_NOT))
             {
                 // The previous operator chains this clause into the current AND group, negated
                 // when the previous entry was AND_NOT.
@@ -242,7 +242,7 @@ namespace MailIndexer.Search
                     groupQuery.Add(new BooleanClause(BuildIndividualQuery(clause), Occur.SHOULD));
             }
 
-            lastOperator = clause.LogicalOperator;
+            lastOperator = clause.LogicalOperator == LogicalOperator.AND ? LogicalOperator.NONE : clause.LogicalOperator;
         }
 
         /// <summary>
@@ -253,7 +253,7 @@ namespace MailIndexer.Search
         {
             bool lastInGrp = subgroup.GroupsAndClauses.Count - 1 == subgroup.GroupsAndClauses.IndexOf(subgroup);
 
-            if ((subgroup.LogicalOperator == LogicalOperator.NONE || subgroup.LogicalOperator == LogicalOperator.AND_NOT))
+            if ((subgroup.LogicalOperator == LogicalOperator.NONE || subgroup.LogicalOperator == LogicalOperator.AND || subgroup.LogicalOperator == LogicalOperator.AND_NOT))
             {
                 if (lastOperator == LogicalOperator.NONE || lastOperator == LogicalOperator.AND_NOT)
                     subgroupQuery.Add(new BooleanClause(CreateQueryRec(subgroup), lastOperator == LogicalOperator.NONE ? Occur.MUST : Occur.MUST_NOT));
@@ -277,7 +277,7 @@ namespace MailIndexer.Search
                     groupQuery.Add(new BooleanClause(CreateQueryRec(subgroup), Occur.SHOULD));
             }
 
-            lastOperator = subgroup.LogicalOperator;
+            lastOperator = subgroup.LogicalOperator == LogicalOperator.AND ? LogicalOperator.NONE : subgroup.LogicalOperator;
         }
 
         /// <summary>
