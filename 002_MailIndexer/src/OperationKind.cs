@@ -1,6 +1,5 @@
 /*
- * Names for the kinds of an Operation, joined to Operation's constants. Index names indexing (an
- * add), as opposed to removing.
+ * Names for the kinds of an Operation, joined to Operation's constants.
  */
 namespace MailIndexer
 {
@@ -9,6 +8,5 @@ namespace MailIndexer
         public const int Add = Operation.ADD_TO_INDEX;
         public const int Remove = Operation.REMOVE_FROM_INDEX;
         public const int Reindex = Operation.REINDEX;
-        public const int Index = Operation.ADD_TO_INDEX;
     }
 }

@@ -1260,7 +1260,7 @@ namespace MailIndexer.UI
 				linkLabelIndexingResource.Text = op.Resource.Name;
 				linkLabelIndexingResource.Tag = op.Resource;
 				labelResourceStatus.Text = op.Resource.StatusStr;
-				labelOperationText.Text = (op.Kind == OperationKind.Index) ? Localizer.Indexing :
+				labelOperationText.Text = (op.Kind != OperationKind.Remove) ? Localizer.Indexing :
 					string.Format(Localizer.Removing_from_index___0__remaining_, _mailIndexer.RemoveOperationsCount);
 				UpdateResourceStatus(op.Resource, op.Project, false);
 			}
