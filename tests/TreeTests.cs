@@ -20,12 +20,13 @@ using static MailIndexer.Tests.EngineMail;
 
 namespace MailIndexer.Tests
 {
-    [Collection("Engine")]
-    public class TreeTests
+    // A part of EngineTests (collection "Engine"), so that these run before its test that stops the
+    // background indexing for good.
+    public partial class EngineTests
     {
         const BindingFlags Any = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance;
 
-        static T F<T>(object o, string name) => (T)o.GetType().GetField(name, Any).GetValue(o);
+        static T Get<T>(object o, string name) => (T)o.GetType().GetField(name, Any).GetValue(o);
 
         static object Call(object o, string name, params object[] args) => o.GetType().GetMethod(name, Any).Invoke(o, args);
 
@@ -77,25 +78,25 @@ namespace MailIndexer.Tests
         }
 
         /// <summary>The main window without its start of the background indexing: the tests run each pass themselves.</summary>
-        sealed class Host : MainForm
+        sealed class TreeHost : MainForm
         {
             protected override void OnShown(EventArgs e)
             {
             }
         }
 
-        sealed class Window : IDisposable
+        sealed class TreeWindow : IDisposable
         {
-            public readonly MainForm Form = new Host();
+            public readonly MainForm Form = new TreeHost();
             public IndexingProjectsTree Tree => Form.ProjectsTree;
-            public TreeList List => F<TreeList>(Tree, "treeList1");
+            public TreeList List => Get<TreeList>(Tree, "treeList1");
             public TreeListNode Root => List.Nodes[0];
-            public Window() { Form.Show(); Pump(); }
+            public TreeWindow() { Form.Show(); Pump(); }
             public TreeListNode Node(object tag) => All(Root).First(n => n.Tag == tag);
             public static IEnumerable<TreeListNode> All(TreeListNode n) => new[] { n }.Concat(n.Nodes.SelectMany(All));
             public string Text(TreeListNode n, int col) => Convert.ToString(n[List.Columns[col]]);
             public void Focus(object tag) => List.FocusedNode = tag == null ? Root : Node(tag);
-            public bool Shows(string button) => F<ToolStripItem>(Tree, button).Available;
+            public bool Shows(string button) => Get<ToolStripItem>(Tree, button).Available;
             public void Dispose()
             {
                 Form.Dispose();
@@ -129,13 +130,13 @@ namespace MailIndexer.Tests
         public void TreeShowsProjectsFilesMailFoldersAndTheToolbarOfTheFocusedNode()
         {
             var (p, f) = Indexed(Fresh(), "Shown", Store("shown.pst"));
-            using (var w = new Window())
+            using (var w = new TreeWindow())
             {
                 Assert.Equal(Localizer.Indexing_projects, w.Text(w.Root, 0));
                 var file = w.Node(f);
                 Assert.Equal("Emails: 3", w.Text(file, 1));
-                Assert.Equal(new[] { "shown.pst", "Inbox (1)", "Sub (1)", "Sent (1)" }, Window.All(file).Select(n => w.Text(n, 0)));
-                Assert.Equal(string.Format(Localizer._0__emails_indexed, 3), F<ToolStripItem>(w.Tree, "toolStripLabelStatus").Text);
+                Assert.Equal(new[] { "shown.pst", "Inbox (1)", "Sub (1)", "Sent (1)" }, TreeWindow.All(file).Select(n => w.Text(n, 0)));
+                Assert.Equal(string.Format(Localizer._0__emails_indexed, 3), Get<ToolStripItem>(w.Tree, "toolStripLabelStatus").Text);
 
                 var buttons = new[] { "toolStripButtonRemoveProject", "toolStripButtonAddFile", "toolStripButtonAddFolder", "toolStripButtonRemoveResource", "toolStripButtonDisplaySearchSubFolders" };
                 string Visible() => string.Join(",", buttons.Select(w.Shows));
@@ -156,7 +157,7 @@ namespace MailIndexer.Tests
         {
             var pm = Fresh();
             pm.CreateIndexingProject("Taken");
-            using (var w = new Window())
+            using (var w = new TreeWindow())
             {
                 NewProjectDialog dlg = null;
                 bool Type(string name)
@@ -183,7 +184,7 @@ namespace MailIndexer.Tests
             var pm = Fresh();
             var p = pm.CreateIndexingProject("Old");
             pm.CreateIndexingProject("Other");
-            using (var w = new Window())
+            using (var w = new TreeWindow())
             {
                 w.Focus(p);
                 Call(w.Tree, "renameProjectToolStripMenuItem_Click", null, EventArgs.Empty);
@@ -211,9 +212,9 @@ namespace MailIndexer.Tests
             var pm = Fresh();
             var p = pm.CreateIndexingProject("Painted");
             p.BackgroundColor = System.Drawing.Color.Yellow;
-            using (var w = new Window())
+            using (var w = new TreeWindow())
             {
-                System.Drawing.Color Drawn() => F<DevExpress.Utils.AppearanceObject>(w.List.ViewInfo.RowsInfo.Rows.First(r => r.Node.Tag == p).Cells[0], "Appearance").BackColor;
+                System.Drawing.Color Drawn() => Get<DevExpress.Utils.AppearanceObject>(w.List.ViewInfo.RowsInfo.Rows.First(r => r.Node.Tag == p).Cells[0], "Appearance").BackColor;
                 w.Focus(null);
                 w.List.Refresh();
                 Assert.Equal(System.Drawing.Color.Yellow.ToArgb(), Drawn().ToArgb());
@@ -228,11 +229,11 @@ namespace MailIndexer.Tests
         {
             var (p, f) = Indexed(Fresh(), "Doomed", Store("doomed.pst"));
             Assert.True(Directory.Exists(p.DatabaseLocation));
-            using (var w = new Window())
+            using (var w = new TreeWindow())
             {
                 w.Focus(p);
                 Run(() => Call(w.Tree, "buttonRemoveProject_Click", null, EventArgs.Empty), () => Answer("Yes"));
-                Assert.DoesNotContain(Window.All(w.Root), n => n.Tag == p);
+                Assert.DoesNotContain(TreeWindow.All(w.Root), n => n.Tag == p);
                 Pass();
                 Pump(1200);
                 Assert.False(Directory.Exists(p.DatabaseLocation));
@@ -243,12 +244,12 @@ namespace MailIndexer.Tests
         public void RemoveFileConfirmedLeavesTreeAndIndex()
         {
             var (p, f) = Indexed(Fresh(), "Trim", Store("trim.pst"));
-            using (var w = new Window())
+            using (var w = new TreeWindow())
             {
                 w.Focus(f);
                 Run(() => Call(w.Tree, "buttonRemoveResource_Click", null, EventArgs.Empty), () => Answer("Yes"));
                 Pass();
-                Assert.DoesNotContain(Window.All(w.Root), n => n.Tag == f);
+                Assert.DoesNotContain(TreeWindow.All(w.Root), n => n.Tag == f);
                 Assert.True(p.IsEmpty);
                 Assert.Empty(Find(p, G(C(MessageIndexingFields.SUBJECT, ComparisonOperator.EQ, "one"))));
             }
@@ -259,7 +260,7 @@ namespace MailIndexer.Tests
         {
             var pm = Fresh();
             var p = pm.CreateIndexingProject("Live");
-            using (var w = new Window())
+            using (var w = new TreeWindow())
             {
                 var f = pm.AddFileToProject(p.Uid, Store("live.pst"));
                 Call(w.Tree, "_importFilesFromMyComputerWizard_FileAdded", null, new FileAddedEventArgs { Resource = f });
@@ -272,13 +273,13 @@ namespace MailIndexer.Tests
                 {
                     if (f.Status != IndexingStatus.IndexingInProgress) return;
                     Call(w.Tree, "timerIndexerStatus_Tick", null, EventArgs.Empty);
-                    seen.Add(F<Control>(w.Tree, "linkLabelIndexingResource").Text + " " + F<Control>(w.Tree, "labelOperationText").Text);
+                    seen.Add(Get<Control>(w.Tree, "linkLabelIndexingResource").Text + " " + Get<Control>(w.Tree, "labelOperationText").Text);
                 }
                 Indexer.Instance.Execute();
                 Pump();
                 Assert.Equal("Emails: 3", w.Text(w.Node(f), 1));
                 Assert.Equal(new[] { "Inbox (1)", "Sent (1)" }, w.Node(f).Nodes.Select(n => w.Text(n, 0)));
-                Assert.Equal(string.Format(Localizer._0__emails_indexed, 3), F<ToolStripItem>(w.Tree, "toolStripLabelStatus").Text);
+                Assert.Equal(string.Format(Localizer._0__emails_indexed, 3), Get<ToolStripItem>(w.Tree, "toolStripLabelStatus").Text);
                 // A reindex of the changed file is indexing too, not removing.
                 File.SetLastWriteTime(f.Path, DateTime.Now.AddMinutes(1));
                 Pass();
@@ -300,7 +301,7 @@ namespace MailIndexer.Tests
             var f = pm.AddFileToProject(p.Uid, Faulty("faulty.pst"));
             Pass();
             Assert.Contains("<a href=\"errors\">1</href>", f.StatusStr);
-            using (var w = new Window())
+            using (var w = new TreeWindow())
             {
                 IndexingErrorDisplayWrapper clicked = null;
                 w.Tree.ErrorReportItemClicked += (s, e) => clicked = e;
@@ -331,7 +332,7 @@ namespace MailIndexer.Tests
         {
             var pm = Fresh();
             var mbox = Mbox(Path.Combine(Dir("tree"), "cmd.mbox"), Msg("dan@example.com", "hi", "x", "2024-01-01 10:00:00"));
-            using (var w = new Window())
+            using (var w = new TreeWindow())
             {
                 Run(() => w.Tree.HadleOpeningFilesFromWindows(new[] { mbox }), () =>
                 {
@@ -355,16 +356,16 @@ namespace MailIndexer.Tests
             p.IndexAttachments = true;
             var f = pm.AddFileToProject(p.Uid, Faulty("tipped.pst"));
             Pass();
-            using (var w = new Window())
+            using (var w = new TreeWindow())
             {
-                var ctl = F<DevExpress.Utils.ToolTipController>(w.Tree, "toolTipControllerProjectsTree");
+                var ctl = Get<DevExpress.Utils.ToolTipController>(w.Tree, "toolTipControllerProjectsTree");
                 var row = w.List.ViewInfo.RowsInfo.Rows.First(r => r.Node.Tag == f);
                 var args = (DevExpress.Utils.ToolTipControllerGetActiveObjectInfoEventArgs)Activator.CreateInstance(
                     typeof(DevExpress.Utils.ToolTipControllerGetActiveObjectInfoEventArgs), Any, null,
                     new object[] { w.List, row.Cells[0].Bounds.Location + new System.Drawing.Size(2, 2) }, null);
                 Call(w.Tree, "toolTipControllerProjectsTree_GetActiveObjectInfo", ctl, args);
                 Assert.Same(f, args.Info.Object);
-                var texts = F<List<DevExpress.Utils.ToolTipItem>>(args.Info.SuperTip.Items, "List").OfType<DevExpress.Utils.ToolTipItem>().Select(x => x.Text).ToList();
+                var texts = Get<List<DevExpress.Utils.ToolTipItem>>(args.Info.SuperTip.Items, "List").OfType<DevExpress.Utils.ToolTipItem>().Select(x => x.Text).ToList();
                 Assert.Contains("Emails: 1", texts);
                 Assert.Contains("Errors: <a href=\"errors\">1</href>", texts);
                 Assert.Contains(texts, t => t != null && t.StartsWith("Location: <a href=\"" + f.Path));
