@@ -1,7 +1,7 @@
 /*
  * Tests of the projects tree as the main window hosts it, under Xvfb: its nodes and toolbar, the
  * new-project, rename, colour, delete and remove actions, live indexing, the error report, Restart,
- * the command-line import and the tooltips. Modal dialogs and message boxes are answered by a timer
+ * the command-line import (and its refusal of a file the project already holds) and the tooltips. Modal dialogs and message boxes are answered by a timer
  * running steps inside their message loops.
  */
 using System;
@@ -345,6 +345,27 @@ namespace MailIndexer.Tests
                 });
                 var p = pm.Projects.Single(x => x.ProjectName == "From shell");
                 Assert.Equal("cmd.mbox", w.Text(w.Node(p).Nodes[0], 0));
+            }
+        }
+
+        [Fact]
+        public void ImportIntoAnExistingProjectSkipsAFileItAlreadyHolds()
+        {
+            var (p, f) = Indexed(Fresh(), "Held", Store("held.pst"));
+            var other = Store("other.pst");
+            using (var w = new TreeWindow())
+            {
+                Run(() => w.Tree.HadleOpeningFilesFromWindows(new[] { f.Path, other }), () =>
+                {
+                    var dlg = Open<ImportSelectedFilesDialog>();
+                    if (dlg == null) return false;
+                    ((Button)dlg.Controls.Find("buttonNext", true).Single()).PerformClick();
+                    ((RadioButton)dlg.Controls.Find("radioButtonSelectProject", true).Single()).Checked = true;
+                    ((ComboBox)dlg.Controls.Find("comboBoxExistingProjects", true).Single()).SelectedItem = p;
+                    ((Button)dlg.Controls.Find("buttonOK", true).Single()).PerformClick();
+                    return true;
+                });
+                Assert.Equal(new[] { "held.pst", "other.pst" }, w.Node(p).Nodes.Select(n => w.Text(n, 0)));
             }
         }
 
