@@ -48,6 +48,19 @@ namespace MailIndexer.Tests
             Assert.Equal(new[] { "alice" }, Find(q, G(C(AttachmentIndexingFields.CONTENT, ComparisonOperator.EQ, "zebra"))));
         }
 
+        /// <summary>Thousands of messages in nested folders: their entry ids share long prefixes in the index.</summary>
+        [Fact]
+        public void LargePstWithNestedFoldersIsIndexedWhole()
+        {
+            var pm = Fresh();
+            var p = pm.CreateIndexingProject("Large");
+            var folders = new[] { "Inbox/", "Inbox/Projects/", "Inbox/Projects/Old/" };
+            pm.AddFileToProject(p.Uid, Pst(Path.Combine(Root, "large.pst"), Enumerable.Range(0, 2500)
+                .Select(i => (folders[i % 3] + "m" + i + ".eml", Msg("u" + i + "@example.com", "Note " + i, "words " + i, "2024-01-01 10:00:00"))).ToArray()));
+            Pass();
+            Assert.Equal(2500, p.ProjectStatus.IndexedMailCount);
+        }
+
         [Fact]
         public void ChangedFileIsReindexedAndRemovedFileLeavesTheIndex()
         {

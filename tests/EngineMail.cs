@@ -27,6 +27,7 @@ namespace MailIndexer.Tests
         static EngineMail()
         {
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Root, "config"));
+            Program.UseArrayCopyForLuceneUnderMono();
             // As UI/IndexingProjectsTree.cs joins them: a changed file is reindexed, a removed one leaves the index.
             ResourceWatcher.Instance.FileChanged += (s, e) => Indexer.Instance.Reindex(e.Resource, e.Project, e.LastWriteTime, e.Size);
             ResourceWatcher.Instance.FileRemoved += (s, e) => Indexer.Instance.RemoveFromIndex(e.Resource, e.Project);

@@ -4,6 +4,7 @@
  * and runs the message loop until it is closed.
  */
 using System;
+using System.Reflection;
 using System.Windows.Forms;
 using MailIndexer.ProjectManagement;
 
@@ -14,6 +15,7 @@ namespace MailIndexer
         [STAThread]
         public static void Main(string[] args)
         {
+            UseArrayCopyForLuceneUnderMono();
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
             try
@@ -27,6 +29,25 @@ namespace MailIndexer
                 ProjectManager.Instance.NewProjects();
             }
             Application.Run(new MainForm(args));
+        }
+
+        /// <summary>
+        /// Mono's Buffer.MemoryCopy gets short overlapping copies wrong, and Lucene.Net copies arrays
+        /// through it on .NET Framework, so the terms of a large index are written corrupt (or never
+        /// finish). Under Mono, Lucene's array copies are pointed at Array.Copy instead.
+        /// </summary>
+        internal static void UseArrayCopyForLuceneUnderMono()
+        {
+            if (Type.GetType("Mono.Runtime") == null)
+                return;
+            var lucene = typeof(Lucene.Net.Index.IndexWriter).Assembly;
+            foreach (Type type in new[] { typeof(byte), typeof(sbyte), typeof(short), typeof(ushort), typeof(int), typeof(uint),
+                typeof(long), typeof(ulong), typeof(float), typeof(double), typeof(char), typeof(bool) })
+            {
+                var copier = lucene.GetType("Lucene.Net.Support.Arrays+ArrayCopier`1").MakeGenericType(type)
+                    .GetField("Default", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+                copier.SetValue(null, Activator.CreateInstance(lucene.GetType("Lucene.Net.Support.Arrays+SystemArrayCopyArrayCopier`1").MakeGenericType(type), true));
+            }
         }
     }
 }
