@@ -64,7 +64,7 @@ namespace MailIndexer
             foreach (string column in new[] { Localizer.Sender, Localizer.Recipients, Localizer.CCRecipients, Localizer.BCCRecipients,
                 Localizer.SubmitTime, Localizer.DeliveryTime, Localizer.File, Localizer.Message_ID })
             {
-                Results.Columns.Add(column, 140);
+                Results.Columns.Add(column, 95);
             }
 
             var searchSplit = new SplitContainer { Dock = DockStyle.Fill, Orientation = Orientation.Horizontal };
