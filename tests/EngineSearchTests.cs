@@ -37,7 +37,7 @@ namespace MailIndexer.Tests
             using (var w = WordprocessingDocument.Create(docx, WordprocessingDocumentType.Document))
                 w.AddMainDocumentPart().Document = new W.Document(new W.Body(new W.Paragraph(new W.Run(new W.Text("koala")))));
             Eml(Path.Combine(dir, "a.eml"), Msg("alice@example.com", "Quarterly budget", "the budget meeting is tomorrow", "2024-01-15 10:30:00",
-                Att("notes.txt", "zebra crossing"), Att("plan.html", "<p>giraffe</p>"), Att("memo.rtf", @"{\rtf1\ansi hippo}"), ("scan.pdf", pdf.Build()), ("k.docx", docx.ToArray()), Att("bad.pdf", "no pdf")));
+                Att("notes.txt", "zebra crossing"), Att("plan.html", "<p>giraffe</p>"), Att("memo.rtf", @"{\rtf1\ansi hippo}"), ("scan.pdf", pdf.Build()), ("k.docx", docx.ToArray()), Att("bad.pdf", "no pdf"), Att("run.log", "lemur")));
             Eml(Path.Combine(dir, "b.eml"), Msg("carol@example.com", "Holiday plans", "beach trip in summer", "2024-03-02 08:00:00"));
             MsgFile(Path.Combine(dir, "e.msg"), "dave@example.com", "Lunch order", "pizza for everyone");
             var mht = Msg("fay@example.com", "Garden", "", "2024-02-10 10:00:00");
@@ -45,7 +45,7 @@ namespace MailIndexer.Tests
             Eml(Path.Combine(dir, "f.mht"), mht);
             pm.AddDirectoryToProject(p.Uid, dir);
             pm.AddFileToProject(p.Uid, Pst(Path.Combine(Root, "search.pst"),
-                ("Inbox/c.eml", Msg("erin@example.com", "Invoice march", "payment due", "2024-04-01 12:00:00", Att("list.txt", "kangaroo"))),
+                ("Inbox/c.eml", Msg("erin@example.com", "Invoice march", "payment due", "2024-04-01 12:00:00", Att("list.txt", "kangaroo"), Att("trace.log", "lynx"))),
                 ("Inbox/Archive/d.eml", Msg("frank@example.com", "Invoice april", "payment late", "2024-04-20 12:00:00"))));
             pm.AddFileToProject(p.Uid, Mbox(Path.Combine(Root, "search.mbox"),
                 Msg("gina@example.com", "Team news", "new colleague joins", "2023-12-01 10:00:00"),
@@ -121,9 +121,10 @@ namespace MailIndexer.Tests
         public void AttachmentClauseFindsTheMessageThroughItsAttachment()
         {
             var p = searched.Value;
-            foreach (var word in new[] { "zebra", "giraffe", "hippo", "walrus", "koala" })
+            foreach (var word in new[] { "zebra", "giraffe", "hippo", "walrus", "koala", "lemur" })
                 Assert.Equal(S("alice"), Find(p, G(C(AttachmentIndexingFields.CONTENT, CO.EQ, word))));
             Assert.Equal(S("erin"), Find(p, G(C(AttachmentIndexingFields.CONTENT, CO.EQ, "kangaroo"))));
+            Assert.Equal(S("erin"), Find(p, G(C(AttachmentIndexingFields.CONTENT, CO.EQ, "lynx"))));
             Assert.Equal(S("alice"), Find(p, G(C(AttachmentIndexingFields.FILE_NAME, CO.SW, "Notes"))));
             Assert.Empty(Find(p, G(C(F.SUBJECT, CO.EQ, "holiday"), C(AttachmentIndexingFields.CONTENT, CO.EQ, "zebra"))));
         }

@@ -201,7 +201,7 @@ namespace MailIndexer
         /// Base list of extensions that are converted to text; the PowerPoint input formats are
         /// appended for each attachment. Entries are lowercase and have a leading dot.
         /// </summary>
-        public static string[] SupportedExtensions = { ".pdf", ".txt", ".doc", ".docx", ".xls", ".xlsx", ".rtf", ".html", ".htm" };
+        public static string[] SupportedExtensions = { ".pdf", ".txt", ".log", ".doc", ".docx", ".xls", ".xlsx", ".rtf", ".html", ".htm" };
 
         static System.Diagnostics.Stopwatch _sw = new Stopwatch();
 

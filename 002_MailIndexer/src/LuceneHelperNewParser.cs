@@ -108,7 +108,7 @@ namespace MailIndexer
         /// Base convertible extensions; the PowerPoint input formats are appended for each
         /// attachment.
         /// </summary>
-        public static string[] SupportedExtensions = { ".pdf", ".txt", ".doc", ".docx", ".xls", ".xlsx", ".rtf", ".html", ".htm" };
+        public static string[] SupportedExtensions = { ".pdf", ".txt", ".log", ".doc", ".docx", ".xls", ".xlsx", ".rtf", ".html", ".htm" };
 
         /// <summary>
         /// Same containment check as in LuceneHelper: only the file-name part of attName is kept,

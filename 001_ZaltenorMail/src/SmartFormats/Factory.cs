@@ -1,7 +1,7 @@
 /*
  * The converter factory of Zaltenor.SmartFormats: GetConverter(from, to) gives a converter to text
  * ("txt") for pdf (PdfPig), rtf (RtfPipe to HTML, then its text), html and htm (HtmlAgilityPack) and
- * txt, and null for any other pair (the legacy Office formats would need Microsoft Office).
+ * txt and log, and null for any other pair (the legacy Office formats would need Microsoft Office).
  */
 using System;
 using System.IO;
@@ -25,7 +25,8 @@ namespace Zaltenor.SmartFormats {
 				case "rtf": return new TextConverter(s => HtmlToText(RtfPipe.Rtf.ToHtml(new StreamReader(s).ReadToEnd())));
 				case "html":
 				case "htm": return new TextConverter(s => { var doc = new HtmlDocument(); doc.Load(s, true); return HtmlToText(doc); });
-				case "txt": return new TextConverter(s => new StreamReader(s, true).ReadToEnd());
+				case "txt":
+				case "log": return new TextConverter(s => new StreamReader(s, true).ReadToEnd());
 				default: return null;
 			}
 		}
