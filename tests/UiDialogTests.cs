@@ -141,5 +141,33 @@ namespace MailIndexer.Tests
             var ex = Assert.Throws<ArgumentException>(() => MailFilesFinder.SearchLocation(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")), Project.ContainerExts, true).ToList());
             Assert.StartsWith(Localizer.Specified_folder_location_does_not_exist_, ex.Message);
         }
+
+        /// <summary>
+        /// The attached-drives dialog lists this machine's removable drives (through the WMI
+        /// stand-in; none where it has none) and Next searches only the ticked ones.
+        /// </summary>
+        [Fact]
+        public void AttachedDrivesDialogListsRemovableDrivesAndSearchesTickedOnes()
+        {
+            EngineMail.Fresh();
+            var removable = DriveInfo.GetDrives().Where(d => d.DriveType == DriveType.Removable).Select(d => d.Name).ToList();
+            var expected = removable.Take(1).SelectMany(d => MailFilesFinder.SearchLocation(d, Project.ContainerExts, true)).Select(f => f.FullName).ToList();
+            using (var dlg = new ImportFilesFromAttachedDrivesDialog())
+            {
+                System.Collections.Generic.List<string> listed = null, found = null;
+                var result = ShowAndDo(() => dlg.ShowDialog(null), () =>
+                {
+                    var items = Find<ListView>(dlg, "listViewLocations").Items.Cast<ListViewItem>().ToList();
+                    listed = items.Select(x => x.SubItems[1].Text).ToList();
+                    items.Skip(1).ToList().ForEach(x => x.Checked = false);
+                    Find<Button>(dlg, "buttonNext").PerformClick();
+                    found = Find<ListView>(dlg, "listViewFiles").Items.Cast<ListViewItem>().Select(x => x.Text).ToList();
+                    Find<Button>(dlg, "buttonCancel2").PerformClick();
+                });
+                Assert.Equal(DialogResult.Cancel, result);
+                Assert.Equal(removable, listed);
+                Assert.Equal(expected, found);
+            }
+        }
     }
 }
