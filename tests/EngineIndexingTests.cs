@@ -99,5 +99,44 @@ namespace MailIndexer.Tests
             // The delete that preceded the failed reading is rolled back with it.
             Assert.Equal(new[] { "erin" }, Find(p, G(C(MessageIndexingFields.SUBJECT, ComparisonOperator.EQ, "invoice"))));
         }
+
+        /// <summary>A folder's counts and the project's through a reindex, a failure and its Restart, a watched add and a delete on disk.</summary>
+        [Fact]
+        public void FolderCountsFollowReindexRestartAddAndDelete()
+        {
+            var pm = Fresh();
+            var p = pm.CreateIndexingProject("Counts");
+            p.IndexAttachments = true;
+            var dir = Dir("counts");
+            Func<string> store = () => Pst(Path.Combine(dir, "a.pst"), ("Inbox/x.eml", Msg("xia@example.com", "bad", "b", "2024-01-01 10:00:00", ("broken.pdf", new byte[] { 1, 2, 3 }))));
+            store();
+            var b = Eml(Path.Combine(dir, "b.eml"), Msg("bob@example.com", "b", "banana", "2024-01-01 00:00:00"));
+            var d = pm.AddDirectoryToProject(p.Uid, dir);
+            Pass();
+            var a = FileRes(p, "a.pst");
+            Func<ProjectManagement.ProjectStatus, (int, int, int, long)> counts = s => (s.TotalCount, s.IndexedCount, s.InError, s.IndexedMailCount);
+            Assert.Equal((2, 2, 0, 2L), counts(d.DirectoryStatus));
+
+            File.WriteAllText(a.Path, "damaged");
+            Pass();
+            Assert.Equal((2, 1, 1, 1L), counts(d.DirectoryStatus));
+            using (var w = new TreeWindow())
+            {
+                w.Focus(a);
+                Call(w.Tree, "restartIndexing");
+            }
+            Assert.Equal((2, 2, 0, 2L), counts(d.DirectoryStatus));
+            store();
+            Pass();
+            Assert.Single(a.Errors);
+
+            Eml(Path.Combine(dir, "c.eml"), Msg("cid@example.com", "c", "cherry", "2024-01-02 00:00:00"));
+            Pass();
+            Assert.Equal((3, 3, 0, 3L), counts(d.DirectoryStatus));
+            File.Delete(b);
+            Pass();
+            Assert.Equal((2, 2, 0, 2L), counts(d.DirectoryStatus));
+            Assert.Equal((2, 2, 0, 2L), counts(p.ProjectStatus));
+        }
     }
 }

@@ -133,9 +133,10 @@ namespace MailIndexer
         }
 
         /// <summary>
-        /// IndexedCount and IndexedMailCount are lowered here because updateResAndProjectStats raises
-        /// them again on success. Without this step, reindexing an already indexed file would count it
-        /// twice. The write time and size passed in by the caller are stored on the resource.
+        /// IndexedCount and IndexedMailCount are lowered here, on the project and on every ancestor
+        /// folder, because updateResAndProjectStats raises them again on success. Without this step,
+        /// reindexing an already indexed file would count it twice. The write time and size passed in
+        /// by the caller are stored on the resource.
         /// </summary>
         public void Reindex(FileResource resource, Project proj, DateTime fileLastWriteTime, long fileSize)
         {
@@ -143,6 +144,14 @@ namespace MailIndexer
             {
                 proj.ProjectStatus.IndexedCount--;
                 proj.ProjectStatus.IndexedMailCount -= resource.TotalItems;
+
+                Resource r = resource.Parent;
+                while (r is DirectoryResource)
+                {
+                    (r as DirectoryResource).DirectoryStatus.IndexedCount--;
+                    (r as DirectoryResource).DirectoryStatus.IndexedMailCount -= resource.TotalItems;
+                    r = r.Parent;
+                }
             }
             
             resource.Status = IndexingStatus.Queued;
@@ -262,9 +271,10 @@ namespace MailIndexer
                 if (op.Kind == OperationKind.Add || op.Kind == OperationKind.Reindex)
                 { 
                     // The lowercased path is passed for add, reindex and remove alike, so all
-                    // three address the same documents. Deleting first keeps a reindex from
-                    // leaving duplicates.
+                    // three address the same documents. Deleting first, and dropping the errors of
+                    // the earlier run, keeps a reindex from leaving duplicates.
                     LuceneHelper.DeleteMailFileFromIndex(_currentWriter, op.Resource.Path.ToLower());
+                    op.Resource.Errors = null;
                     IndexResource(op.Resource, noExtThunderbirdFile);
                 }
                 else if (op.Kind == OperationKind.Remove)

@@ -159,6 +159,10 @@ namespace MailIndexer.IndexingResource
                             newRes.Parent = resource;
                             newRes.Project = project;
                             dirRes.AddSubItem(newRes);
+                            // Its files join the totals of every folder above it and of the project.
+                            for (Resource r = dirRes; r is DirectoryResource; r = r.Parent)
+                                (r as DirectoryResource).DirectoryStatus.TotalCount += newRes.DirectoryStatus.TotalCount;
+                            project.ProjectStatus.TotalCount += newRes.DirectoryStatus.TotalCount;
                             // Raised once per new folder. The files inside newRes came with it and
                             // get no FileAdded of their own.
                             DirectoryAdded(this, new DirectoryAddedEventArgs()
@@ -181,6 +185,9 @@ namespace MailIndexer.IndexingResource
                             newRes.Parent = resource;
                             newRes.Project = project;
                             dirRes.AddSubItem(newRes);
+                            for (Resource r = dirRes; r is DirectoryResource; r = r.Parent)
+                                (r as DirectoryResource).DirectoryStatus.TotalCount++;
+                            project.ProjectStatus.TotalCount++;
                             if (FileAdded != null)
                                 FileAdded(this, new FileAddedEventArgs()
                                 {

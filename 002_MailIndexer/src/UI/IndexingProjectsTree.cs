@@ -707,13 +707,14 @@ namespace MailIndexer.UI
 		}
 
 		/// <summary>
-		/// Rewrites each ancestor's DirectoryStatus text and stops at a resource whose Parent is
-		/// null. For a file in A\B, B is updated first, then A.
+		/// Sets each ancestor's DirectoryStatus, which the cell shows as it stands whenever it is
+		/// drawn, as the project node shows its ProjectStatus, and stops at a resource whose Parent
+		/// is null. For a file in A\B, B is updated first, then A.
 		/// </summary>
 		void updateParentDirStatuses(Resource firstParentRes, TreeListNodes projNodes)
 		{
 			var parentNode = FindResNodeRecursively(projNodes, firstParentRes);
-			parentNode.SetValue(1, (parentNode.Tag as DirectoryResource).DirectoryStatus.ToString());
+			parentNode.SetValue(1, (parentNode.Tag as DirectoryResource).DirectoryStatus);
 			if(firstParentRes.Parent != null)
 				updateParentDirStatuses(firstParentRes.Parent, projNodes);
 		}
@@ -1030,8 +1031,10 @@ namespace MailIndexer.UI
 
 		/// <summary>
 		/// Does not start indexing itself. It moves one count from InError to IndexedCount, for
-		/// example 3 and 10 become 2 and 11. It sets LMDate back one second, marks the file Indexed
-		/// and refreshes its node without rebuilding mail folders. It needs a non-empty selection.
+		/// example 3 and 10 become 2 and 11, and adds the file's items to IndexedMailCount, on the
+		/// project and on every ancestor folder, as Reindex takes them off again. It sets LMDate back
+		/// one second, marks the file Indexed and refreshes its node without rebuilding mail folders.
+		/// It needs a non-empty selection.
 		/// </summary>
 		private void restartIndexing()
 		{
@@ -1041,6 +1044,13 @@ namespace MailIndexer.UI
 			{
 				fileRes.Project.ProjectStatus.InError--;
 				fileRes.Project.ProjectStatus.IndexedCount++;
+				fileRes.Project.ProjectStatus.IndexedMailCount += fileRes.TotalItems;
+				for (Resource r = fileRes.Parent; r is DirectoryResource; r = r.Parent)
+				{
+					(r as DirectoryResource).DirectoryStatus.InError--;
+					(r as DirectoryResource).DirectoryStatus.IndexedCount++;
+					(r as DirectoryResource).DirectoryStatus.IndexedMailCount += fileRes.TotalItems;
+				}
 				fileRes.LMDate = fileRes.LMDate.AddSeconds(-1);
 				fileRes.Status = IndexingStatus.Indexed;
 				UpdateResourceStatus(fileRes, fileRes.Project, false);
