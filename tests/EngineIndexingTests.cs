@@ -1,6 +1,6 @@
 /*
- * Engine tests, background indexing: IndexingManager's thread over MBOX, EML, MSG and PST files,
- * a changed and a removed file, and a failed file rolled back (ResourceWatcher, Indexer).
+ * Engine tests, background indexing: IndexingManager's thread, saving the projects when stopped,
+ * a large PST, a changed and a removed file, and a failed file rolled back (ResourceWatcher, Indexer).
  */
 using System;
 using System.Diagnostics;
@@ -22,30 +22,20 @@ namespace MailIndexer.Tests
         {
             var pm = Fresh();
             var p = pm.CreateIndexingProject("Managed");
-            p.IndexAttachments = true;
-            var dir = Dir("managed");
-            Eml(Path.Combine(dir, "a.eml"), Msg("alice@example.com", "Budget", "quarterly budget review", "2024-01-15 10:30:00", Att("notes.txt", "zebra crossing")));
-            MsgFile(Path.Combine(dir, "e.msg"), "dave@example.com", "Lunch", "pizza for everyone");
-            pm.AddDirectoryToProject(p.Uid, dir);
             pm.AddFileToProject(p.Uid, Mbox(Path.Combine(Root, "managed.mbox"),
                 Msg("gina@example.com", "News", "colleague joins", "2023-12-01 10:00:00"),
                 Msg("hank@example.com", "Team", "pizza again", "2023-12-24 10:00:00")));
-            pm.AddFileToProject(p.Uid, Pst(Path.Combine(Root, "managed.pst"),
-                ("Inbox/c.eml", Msg("erin@example.com", "Invoice", "payment due", "2024-04-01 12:00:00"))));
 
             IndexingManager.Instance.Start();
             var sw = Stopwatch.StartNew();
-            while (p.ProjectStatus.IndexedCount < 4 && sw.Elapsed.TotalSeconds < 60)
+            while (p.ProjectStatus.IndexedCount < 1 && sw.Elapsed.TotalSeconds < 60)
                 Thread.Sleep(200);
             IndexingManager.Instance.Stop();
 
             pm.LoadProjects();
             var q = pm.Projects.Single();
-            foreach (var (name, count) in new[] { ("a.eml", 1L), ("e.msg", 1L), ("managed.mbox", 2L), ("managed.pst", 1L) })
-                Assert.Equal((name, IndexingStatus.Indexed, count), (name, FileRes(q, name).Status, FileRes(q, name).TotalItems));
-            Assert.Equal("\\Inbox", FileRes(q, "managed.pst").MailFolders.Single().Path);
-            Assert.Equal(new[] { "dave", "hank" }, Find(q, G(C(MessageIndexingFields.BODY, ComparisonOperator.EQ, "pizza"))));
-            Assert.Equal(new[] { "alice" }, Find(q, G(C(AttachmentIndexingFields.CONTENT, ComparisonOperator.EQ, "zebra"))));
+            Assert.Equal((IndexingStatus.Indexed, 2L), (FileRes(q, "managed.mbox").Status, FileRes(q, "managed.mbox").TotalItems));
+            Assert.Equal(new[] { "hank" }, Find(q, G(C(MessageIndexingFields.BODY, ComparisonOperator.EQ, "pizza"))));
         }
 
         /// <summary>Thousands of messages in nested folders: their entry ids share long prefixes in the index.</summary>

@@ -1,7 +1,8 @@
 /*
- * Helpers of the engine tests: the projects folder pointed at a temporary one (XDG_CONFIG_HOME),
- * the watcher and indexer joined as the projects tree joins them, one indexing pass, searches,
- * and the mail files the tests write (MimeKit for EML/MBOX, MsgKit for MSG, a ZIP of EMLs for PST).
+ * Helpers of the tests: the projects folder pointed at a temporary one (XDG_CONFIG_HOME), the
+ * watcher and indexer joined as the projects tree joins them, one indexing pass, searches, and the
+ * mail files the engine's and the library's tests write (MimeKit for EML/MBOX, MsgKit for MSG, a
+ * ZIP of EMLs for the PST/OST stand-in).
  */
 using System;
 using System.Collections.Generic;
@@ -77,6 +78,23 @@ namespace MailIndexer.Tests
             return m;
         }
 
+        public static readonly byte[] Png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAIAAAACCAYAAABytg0kAAAAEUlEQVR42mP4z8DwH4QZYAwAR8oH+Rq28akAAAAASUVORK5CYII=");
+
+        /// <summary>A message from Ann sent 6 May 2024 07:08:09 UTC; with html, an HTML body showing the
+        /// inline image "cid:img1" (logo.png) and an attachment note.txt.</summary>
+        public static MimeMessage Message(string subject, bool html = false)
+        {
+            var m = Msg("Ann <ann@example.com>", subject, "plain " + subject, "2024-05-06 07:08:09");
+            if (html)
+            {
+                var b = new BodyBuilder { TextBody = "plain " + subject, HtmlBody = "<html><body><p>Hi</p><img src=\"cid:img1\"></body></html>" };
+                b.LinkedResources.Add("logo.png", Png, new ContentType("image", "png")).ContentId = "img1";
+                b.Attachments.Add("note.txt", Encoding.UTF8.GetBytes("attached text"));
+                m.Body = b.ToMessageBody();
+            }
+            return m;
+        }
+
         public static (string, byte[]) Att(string name, string text) => (name, Encoding.UTF8.GetBytes(text));
 
         public static string Eml(string path, MimeMessage m)
@@ -98,13 +116,13 @@ namespace MailIndexer.Tests
             return path;
         }
 
-        /// <summary>The PST stand-in: a ZIP whose entry "Inbox/Sub/a.eml" is a message of \Inbox\Sub.</summary>
+        /// <summary>The PST/OST stand-in: a ZIP whose entry "Inbox/Sub/a.eml" is a message of \Inbox\Sub (a null message: an empty, unreadable entry).</summary>
         public static string Pst(string path, params (string entry, MimeMessage m)[] items)
         {
             using (var zip = new ZipArchive(File.Create(path), ZipArchiveMode.Create))
                 foreach (var (entry, m) in items)
                     using (var s = zip.CreateEntry(entry).Open())
-                        m.WriteTo(s);
+                        m?.WriteTo(s);
             return path;
         }
 
@@ -142,12 +160,12 @@ namespace MailIndexer.Tests
         }
 
         /// <summary>The messages a search finds, each by its sender's name before the @, sorted.</summary>
-        public static List<string> Find(Project p, Group g, string resPath = null, bool isDir = false, MailFolder mf = null, bool subs = false)
+        public static List<string> Find(Project p, Group g)
         {
             System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
             System.Threading.Thread.CurrentThread.CurrentUICulture = System.Globalization.CultureInfo.InvariantCulture;
             var s = new SearcherEx { MaxMailsToReturn = 100 };
-            return s.Query(new SearchSubject { DbPath = p.DatabaseLocation, ResPath = resPath, IsDirectory = isDir }, mf, g, subs)
+            return s.Query(new SearchSubject { DbPath = p.DatabaseLocation }, null, g, false)
                 .Select(d => System.Text.RegularExpressions.Regex.Match(d.Sender ?? "", @"(\w+)@").Groups[1].Value).OrderBy(x => x).ToList();
         }
 

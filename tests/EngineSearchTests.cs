@@ -1,14 +1,13 @@
 /*
- * Engine tests, search and top terms: SearcherEx over group trees (each comparison and logical
- * operator, dates, scopes, attachment joins), LuceneHelper's top terms and StatsLogic's CSV, on one
- * project indexed once (a folder of EML, MSG and MHT files, a PST and an OST stand-in, an MBOX file).
+ * Engine tests, search: SearcherEx over group trees (each comparison and logical operator, dates,
+ * attachment joins), on one project indexed once (a folder of EML, MSG and MHT files, a PST and an
+ * OST stand-in, an MBOX file).
  */
 using System;
 using System.IO;
 using System.Linq;
 using MailIndexer.IndexingResource;
 using MailIndexer.ProjectManagement;
-using MailIndexer.Search;
 using MailIndexer.UI;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
@@ -58,18 +57,6 @@ namespace MailIndexer.Tests
         static string[] S(params string[] senders) => senders;
 
         [Fact]
-        public void QueryFindsMessagesAndRaisesLuceneQueryReady()
-        {
-            var p = searched.Value;
-            var searcher = new SearcherEx { MaxMailsToReturn = 100 };
-            string lucene = null;
-            searcher.LuceneQueryReady += (s, e) => lucene = e.Query;
-            var found = searcher.Query(new SearchSubject { DbPath = p.DatabaseLocation }, null, G(C(F.SUBJECT, CO.EQ, "Budget")), false);
-            Assert.Contains("alice@example.com", found.Single().Sender);
-            Assert.Contains("subject:budget", lucene);
-        }
-
-        [Fact]
         public void EachComparisonOperatorSelects()
         {
             var p = searched.Value;
@@ -104,20 +91,6 @@ namespace MailIndexer.Tests
         }
 
         [Fact]
-        public void SearchIsScopedToProjectFileFolderAndMailFolder()
-        {
-            var p = searched.Value;
-            var all = G(C(F.SUBJECT, CO.REG_EXP, ".*"));
-            Assert.Equal(S("alice", "carol", "dave", "erin", "fay", "frank", "gina", "hank", "ivan"), Find(p, all));
-            var pst = Path.Combine(Root, "search.pst");
-            Assert.Equal(S("erin", "frank"), Find(p, all, pst));
-            Assert.Equal(S("alice", "carol", "dave", "fay"), Find(p, all, Path.Combine(Root, "search") + Path.DirectorySeparatorChar + "*", true));
-            var inbox = FileRes(p, "search.pst").MailFolders.Single();
-            Assert.Equal(S("erin"), Find(p, all, pst, false, inbox, false));
-            Assert.Equal(S("erin", "frank"), Find(p, all, pst, false, inbox, true));
-        }
-
-        [Fact]
         public void AttachmentClauseFindsTheMessageThroughItsAttachment()
         {
             var p = searched.Value;
@@ -137,18 +110,6 @@ namespace MailIndexer.Tests
             var error = a.Errors.Single();
             Assert.Equal(("bad.pdf", Localizer.Error_converting_attachment_to_text_), (error.AttachmentName, error.ErrorMessage));
             Assert.Equal((7, 0, 9L), (searched.Value.ProjectStatus.IndexedCount, searched.Value.ProjectStatus.InError, searched.Value.ProjectStatus.IndexedMailCount));
-        }
-
-        [Fact]
-        public void TopTermsOfTheProjectAndTheirCsvReport()
-        {
-            LuceneHelper.GetTopTermsForProjectDb(searched.Value, out var bodyDf, out var subjectDf, out var bodyTtf, out var subjectTtf);
-            Assert.Equal(new[] { ("payment", 2L), ("pizza", 2L) }, bodyDf.Take(2).Select(t => (t.Term, t.Freq)));
-            Assert.Equal(new[] { ("invoice", 2L), ("lunch", 2L), ("team", 2L) }, subjectTtf.Take(3).Select(t => (t.Term, t.Freq)));
-            var csv = Path.Combine(Root, "terms.csv");
-            new StatsLogic().WriteTermScoreReportToCsv(csv, bodyTtf.Take(2).ToDictionary(t => t.Term, t => t.Freq));
-            Assert.Equal(new[] { "Term, Total Term Freq", "payment, 2", "pizza, 2" }, File.ReadAllLines(csv));
-            Assert.Throws<IOException>(() => new StatsLogic().WriteTermScoreReportToCsv(csv, bodyTtf.ToDictionary(t => t.Term, t => t.Freq)));
         }
     }
 }

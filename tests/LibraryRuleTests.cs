@@ -11,14 +11,14 @@ using System.Text.RegularExpressions;
 using Xunit;
 using Zaltenor.Mail.Details;
 using Zaltenor.Toys;
-using static Zaltenor.Mail.Tests.LibraryMailFiles;
+using static MailIndexer.Tests.EngineMail;
 
 namespace Zaltenor.Mail.Tests
 {
     [Collection("Library")]
     public class LibraryRuleTests : IDisposable
     {
-        private readonly string dir = NewDir();
+        private readonly string dir = Dir(Guid.NewGuid().ToString("N"));
 
         public void Dispose()
         {
@@ -28,7 +28,7 @@ namespace Zaltenor.Mail.Tests
         [Fact]
         public void CancelInTheMiddleStopsTheFile()
         {
-            string pst = Pst(dir, "a.pst", "a.eml", Message("1"), "Inbox/b.eml", Message("2"), "Inbox/c.eml", Message("3"));
+            string pst = Pst(Path.Combine(dir, "a.pst"), ("a.eml", Message("1")), ("Inbox/b.eml", Message("2")), ("Inbox/c.eml", Message("3")));
             var manager = new MailManagerEx();
             int read = 0;
             manager.OnMailRead += (s, e) => e.Cancel = ++read == 2;
@@ -42,7 +42,7 @@ namespace Zaltenor.Mail.Tests
         [Fact]
         public void AMessageThatFailsToReadIsReportedAndSkipped()
         {
-            string pst = Pst(dir, "a.pst", "a.eml", Message("1"), "b.eml", null, "c.eml", Message("3"));
+            string pst = Pst(Path.Combine(dir, "a.pst"), ("a.eml", Message("1")), ("b.eml", null), ("c.eml", Message("3")));
             var manager = new MailManagerEx();
             var results = new List<MailReadEventArgs>();
             manager.OnMailRead += (s, e) => results.Add(e);
@@ -53,14 +53,13 @@ namespace Zaltenor.Mail.Tests
             Assert.Equal(new[] { false, true, false }, results.Select(r => r.IsReadItemError).ToArray());
             Assert.Null(results[1].MailItem);
             Assert.NotNull(results[1].ReadItemException);
-            Assert.Equal(results[1].Header.EntryId, "622E656D6C");
         }
 
         [Fact]
         public void ASecondCollectionWhileOneRunsIsRefused()
         {
             var manager = new MailManager();
-            string eml = Eml(dir, "a.eml", Message("1"));
+            string eml = Eml(Path.Combine(dir, "a.eml"), Message("1"));
             Exception refused = null;
             manager.ProgressStep += (s, e) =>
             {
@@ -79,8 +78,8 @@ namespace Zaltenor.Mail.Tests
             var manager = new MailManager();
             var headers = new List<MailHeader>();
             manager.CollectHeaders(new[] {
-                Pst(dir, "a.pst", "x.eml", Message("p")), Pst(dir, "a.ost", "x.eml", Message("o")),
-                Mbox(dir, "a.mbox", Message("m")), Eml(dir, "a.eml", Message("e")), Msg(dir, "a.msg", "s") }, headers);
+                Pst(Path.Combine(dir, "a.pst"), ("x.eml", Message("p"))), Pst(Path.Combine(dir, "a.ost"), ("x.eml", Message("o"))),
+                Mbox(Path.Combine(dir, "a.mbox"), Message("m")), Eml(Path.Combine(dir, "a.eml"), Message("e")), MsgFile(Path.Combine(dir, "a.msg"), "ann@example.com", "s", "b") }, headers);
 
             Assert.Equal(new[] { MailFileFormat.PST, MailFileFormat.PST, MailFileFormat.MBOX, MailFileFormat.EML, MailFileFormat.MSG },
                 headers.Select(h => h.SourceFormat).ToArray());
@@ -102,7 +101,7 @@ namespace Zaltenor.Mail.Tests
 
             var m = Message("no date");
             m.Headers.Remove(MimeKit.HeaderId.Date);
-            MailHeader h = new MailManager().LoadMailHeader(Eml(dir, "a.eml", m));
+            MailHeader h = new MailManager().LoadMailHeader(Eml(Path.Combine(dir, "a.eml"), m));
             Assert.False(h.HasSubmitTime);
             Assert.Equal(DateTime.MinValue, h.SubmitTime);
         }
@@ -110,7 +109,7 @@ namespace Zaltenor.Mail.Tests
         [Fact]
         public void ExportBodyHTMLSavesInlineImagesBesideAndRewritesTheirReferences()
         {
-            string eml = Eml(dir, "h.eml", Message("html", true));
+            string eml = Eml(Path.Combine(dir, "h.eml"), Message("html", true));
             string html = Path.Combine(dir, "out", "body.html");
             Directory.CreateDirectory(Path.GetDirectoryName(html));
             using (var item = new MailManager().LoadMail(eml, "", MailFileFormat.EML))

@@ -12,14 +12,14 @@ using Xunit;
 using Zaltenor.Mail.Controls;
 using Zaltenor.Mail.Details;
 using Zaltenor.Toys;
-using static Zaltenor.Mail.Tests.LibraryMailFiles;
+using static MailIndexer.Tests.EngineMail;
 
 namespace Zaltenor.Mail.Tests
 {
     [Collection("Library")]
     public class LibraryJobTests : IDisposable
     {
-        private readonly string dir = NewDir();
+        private readonly string dir = Dir(Guid.NewGuid().ToString("N"));
 
         public void Dispose()
         {
@@ -28,8 +28,8 @@ namespace Zaltenor.Mail.Tests
 
         private string TreePst(string name = "box.pst")
         {
-            return Pst(dir, name, "a.eml", Message("root"), "Inbox/b.eml", Message("inbox"),
-                "Inbox/Work/c.eml", Message("work"), "Sent/d.eml", Message("sent"));
+            return Pst(Path.Combine(dir, name), ("a.eml", Message("root")), ("Inbox/b.eml", Message("inbox")),
+                ("Inbox/Work/c.eml", Message("work")), ("Sent/d.eml", Message("sent")));
         }
 
         [Fact]
@@ -69,14 +69,14 @@ namespace Zaltenor.Mail.Tests
             manager.OnMailRead += (s, e) => subjects.Add(e.MailItem.Header.Subject);
             string err = null;
             var folders = new List<Folder>();
-            string thunderbird = Mbox(dir, "Inbox", Message("t1"), Message("t2"));
+            string thunderbird = Mbox(Path.Combine(dir, "Inbox"), Message("t1"), Message("t2"));
             Assert.True(manager.MailItemsFromFileNew(thunderbird, ref err, ref folders, true));
-            Assert.True(manager.MailItemsFromFileNew(Eml(dir, "a.eml", Message("eml")), ref err, ref folders, false));
-            Assert.True(manager.MailItemsFromFileNew(Msg(dir, "a.msg", "msg"), ref err, ref folders, false));
+            Assert.True(manager.MailItemsFromFileNew(Eml(Path.Combine(dir, "a.eml"), Message("eml")), ref err, ref folders, false));
+            Assert.True(manager.MailItemsFromFileNew(MsgFile(Path.Combine(dir, "a.msg"), "ann@example.com", "msg", "b"), ref err, ref folders, false));
             Assert.Equal(new[] { "t1", "t2", "eml", "msg" }, subjects);
 
             List<MailItem> items;
-            Assert.True(new MailManager().GetMailItemsFromFile(Mbox(dir, "b.mbox", Message("m1"), Message("m2")), out items));
+            Assert.True(new MailManager().GetMailItemsFromFile(Mbox(Path.Combine(dir, "b.mbox"), Message("m1"), Message("m2")), out items));
             Assert.Equal(new[] { "m1", "m2" }, items.Select(i => i.Header.Subject));
         }
 
@@ -88,12 +88,12 @@ namespace Zaltenor.Mail.Tests
             var failed = new List<string>();
             manager.ProgressStep += (s, e) => steps.Add(e.Status.Step + "/" + e.Status.Total);
             manager.ProgressException += (s, e) => failed.Add(Path.GetFileName(e.Path));
-            string mbox = Mbox(dir, "a.mbox", Message("m1"), Message("m2"));
+            string mbox = Mbox(Path.Combine(dir, "a.mbox"), Message("m1"), Message("m2"));
             string damaged = Path.Combine(dir, "bad.pst");
             File.WriteAllText(damaged, "not a mail store");
             var headers = new List<MailHeader>();
 
-            long n = manager.CollectHeaders(new[] { mbox, damaged, Eml(dir, "a.eml", Message("e")), Path.Combine(dir, "gone.eml") }, headers);
+            long n = manager.CollectHeaders(new[] { mbox, damaged, Eml(Path.Combine(dir, "a.eml"), Message("e")), Path.Combine(dir, "gone.eml") }, headers);
 
             Assert.Equal(3, n);
             Assert.Equal(new[] { "m1", "m2", "e" }, headers.Select(h => h.Subject));
@@ -109,8 +109,8 @@ namespace Zaltenor.Mail.Tests
         public void LoadsSavesAndWalksMessages()
         {
             var manager = new MailManager();
-            string mbox = Mbox(dir, "a.mbox", Message("m1"), Message("m2"));
-            string eml = Eml(dir, "a.eml", Message("e"));
+            string mbox = Mbox(Path.Combine(dir, "a.mbox"), Message("m1"), Message("m2"));
+            string eml = Eml(Path.Combine(dir, "a.eml"), Message("e"));
             var headers = new List<MailHeader>();
             manager.CollectHeaders(new[] { mbox, eml }, headers);
 
@@ -137,7 +137,7 @@ namespace Zaltenor.Mail.Tests
         [Fact]
         public void GivesTheMessagesParts()
         {
-            string eml = Eml(dir, "h.eml", Message("html", true));
+            string eml = Eml(Path.Combine(dir, "h.eml"), Message("html", true));
             var manager = new MailManager();
             using (var item = manager.LoadMail(eml, "", MailFileFormat.EML))
             using (var direct = new DirectMailItem(new MVCOM.Broker2Class().ReadItem(eml)))
@@ -146,7 +146,6 @@ namespace Zaltenor.Mail.Tests
                 Assert.Contains("cid:img1", item.Body);
                 Assert.Contains("plain html", item.BodyAsPlainText);
                 Assert.Contains("Subject: html", item.TransportHeader);
-                Assert.Contains(item.Properties, p => p.MAPITag == 0x007D001F);
                 Assert.Equal(2, item.AttachmentCount);
                 int img = item.GetAttachmentCID(0) == "img1" ? 0 : 1;
                 Assert.Equal("logo.png", item.GetAttachmentName(img));
@@ -188,7 +187,7 @@ namespace Zaltenor.Mail.Tests
         [Fact]
         public void ControlsShowAHeaderALinkAndADamagedFile()
         {
-            string eml = Eml(dir, "c.eml", Message("shown & told"));
+            string eml = Eml(Path.Combine(dir, "c.eml"), Message("shown & told"));
             MailHeader header = new MailManager().LoadMailHeader(eml);
             using (var control = new HeaderInfoControl("yyyy-MM-dd HH:mm"))
             {

@@ -43,7 +43,7 @@ namespace MailIndexer.Tests
             Pst(Path.Combine(dir, "w.pst"),
                 ("Inbox/a.eml", Msg("alice@example.com", "Budget", "the walrus meeting", "2024-01-15 10:30:00")),
                 ("Inbox/Sub/b.eml", Msg("carol@example.com", "Holiday", "beach trip", "2024-03-02 08:00:00")));
-            Mbox(Path.Combine(dir, "w.mbox"), Msg("erin@example.com", "Invoice", "payment due", "2024-04-01 12:00:00"));
+            Mbox(Path.Combine(dir, "w.mbox"), Msg("erin@example.com", "Invoice", "payment due, late payment", "2024-04-01 12:00:00"));
             return dir;
         });
 
@@ -138,25 +138,11 @@ namespace MailIndexer.Tests
             return text;
         }
 
-        /// <summary>
-        /// Runs act on a new main window, then takes its projects tree off the engine's events
-        /// (the tree never leaves them itself; in the program it lives as long as they do).
-        /// </summary>
+        /// <summary>Runs act on a new main window, closed after it as TreeWindow closes it.</summary>
         static void InWindow(Action<MainForm> act)
         {
-            var f = new MainForm();
-            try
-            {
-                act(f);
-            }
-            finally
-            {
-                foreach (var source in new object[] { Indexer.Instance, ResourceWatcher.Instance })
-                    foreach (var field in source.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(x => typeof(Delegate).IsAssignableFrom(x.FieldType)))
-                        foreach (var h in ((Delegate)field.GetValue(source))?.GetInvocationList().Where(h => h.Target == f.ProjectsTree).ToList() ?? new List<Delegate>())
-                            field.SetValue(source, Delegate.Remove((Delegate)field.GetValue(source), h));
-                f.Dispose();
-            }
+            using (var w = new TreeWindow())
+                act(w.Form);
         }
 
         static string Xml(Group g)
@@ -265,15 +251,17 @@ namespace MailIndexer.Tests
         }
 
         [Fact]
-        public void TopTermsCommandWritesTheProjectsBodyTermsOverTheChosenFile()
+        public void TopTermsCommandWritesTheProjectsBodyTermsByFrequencyOverTheChosenFile()
         {
             var p = Indexed();
             var csv = Path.Combine(Root, "window-terms.csv");
             File.WriteAllText(csv, "old");
             MainForm.WriteTopTermsReport(p, csv);
             var lines = File.ReadAllLines(csv);
-            Assert.Equal("Term, Total Term Freq", lines[0]);
-            Assert.Equal(new[] { "beach", "due", "field", "meeting", "payment", "trip", "tulip", "walrus" }, lines.Skip(1).Select(l => l.Split(',')[0]).OrderBy(x => x));
+            Assert.Equal(new[] { "Term, Total Term Freq", "payment, 2" }, lines.Take(2));
+            Assert.Equal(new[] { "beach", "due", "field", "late", "meeting", "trip", "tulip", "walrus" }, lines.Skip(2).Select(l => l.Split(',')[0]).OrderBy(x => x));
+            // StatsLogic itself refuses to write over a file: the command deletes the chosen one first.
+            Assert.Throws<IOException>(() => new StatsLogic().WriteTermScoreReportToCsv(csv, new Dictionary<string, long>()));
         }
 
         [Fact]

@@ -1,7 +1,8 @@
 /*
  * Tests of the projects tree as the main window hosts it, under Xvfb: its nodes and toolbar, the
  * new-project, rename, colour, delete and remove actions, live indexing, the error report, Restart,
- * the command-line import (and its refusal of a file the project already holds) and the tooltips.
+ * the command-line import of the ticked files (and its refusal of a file the project already holds)
+ * and the tooltips.
  * Modal dialogs and message boxes are answered by a timer running steps inside their message loops.
  */
 using System;
@@ -167,13 +168,16 @@ namespace MailIndexer.Tests
                     var box = dlg.Controls.Find("textBoxProjectName", true).Single();
                     Assert.Equal(name == "bad/name" ? "" : name == "Fine" ? " taken " : "bad/name", box.Text);
                     box.Text = name;
-                    ((Button)dlg.Controls.Find("buttonOK", true).Single()).PerformClick();
+                    Named<CheckBox>(dlg, "checkBoxIndexAttachments").Checked = true;
+                    Named<Button>(dlg, "buttonBackgroundColor").BackColor = System.Drawing.Color.Yellow;
+                    Named<Button>(dlg, "buttonOK").PerformClick();
                     return true;
                 }
                 Run(() => Call(w.Tree, "buttonAddProject_Click", null, EventArgs.Empty),
                     () => Type("bad/name"), () => Answer("OK"), () => Type(" taken "), () => Answer("OK"), () => Type("Fine"));
                 var made = pm.Projects.Single(x => x.ProjectName == "Fine");
                 Assert.Equal("Fine", w.Text(w.Node(made), 0));
+                Assert.Equal((true, System.Drawing.Color.Yellow.ToArgb()), (made.IndexAttachments, made.BackgroundColor.ToArgb()));
                 Assert.Equal(2, pm.Projects.Count());
             }
         }
@@ -214,13 +218,15 @@ namespace MailIndexer.Tests
             p.BackgroundColor = System.Drawing.Color.Yellow;
             using (var w = new TreeWindow())
             {
-                System.Drawing.Color Drawn() => Get<DevExpress.Utils.AppearanceObject>(w.List.ViewInfo.RowsInfo.Rows.First(r => r.Node.Tag == p).Cells[0], "Appearance").BackColor;
+                // The colour the cell gets once the tree's own handler has given it.
+                var drawn = System.Drawing.Color.Empty;
+                w.List.NodeCellStyle += (s, e) => { if (e.Node.Tag == p) drawn = e.Appearance.BackColor; };
                 w.Focus(null);
                 w.List.Refresh();
-                Assert.Equal(System.Drawing.Color.Yellow.ToArgb(), Drawn().ToArgb());
+                Assert.Equal(System.Drawing.Color.Yellow.ToArgb(), drawn.ToArgb());
                 w.Focus(p);
                 w.List.Refresh();
-                Assert.NotEqual(System.Drawing.Color.Yellow.ToArgb(), Drawn().ToArgb());
+                Assert.NotEqual(System.Drawing.Color.Yellow.ToArgb(), drawn.ToArgb());
             }
         }
 
@@ -332,19 +338,21 @@ namespace MailIndexer.Tests
         {
             var pm = Fresh();
             var mbox = Mbox(Path.Combine(Dir("tree"), "cmd.mbox"), Msg("dan@example.com", "hi", "x", "2024-01-01 10:00:00"));
+            var unticked = Mbox(Path.Combine(Dir("tree"), "unticked.mbox"), Msg("dan@example.com", "hi", "x", "2024-01-01 10:00:00"));
             using (var w = new TreeWindow())
             {
-                Run(() => w.Tree.HadleOpeningFilesFromWindows(new[] { mbox }), () =>
+                Run(() => w.Tree.HadleOpeningFilesFromWindows(new[] { mbox, unticked }), () =>
                 {
                     var dlg = Open<ImportSelectedFilesDialog>();
                     if (dlg == null) return false;
                     ((Button)dlg.Controls.Find("buttonNext", true).Single()).PerformClick();
+                    Named<ListView>(Named<ImportFilesControl>(dlg, "importFilesControl1"), "listViewFiles").Items.Cast<ListViewItem>().Single(x => x.Text == unticked).Checked = false;
                     dlg.Controls.Find("textBoxNewProject", true).Single().Text = "From shell";
                     ((Button)dlg.Controls.Find("buttonOK", true).Single()).PerformClick();
                     return true;
                 });
                 var p = pm.Projects.Single(x => x.ProjectName == "From shell");
-                Assert.Equal("cmd.mbox", w.Text(w.Node(p).Nodes[0], 0));
+                Assert.Equal(new[] { "cmd.mbox" }, w.Node(p).Nodes.Select(n => w.Text(n, 0)));
             }
         }
 

@@ -1,13 +1,10 @@
 /*
- * Tests of the projects tree's dialogs and the mail file finder of the import wizards, run under
- * Xvfb: the new-project dialog hands back what was entered, the finder finds mail files (and a
- * Thunderbird mailbox) in subfolders and refuses a missing folder, and the selected-files dialog
- * adds its ticked files to a new project through the import control.
+ * Tests of the import wizards' dialogs and their mail file finder, run under Xvfb: the finder finds
+ * mail files (and a Thunderbird mailbox) in subfolders and refuses a missing folder.
  */
 using System;
 using System.IO;
 using System.Linq;
-using System.Drawing;
 using System.Windows.Forms;
 using MailIndexer.ProjectManagement;
 using MailIndexer.UI;
@@ -51,33 +48,6 @@ namespace MailIndexer.Tests
         }
 
         [Fact]
-        public void NewProjectDialogReturnsWhatWasEntered()
-        {
-            using (var dlg = new NewProjectDialog())
-            {
-                var result = ShowAndDo(() => dlg.ShowDialog(null, true), () =>
-                {
-                    Find<TextBox>(dlg, "textBoxProjectName").Text = "Mails 2024";
-                    Find<Button>(dlg, "buttonBackgroundColor").BackColor = Color.Yellow;
-                    Find<Button>(dlg, "buttonForegroundColor").BackColor = Color.Navy;
-                    Find<CheckBox>(dlg, "checkBoxIndexAttachments").Checked = true;
-                    Find<Button>(dlg, "buttonOK").PerformClick();
-                });
-                Assert.Equal(DialogResult.OK, result);
-                Assert.Equal("Mails 2024", dlg.ProjectName);
-                Assert.Equal(Color.Yellow.ToArgb(), dlg.BackgroundColor.ToArgb());
-                Assert.Equal(Color.Navy.ToArgb(), dlg.ForegroundColor.ToArgb());
-                Assert.True(dlg.IndexAttachments);
-
-                // Reopened after a refused name, the name is kept; a fresh start clears it.
-                ShowAndDo(() => dlg.ShowDialog(null, false), () => Find<Button>(dlg, "buttonOK").PerformClick());
-                Assert.Equal("Mails 2024", dlg.ProjectName);
-                ShowAndDo(() => dlg.ShowDialog(null, true), () => Find<Button>(dlg, "buttonCancel").PerformClick());
-                Assert.Equal("", dlg.ProjectName);
-            }
-        }
-
-        [Fact]
         public void MailFilesFinderFindsMailFilesInSubfolders()
         {
             var root = TempFolder();
@@ -94,45 +64,6 @@ namespace MailIndexer.Tests
             Assert.Equal(new[] { Path.Combine(root, "top.PST") },
                 MailFilesFinder.SearchLocation(root, Project.ContainerExts, false).Select(x => x.FullName));
             Directory.Delete(root, true);
-        }
-
-        [Fact]
-        public void SelectedFilesDialogAddsTickedFilesToNewProject()
-        {
-            // A new projects file in the engine tests' temporary folder.
-            EngineMail.Fresh();
-            var dir = TempFolder();
-            var kept = Path.Combine(dir, "kept.mbox");
-            var unticked = Path.Combine(dir, "unticked.mbox");
-            File.WriteAllText(kept, "From a@b.c Mon Jan  1 00:00:00 2024\nSubject: hi\n\nbody\n");
-            File.WriteAllText(unticked, File.ReadAllText(kept));
-            var name = "Imported " + Guid.NewGuid().ToString("N").Substring(0, 8);
-
-            using (var dlg = new ImportSelectedFilesDialog())
-            {
-                Project added = null;
-                var files = new System.Collections.Generic.List<string>();
-                dlg.ProjectAdded += (s, e) => added = e.Project;
-                dlg.FileAdded += (s, e) => files.Add(e.Resource.Path);
-                var result = ShowAndDo(() => dlg.ShowDialog(null, new[] { kept, unticked }), () =>
-                {
-                    Find<Button>(dlg, "buttonNext").PerformClick();
-                    var import = Find<ImportFilesControl>(dlg, "importFilesControl1");
-                    Find<ListView>(import, "listViewFiles").Items.Cast<ListViewItem>().Single(x => x.Text == unticked).Checked = false;
-                    Find<TextBox>(dlg, "textBoxNewProject").Text = name;
-                    Find<Button>(dlg, "buttonOK").PerformClick();
-                });
-
-                Assert.Equal(DialogResult.OK, result);
-                Assert.Equal(name, added.ProjectName);
-                Assert.Same(added, ProjectManager.Instance.Projects.Single(p => p.ProjectName == name));
-                Assert.Equal(new[] { kept }, files);
-                var inProject = new System.Collections.Generic.List<string>();
-                added.ForEachInAllFiles(r => inProject.Add(r.Path));
-                Assert.Equal(new[] { kept }, inProject);
-                ProjectManager.Instance.RemoveProject(added.Uid);
-            }
-            Directory.Delete(dir, true);
         }
 
         [Fact]

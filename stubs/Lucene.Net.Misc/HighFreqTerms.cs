@@ -16,7 +16,7 @@ namespace Lucene.Net.Misc {
 			if (terms != null) {
 				TermsEnum te = terms.GetEnumerator();
 				while (te.MoveNext())
-					all.Add(new TermStats(field, te.Term.Utf8ToString(), te.DocFreq, te.TotalTermFreq));
+					all.Add(new TermStats(te.Term.Utf8ToString(), te.DocFreq, te.TotalTermFreq));
 			}
 			return all.OrderByDescending(t => t, comparer).Take(numTerms).ToArray();
 		}
@@ -37,12 +37,11 @@ namespace Lucene.Net.Misc {
 	}
 
 	public sealed class TermStats {
-		internal readonly string Field, TermText;
+		internal readonly string TermText;
 		public int DocFreq { get; }
 		public long TotalTermFreq { get; }
 
-		public TermStats(string field, string termText, int docFreq, long totalTermFreq) {
-			Field = field;
+		public TermStats(string termText, int docFreq, long totalTermFreq) {
 			TermText = termText;
 			DocFreq = docFreq;
 			TotalTermFreq = totalTermFreq;

@@ -8,7 +8,7 @@ using System.IO;
 using MimeKit;
 
 namespace MVCOM {
-	public class Broker2Class : Broker2 {
+	public class Broker2Class {
 		/// <summary>The whole message is read; this stand-in has no lighter header-only reading.</summary>
 		public MailItem ReadHeaderAsItem(string path) {
 			return ReadItem(path);

@@ -1,7 +1,7 @@
 /*
  * Stands in for the COM library MVCOM (its interop assembly): the interfaces and enums that the
- * mail library calls, with the same names and codes. The classes that implement them read mail
- * files through MimeKit and MsgReader (see Broker2Class and ContainerClass).
+ * mail library calls, with the same names and codes. Mail files are read through MimeKit and
+ * MsgReader (see Broker2Class and ContainerClass).
  */
 using System.Collections;
 
@@ -36,11 +36,6 @@ namespace MVCOM {
 		string DateFormat { get; set; }
 		string TimeFormat { get; set; }
 		bool UseMAPIIfPossible { get; set; }
-	}
-
-	public interface Broker2 {
-		MailItem ReadHeaderAsItem(string path);
-		MailItem ReadItem(string path);
 	}
 
 	public interface Container {

@@ -15,7 +15,7 @@ using DevExpress.Utils.Text.Internal;
 
 namespace DevExpress.Utils {
 	/// <summary>The tip always shows by the mouse cursor, the one anchor the program asks for.</summary>
-	public enum ToolTipAnchor { Default, Cursor }
+	public enum ToolTipAnchor { Cursor }
 
 	public delegate void ToolTipControllerGetActiveObjectInfoEventHandler(object sender, ToolTipControllerGetActiveObjectInfoEventArgs e);
 	public delegate void HyperlinkClickEventHandler(object sender, HyperlinkClickEventArgs e);

@@ -11,7 +11,7 @@ using DevExpress.XtraTreeList.Nodes;
 namespace DevExpress.XtraTreeList {
 	/// <summary>Default opens a cell's editor on the click that focuses it; MouseDownFocused only on a click in the already focused cell.</summary>
 	public enum TreeListEditorShowMode { Default, MouseDownFocused }
-	public enum LineStyle { None, Percent50 }
+	public enum LineStyle { Percent50 }
 
 	public class TreeListOptionsView {
 		/// <summary>ShowIndicator and ShowColumns are kept but not drawn: every caller turns them off.</summary>
@@ -65,7 +65,6 @@ namespace DevExpress.XtraTreeList {
 
 	public class GetCustomNodeCellStyleEventArgs : EventArgs {
 		public TreeListNode Node { get; internal set; }
-		public TreeListColumn Column { get; internal set; }
 		public AppearanceObject Appearance { get; internal set; }
 	}
 

@@ -47,7 +47,7 @@ namespace DevExpress.XtraTreeList {
 			SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer
 				| ControlStyles.ResizeRedraw | ControlStyles.Selectable, true);
 			BackColor = SystemColors.Window;
-			Nodes = new TreeListNodes(this, null);
+			Nodes = new TreeListNodes(this);
 			_scroll.ValueChanged += (s, e) => {
 				if (_top != _scroll.Value) {
 					CloseEditor();
@@ -232,13 +232,13 @@ namespace DevExpress.XtraTreeList {
 			return e.RepositoryItem ?? _defaultEdit;
 		}
 
-		AppearanceObject CellAppearance(TreeListNode node, TreeListColumn column) {
+		AppearanceObject CellAppearance(TreeListNode node) {
 			AppearanceObject a = new AppearanceObject { Font = Font, BackColor = BackColor, ForeColor = ForeColor };
 			if (node.Focused)
 				Appearance.FocusedRow.ApplyTo(a);
 			else if (node.Selected)
 				Appearance.SelectedRow.ApplyTo(a);
-			NodeCellStyle?.Invoke(this, new GetCustomNodeCellStyleEventArgs { Node = node, Column = column, Appearance = a });
+			NodeCellStyle?.Invoke(this, new GetCustomNodeCellStyleEventArgs { Node = node, Appearance = a });
 			// A colour set to Color.Empty means none: the tree list's own applies.
 			if (a.BackColor.IsEmpty)
 				a.BackColor = BackColor;
@@ -290,7 +290,7 @@ namespace DevExpress.XtraTreeList {
 					int cellLeft = c == 0 ? left : _columnRight[c - 1];
 					Rectangle bounds = new Rectangle(cellLeft, y, Math.Max(0, _columnRight[c] - cellLeft), rowHeight);
 					RepositoryItem item = CellEdit(node, _columns[c]);
-					AppearanceObject appearance = CellAppearance(node, _columns[c]);
+					AppearanceObject appearance = CellAppearance(node);
 					BaseEditViewInfo viewInfo = item.CreateViewInfo();
 					viewInfo.StringInfo = StringInfo.Calc(Convert.ToString(node[_columns[c]]), appearance.Font,
 						new Rectangle(bounds.X + 2, y, bounds.Width - 4, rowHeight), item.AllowHtmlDraw);

@@ -17,7 +17,7 @@ namespace DevExpress.XtraTreeList.Nodes {
 			Tree = tree;
 			ParentNode = parent;
 			Values = values;
-			Nodes = new TreeListNodes(tree, this);
+			Nodes = new TreeListNodes(tree);
 		}
 
 		public TreeListNodes Nodes { get; }
@@ -80,12 +80,10 @@ namespace DevExpress.XtraTreeList.Nodes {
 
 	public class TreeListNodes : IEnumerable<TreeListNode> {
 		readonly TreeList _tree;
-		internal readonly TreeListNode Owner;
 		internal readonly List<TreeListNode> List = new List<TreeListNode>();
 
-		internal TreeListNodes(TreeList tree, TreeListNode owner) {
+		internal TreeListNodes(TreeList tree) {
 			_tree = tree;
-			Owner = owner;
 		}
 
 		/// <summary>Null past the end.</summary>
