@@ -14,6 +14,7 @@ using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using UglyToad.PdfPig.Writer;
 using W = DocumentFormat.OpenXml.Wordprocessing;
+using X = DocumentFormat.OpenXml.Spreadsheet;
 using Xunit;
 using static MailIndexer.Tests.EngineMail;
 using F = MailIndexer.MessageIndexingFields;
@@ -36,8 +37,16 @@ namespace MailIndexer.Tests
             var docx = new MemoryStream();
             using (var w = WordprocessingDocument.Create(docx, WordprocessingDocumentType.Document))
                 w.AddMainDocumentPart().Document = new W.Document(new W.Body(new W.Paragraph(new W.Run(new W.Text("koala")))));
+            var xlsx = new MemoryStream();
+            using (var x = SpreadsheetDocument.Create(xlsx, SpreadsheetDocumentType.Workbook))
+            {
+                var wb = x.AddWorkbookPart();
+                wb.Workbook = new X.Workbook();
+                wb.AddNewPart<SharedStringTablePart>().SharedStringTable = new X.SharedStringTable(new X.SharedStringItem(new X.Text("quarterly")), new X.SharedStringItem(new X.Text("harbour")));
+                wb.AddNewPart<WorksheetPart>().Worksheet = new X.Worksheet(new X.SheetData(new X.Row(new[] { "0", "1" }.Select(i => new X.Cell { DataType = X.CellValues.SharedString, CellValue = new X.CellValue(i) }))));
+            }
             Eml(Path.Combine(dir, "a.eml"), Msg("alice@example.com", "Quarterly budget", "the budget meeting is tomorrow", "2024-01-15 10:30:00",
-                Att("notes.txt", "zebra crossing"), Att("plan.html", "<p>giraffe</p>"), Att("memo.rtf", @"{\rtf1\ansi hippo}"), ("scan.pdf", pdf.Build()), ("k.docx", docx.ToArray()), Att("bad.pdf", "no pdf"), Att("run.log", "lemur")));
+                Att("notes.txt", "zebra crossing"), Att("plan.html", "<p>giraffe</p>"), Att("memo.rtf", @"{\rtf1\ansi hippo}"), ("scan.pdf", pdf.Build()), ("k.docx", docx.ToArray()), Att("bad.pdf", "no pdf"), Att("run.log", "lemur"), ("t.xlsx", xlsx.ToArray())));
             Eml(Path.Combine(dir, "b.eml"), Msg("carol@example.com", "Holiday plans", "beach trip in summer", "2024-03-02 08:00:00"));
             MsgFile(Path.Combine(dir, "e.msg"), "dave@example.com", "Lunch order", "pizza for everyone");
             var mht = Msg("fay@example.com", "Garden", "", "2024-02-10 10:00:00");
@@ -121,11 +130,12 @@ namespace MailIndexer.Tests
         public void AttachmentClauseFindsTheMessageThroughItsAttachment()
         {
             var p = searched.Value;
-            foreach (var word in new[] { "zebra", "giraffe", "hippo", "walrus", "koala", "lemur" })
+            foreach (var word in new[] { "zebra", "giraffe", "hippo", "walrus", "koala", "lemur", "quarterly", "harbour" })
                 Assert.Equal(S("alice"), Find(p, G(C(AttachmentIndexingFields.CONTENT, CO.EQ, word))));
             Assert.Equal(S("erin"), Find(p, G(C(AttachmentIndexingFields.CONTENT, CO.EQ, "kangaroo"))));
             Assert.Equal(S("erin"), Find(p, G(C(AttachmentIndexingFields.CONTENT, CO.EQ, "lynx"))));
             Assert.Equal(S("alice"), Find(p, G(C(AttachmentIndexingFields.FILE_NAME, CO.SW, "Notes"))));
+            Assert.Equal(S("alice"), Find(p, G(C(AttachmentIndexingFields.FILE_NAME, CO.EQ, "Notes.txt"))));
             Assert.Empty(Find(p, G(C(F.SUBJECT, CO.EQ, "holiday"), C(AttachmentIndexingFields.CONTENT, CO.EQ, "zebra"))));
         }
 

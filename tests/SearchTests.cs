@@ -194,8 +194,7 @@ namespace MailIndexer.Tests
                 tree.CloseEditor();
                 Assert.Equal(ExpressionEntry.StringComparisonOperators, operators.Items);
 
-                Named<Button>(q, "buttonDsiplayAsString").PerformClick();
-                Assert.Equal("(body=walrus OR (subject=bud*) AND NOT deliverytime>2024-02-01)", Named<TextBox>(q, "textBox1").Text);
+                Assert.Equal("(body=walrus OR (subject=bud*) AND NOT deliverytime>2024-02-01)", q.RootGroup.ToString(true));
                 Group searched = null;
                 q.QuerySearch += (s, e) => searched = e.RootGroup;
                 q.Enter();
@@ -245,7 +244,12 @@ namespace MailIndexer.Tests
                 QRoot(q).Nodes[0].SetValue(2, "beach");
                 Press(q, "toolStripButtonSave");
                 Assert.Equal(1, combo.Items.Count);
-                QRoot(q).Nodes[0].SetValue(2, "tulip");
+                // A value still being typed in the cell's editor is saved.
+                var tree = Named<TreeList>(q, "treeList1");
+                tree.FocusedNode = QRoot(q).Nodes[0];
+                tree.FocusedColumn = tree.Columns[2];
+                tree.ShowEditor();
+                tree.Controls.OfType<TextBox>().Single().Text = "tulip";
                 Press(q, "toolStripButtonSaveAs");
                 Assert.Equal(2, combo.Items.Count);
 

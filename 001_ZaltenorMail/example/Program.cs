@@ -2,8 +2,9 @@
  * The library's example: given a mail file, it collects the file's headers with
  * MailManager.CollectHeaders, printing the progress and each header; shows the first message in a
  * window with HeaderInfoControl and LinkInfoControl; saves it beside the file with SaveMail
- * ("<file>_first.eml") and ExportBodyHTML ("<file>_first.html", inline images beside it). A file
- * that can't be read is shown in ProblemFileForm.
+ * ("<file>_first.eml", or the file's own extension for an MSG, MHT or EML copied as it is) and
+ * ExportBodyHTML ("<file>_first.html", inline images beside it). A file that can't be read is shown
+ * in ProblemFileForm.
  */
 using System;
 using System.Collections.Generic;
@@ -44,11 +45,13 @@ namespace Zaltenor.Mail.Example {
 
 			MailHeader first = headers[0];
 			string saved = Path.Combine(Path.GetDirectoryName(path), Path.GetFileNameWithoutExtension(path) + "_first");
-			File.Delete(saved + ".eml");
-			manager.SaveMail(first, saved + ".eml");
+			// SaveMail writes PST, OST and MBOX messages as EML and copies a single-file message as it is.
+			string ext = first.SourceFormat == MailFileFormat.PST || first.SourceFormat == MailFileFormat.MBOX ? ".eml" : Path.GetExtension(first.SourcePath);
+			File.Delete(saved + ext);
+			manager.SaveMail(first, saved + ext);
 			using (MailItem item = manager.LoadMail(first))
 				item.ExportBodyHTML(saved + ".html");
-			Console.WriteLine("Saved {0}.eml and {0}.html", saved);
+			Console.WriteLine("Saved {0}{1} and {0}.html", saved, ext);
 
 			Form window = new Form();
 			window.Text = "Zaltenor.Mail example: " + Path.GetFileName(path);

@@ -107,7 +107,7 @@ namespace MailIndexer
         /// semicolons. It holds seven description and pattern pairs, so the first, combined
         /// mail-file entry is FilterIndex 1.
         /// </summary>
-        public static string IndexingProjectsTree_openFileDialog1_Filter = "Mail files (*.pst, *.ost, *.mbox, *.mht)|*.pst; *.ost; *.mbox; *.mht|pst files|*.pst|ost files|*.ost|mbox files|*.mbox|mht files| *.mht|All files|*.*";
+        public static string IndexingProjectsTree_openFileDialog1_Filter = "Mail files (*.pst, *.ost, *.mbox, *.mht)|*.pst;*.ost;*.mbox;*.mht|pst files|*.pst|ost files|*.ost|mbox files|*.mbox|mht files| *.mht|All files|*.*";
 
         public static string Import_Emails = "Import Emails";
         public static string From_this_computer = "From this computer";

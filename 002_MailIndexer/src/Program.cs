@@ -1,7 +1,7 @@
 /*
  * The program's start: loads the projects file (a damaged one is replaced only when the user says
  * so), then creates the main window, handing it the files that the shell asked the program to open,
- * and runs the message loop until it is closed.
+ * has its controls fill their captions from Localizer, and runs the message loop until it is closed.
  */
 using System;
 using System.Reflection;
@@ -28,7 +28,9 @@ namespace MailIndexer
                     return;
                 ProjectManager.Instance.NewProjects();
             }
-            Application.Run(new MainForm(args));
+            var mainForm = new MainForm(args);
+            Zaltenor.Toys.LocalizerContext.Update();
+            Application.Run(mainForm);
         }
 
         /// <summary>

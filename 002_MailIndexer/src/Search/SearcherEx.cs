@@ -316,7 +316,7 @@ namespace MailIndexer.Search
                         query = TermRangeQuery.NewStringRange(clause.Field, from, to, true, true);
                     }
                 }
-                else if (clause.Value.IndexOfAny(new char[] { ' ', '@', '.', '<', '>' }) >= 1)
+                else if (clause.Field != AttachmentIndexingFields.FILE_NAME && clause.Value.IndexOfAny(new char[] { ' ', '@', '.', '<', '>' }) >= 1)
                 {
                     var features = clause.Value.ToLower().Split(new char[] { ' ', '@', '.', '<', '>' }, StringSplitOptions.RemoveEmptyEntries);
 

@@ -324,7 +324,7 @@ namespace MailIndexer.UI
       this.panel2.Name = "panel2";
       this.panel2.Size = new System.Drawing.Size(720, 136);
       this.panel2.TabIndex = 11;
-      this.panel2.Visible = true;
+      this.panel2.Visible = false;
       // 
       // QueryForm
       // 

@@ -628,6 +628,7 @@ namespace MailIndexer.UI
     /// </summary>
     private void SaveQueryAs()
     {
+      this.treeList1.CloseEditor();
       Group grp = Utils.DeepCopy<Group>(this.root.Tag as Group);
       this._queriesList.Insert(0, grp);
       DoSave();
@@ -654,6 +655,7 @@ namespace MailIndexer.UI
     /// </summary>
     private void buttonSave_Click(object sender, EventArgs e)
     {
+      this.treeList1.CloseEditor();
       if (_queriesList==null
         || _queriesList.Count <= 0)
       {
