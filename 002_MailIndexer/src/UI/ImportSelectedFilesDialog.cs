@@ -3,8 +3,7 @@
  * rows) or receives the files the program was asked to open, then hands them to an embedded import
  * control. A .msg or .eml file is not listed: the user is told to add its folder from the projects
  * tree instead. Next shows the import control with every listed file ticked, Back shows the list
- * again. The control's project and file events are re-raised here, and its finished or cancelled
- * events set DialogResult, which closes the dialog (as in ImportFilesFromAttachedDrivesDialog).
+ * again (the steps are ImportFilesStepsForm's).
  */
 using System;
 using System.Collections.Generic;
@@ -17,30 +16,18 @@ using MailIndexer.ProjectManagement;
 
 namespace MailIndexer.UI
 {
-    public class ImportSelectedFilesDialog : Form
+    public class ImportSelectedFilesDialog : ImportFilesStepsForm
     {
-        private ImportFilesControl importFilesControl1;
-        private Panel panelStep1;
         private ListView listViewFiles;
         private ColumnHeader columnHeader1;
         private Label labelSelectFiles;
-        private Panel panel1;
         private Button buttonAddFile;
         private Button buttonRemove;
-        private Button buttonNext;
-        private Button buttonCancel;
         private OpenFileDialog openFileDialog1;
-
-        public event EventHandler<ProjectAddedEventArgs> ProjectAdded;
-        public event EventHandler<FileAddedEventArgs> FileAdded;
 
         public ImportSelectedFilesDialog()
         {
             InitializeComponent();
-            importFilesControl1.ProjectAdded += (s, e) => { if (ProjectAdded != null) ProjectAdded(this, e); };
-            importFilesControl1.FileAdded += (s, e) => { if (FileAdded != null) FileAdded(this, e); };
-            importFilesControl1.ImportFilesFinished += (s, e) => DialogResult = DialogResult.OK;
-            importFilesControl1.ImportFilesCanceled += (s, e) => DialogResult = DialogResult.Cancel;
         }
 
         /// <summary>
@@ -82,12 +69,6 @@ namespace MailIndexer.UI
             }
         }
 
-        private void showStep1()
-        {
-            panelStep1.Visible = true;
-            importFilesControl1.Visible = false;
-        }
-
         private void buttonAddFile_Click(object sender, EventArgs e)
         {
             if (openFileDialog1.ShowDialog(this) == DialogResult.OK)
@@ -100,19 +81,9 @@ namespace MailIndexer.UI
                 listViewFiles.Items.Remove(lvi);
         }
 
-        private void buttonNext_Click(object sender, EventArgs e)
+        protected override List<FileInfo> FindFiles()
         {
-            var fileInfos = listViewFiles.Items.Cast<ListViewItem>().Select(x => new FileInfo(x.Text)).ToList();
-            importFilesControl1.FileInfos = CheckedFileInfo.FromFileInfos(fileInfos);
-            importFilesControl1.DataBind();
-
-            panelStep1.Visible = false;
-            importFilesControl1.Visible = true;
-        }
-
-        private void importFilesControl1_BackButtonClicked(object sender, EventArgs e)
-        {
-            showStep1();
+            return listViewFiles.Items.Cast<ListViewItem>().Select(x => new FileInfo(x.Text)).ToList();
         }
 
         public void Localize()
@@ -121,27 +92,19 @@ namespace MailIndexer.UI
             labelSelectFiles.Text = Localizer.Select_mail_files_to_add_to_indexing_project;
             buttonAddFile.Text = Localizer.Add_File;
             buttonRemove.Text = Localizer.Remove;
-            buttonNext.Text = Localizer.Next;
-            buttonCancel.Text = Localizer.Cancel;
             openFileDialog1.Filter = Localizer.IndexingProjectsTree_openFileDialog1_Filter;
             Text = Localizer.Import_Selected_Files;
-
-            importFilesControl1.Localize();
+            LocalizeSteps();
         }
 
         private void InitializeComponent()
         {
-            panelStep1 = new Panel();
             listViewFiles = new ListView();
             columnHeader1 = new ColumnHeader();
             labelSelectFiles = new Label();
-            panel1 = new Panel();
             buttonAddFile = new Button();
             buttonRemove = new Button();
-            buttonNext = new Button();
-            buttonCancel = new Button();
             openFileDialog1 = new OpenFileDialog();
-            importFilesControl1 = new ImportFilesControl();
             panelStep1.SuspendLayout();
             panel1.SuspendLayout();
             SuspendLayout();
@@ -151,8 +114,6 @@ namespace MailIndexer.UI
             panelStep1.Controls.Add(listViewFiles);
             panelStep1.Controls.Add(labelSelectFiles);
             panelStep1.Controls.Add(panel1);
-            panelStep1.Dock = DockStyle.Fill;
-            panelStep1.Name = "panelStep1";
             // 
             // listViewFiles
             // 
@@ -181,11 +142,6 @@ namespace MailIndexer.UI
             // 
             panel1.Controls.Add(buttonAddFile);
             panel1.Controls.Add(buttonRemove);
-            panel1.Controls.Add(buttonNext);
-            panel1.Controls.Add(buttonCancel);
-            panel1.Dock = DockStyle.Bottom;
-            panel1.Name = "panel1";
-            panel1.Size = new Size(636, 50);
             // 
             // buttonAddFile
             // 
@@ -205,53 +161,14 @@ namespace MailIndexer.UI
             buttonRemove.Text = "Remove";
             buttonRemove.Click += buttonRemove_Click;
             // 
-            // buttonNext
-            // 
-            buttonNext.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-            buttonNext.Location = new Point(477, 24);
-            buttonNext.Name = "buttonNext";
-            buttonNext.Size = new Size(75, 23);
-            buttonNext.TabIndex = 2;
-            buttonNext.Text = "Next";
-            buttonNext.Click += buttonNext_Click;
-            // 
-            // buttonCancel
-            // 
-            buttonCancel.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-            buttonCancel.DialogResult = DialogResult.Cancel;
-            buttonCancel.Location = new Point(558, 24);
-            buttonCancel.Name = "buttonCancel";
-            buttonCancel.Size = new Size(75, 23);
-            buttonCancel.TabIndex = 3;
-            buttonCancel.Text = "Cancel";
-            // 
             // openFileDialog1
             // 
             openFileDialog1.Filter = "Mail files (*.pst, *.ost, *.mbox, *.mht)|*.pst; *.ost; *.mbox; *.mht|All files|*.*";
             openFileDialog1.Multiselect = true;
             // 
-            // importFilesControl1
-            // 
-            importFilesControl1.Dock = DockStyle.Fill;
-            importFilesControl1.Name = "importFilesControl1";
-            importFilesControl1.TabIndex = 0;
-            importFilesControl1.BackButtonClicked += importFilesControl1_BackButtonClicked;
-            // 
             // ImportSelectedFilesDialog
             // 
-            AutoScaleDimensions = new SizeF(6F, 13F);
-            AutoScaleMode = AutoScaleMode.Font;
-            CancelButton = buttonCancel;
-            ClientSize = new Size(636, 454);
-            ControlBox = false;
-            Controls.Add(importFilesControl1);
-            Controls.Add(panelStep1);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
             Name = "ImportSelectedFilesDialog";
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
             Text = "Import Selected Files";
             panelStep1.ResumeLayout(false);
             panel1.ResumeLayout(false);
