@@ -160,9 +160,9 @@ namespace MailIndexer.IndexingResource
 
         /// <summary>
         /// Unsubscribes as well as removing, so a removed child stops pushing status changes up.
-        /// Its counts leave this folder, every folder above it and the project, as
-        /// Project.SubtractFromStats takes them off the project for a top-level resource. Nothing
-        /// happens when the set is null or empty.
+        /// Its counts leave this folder, every folder above it and the project (through
+        /// Project.SubtractFromStats, as for a top-level resource). Nothing happens when the set is
+        /// null or empty.
         /// </summary>
         public void RemoveSubitem(Resource res)
         {
@@ -177,24 +177,9 @@ namespace MailIndexer.IndexingResource
                     else
                         (res as FileResource).StatusChanged -= SubFileRes_StatusChanged;
 
-                    var file = res as FileResource;
-                    var gone = res.IsDirectory ? (res as DirectoryResource).DirectoryStatus : new DirectoryStatus()
-                    {
-                        TotalCount = 1,
-                        IndexedCount = file.Status == IndexingStatus.Indexed ? 1 : 0,
-                        IndexedMailCount = file.Status == IndexingStatus.Indexed ? file.TotalItems : 0,
-                        InError = file.Status == IndexingStatus.IndexingError ? 1 : 0
-                    };
-                    var stats = new List<ProjectStatus>() { Project.ProjectStatus };
                     for (Resource r = this; r is DirectoryResource; r = r.Parent)
-                        stats.Add((r as DirectoryResource).DirectoryStatus);
-                    foreach (var s in stats)
-                    {
-                        s.TotalCount -= gone.TotalCount;
-                        s.IndexedCount -= gone.IndexedCount;
-                        s.IndexedMailCount -= gone.IndexedMailCount;
-                        s.InError -= gone.InError;
-                    }
+                        Project.SubtractFromStats((r as DirectoryResource).DirectoryStatus, res);
+                    Project.SubtractFromStats(Project.ProjectStatus, res);
                 }
             }
         }

@@ -312,7 +312,7 @@ namespace MailIndexer.ProjectManagement
                 }
                 // The counts are subtracted before OnResourceRemoved fires, so handlers see the
                 // updated tally.
-                SubtractFromStats(resource);
+                SubtractFromStats(ProjectStatus, resource);
                 // Raised while lobj is still held, so handlers run inside the shared lock.
                 if (OnResourceRemoved != null)
                 {
@@ -326,32 +326,33 @@ namespace MailIndexer.ProjectManagement
         }
 
         /// <summary>
-        /// Reverses a resource's contribution to the tally. A folder subtracts all four of its
-        /// DirectoryStatus counts. A file always subtracts one from TotalCount. If it is Indexed,
-        /// it also subtracts one from IndexedCount and its TotalItems from IndexedMailCount. If it
-        /// is IndexingError, it subtracts one from InError. Example: an indexed file with 40 items
-        /// lowers IndexedCount by 1 and IndexedMailCount by 40.
+        /// Reverses a resource's contribution to a tally: the project's, or that of a folder above
+        /// it. A folder subtracts all four of its DirectoryStatus counts. A file always subtracts
+        /// one from TotalCount. If it is Indexed, it also subtracts one from IndexedCount and its
+        /// TotalItems from IndexedMailCount. If it is IndexingError, it subtracts one from InError.
+        /// Example: an indexed file with 40 items lowers IndexedCount by 1 and IndexedMailCount by
+        /// 40.
         /// </summary>
-        private void SubtractFromStats(Resource resource)
+        internal static void SubtractFromStats(ProjectStatus status, Resource resource)
         {
             if (resource.IsDirectory)
             {
-                ProjectStatus.TotalCount -= (resource as DirectoryResource).DirectoryStatus.TotalCount;
-                ProjectStatus.IndexedMailCount -= (resource as DirectoryResource).DirectoryStatus.IndexedMailCount;
-                ProjectStatus.IndexedCount -= (resource as DirectoryResource).DirectoryStatus.IndexedCount;
-                ProjectStatus.InError -= (resource as DirectoryResource).DirectoryStatus.InError;
+                status.TotalCount -= (resource as DirectoryResource).DirectoryStatus.TotalCount;
+                status.IndexedMailCount -= (resource as DirectoryResource).DirectoryStatus.IndexedMailCount;
+                status.IndexedCount -= (resource as DirectoryResource).DirectoryStatus.IndexedCount;
+                status.InError -= (resource as DirectoryResource).DirectoryStatus.InError;
             }
             else
             {
-                ProjectStatus.TotalCount--;
+                status.TotalCount--;
                 if ((resource as FileResource).Status == IndexingStatus.Indexed)
                 {
-                    ProjectStatus.IndexedCount--;
-                    ProjectStatus.IndexedMailCount -= (resource as FileResource).TotalItems;
+                    status.IndexedCount--;
+                    status.IndexedMailCount -= (resource as FileResource).TotalItems;
                 }
                 else if ((resource as FileResource).Status == IndexingStatus.IndexingError)
                 {
-                    ProjectStatus.InError--;
+                    status.InError--;
                 }
             }
         }
