@@ -81,7 +81,7 @@ namespace MailIndexer.Tests
         public void AttachedDrivesDialogListsRemovableDrivesAndSearchesTickedOnes()
         {
             EngineMail.Fresh();
-            var removable = DriveInfo.GetDrives().Where(d => d.DriveType == DriveType.Removable).Select(d => d.Name).ToList();
+            var removable = DriveInfo.GetDrives().Where(d => d.DriveType == DriveType.Removable || d.Name.StartsWith("/media/") || d.Name.StartsWith("/run/media/")).Select(d => d.Name).ToList();
             var expected = removable.Take(1).SelectMany(d => MailFilesFinder.SearchLocation(d, Project.ContainerExts, true)).Select(f => f.FullName).ToList();
             using (var dlg = new ImportFilesFromAttachedDrivesDialog())
             {

@@ -2,8 +2,9 @@
  * Stand-in for WMI's System.Management (ManagementObjectSearcher, ManagementObjectCollection,
  * ManagementObject), which Mono has but does not implement. It answers the attached-drives
  * dialog's queries from this machine's own drives (DriveInfo.GetDrives()): every drive is a
- * Win32_LogicalDisk named after its root; a removable drive is also a USB Win32_DiskDrive with one
- * Win32_DiskPartition joined to that logical disk; a network drive is a Win32_MappedLogicalDisk
+ * Win32_LogicalDisk named after its root; a removable drive (DriveType.Removable, or on Linux, where
+ * Mono never reports that type, one mounted under /media/ or /run/media/) is also a USB
+ * Win32_DiskDrive with one Win32_DiskPartition joined to that logical disk; a network drive is a Win32_MappedLogicalDisk
  * whose ProviderName is its root path.
  */
 using System.Collections;
@@ -32,7 +33,7 @@ namespace System.Management {
 				var id = drives[i].Name.TrimEnd('\\');
 				var disk = @"\\.\PHYSICALDRIVE" + i;
 				var partition = "Disk #" + i + ", Partition #0";
-				bool removable = drives[i].DriveType == DriveType.Removable;
+				bool removable = drives[i].DriveType == DriveType.Removable || drives[i].Name.StartsWith("/media/") || drives[i].Name.StartsWith("/run/media/");
 				all.Add(new ManagementObject("Win32_LogicalDisk", removable ? "Win32_LogicalDiskToPartition " + partition : null, "DeviceID", id, "Name", id));
 				if (drives[i].DriveType == DriveType.Network)
 					all.Add(new ManagementObject("Win32_MappedLogicalDisk", null, "DeviceID", id, "Name", id, "ProviderName", drives[i].Name));
