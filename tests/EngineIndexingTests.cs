@@ -83,11 +83,15 @@ namespace MailIndexer.Tests
             var res = pm.AddFileToProject(p.Uid, path);
             Pass();
             File.WriteAllText(path, "damaged, no longer a zip archive");
+            pm.AddFileToProject(p.Uid, Eml(Path.Combine(Root, "good.eml"), Msg("finn@example.com", "Invoice", "paid", "2024-04-02 12:00:00")));
+            var bad = Path.Combine(Root, "new.pst");
+            File.WriteAllText(bad, "not a zip archive either");
+            pm.AddFileToProject(p.Uid, bad);
             Pass();
             Assert.Equal(IndexingStatus.IndexingError, res.Status);
-            Assert.Equal((0, 1), (p.ProjectStatus.IndexedCount, p.ProjectStatus.InError));
-            // The delete that preceded the failed reading is rolled back with it.
-            Assert.Equal(new[] { "erin" }, Find(p, G(C(MessageIndexingFields.SUBJECT, ComparisonOperator.EQ, "invoice"))));
+            Assert.Equal((1, 2), (p.ProjectStatus.IndexedCount, p.ProjectStatus.InError));
+            // The delete that preceded the failed reading is rolled back with it, and a good file indexed before it and before a new file that fails stays.
+            Assert.Equal(new[] { "erin", "finn" }, Find(p, G(C(MessageIndexingFields.SUBJECT, ComparisonOperator.EQ, "invoice"))));
         }
 
         /// <summary>A folder's counts and the project's through a reindex, a failure and its Restart, a watched add and a delete on disk.</summary>

@@ -6,7 +6,8 @@
  * reindex, hands the file to one of two mail parsers. The parsers call back once per message, and
  * the callbacks turn each message, and optionally its attachments, into documents written through
  * the shared writer; they use _currentOperation to know which file and settings apply. The writer
- * is committed or rolled back only when the project changes or the queue runs empty.
+ * is committed when the project changes, before a reindex and when the queue runs empty; a file
+ * that fails or is aborted has its own changes taken back.
  */
 using System;
 using System.Collections.Concurrent;
@@ -80,14 +81,14 @@ namespace MailIndexer
         public Operation CurrentOperation => _currentOperation;
         /// <summary>
         /// Stays open across consecutive operations on the same project. It is committed when
-        /// another project's operation arrives or when the queue empties, and rolled back instead
-        /// if _rollingBack is set.
+        /// another project's operation arrives, before a reindex and when the queue empties, and
+        /// rolled back when a reindex sets _rollingBack.
         /// </summary>
         private IndexWriter _currentWriter;
         /// <summary>
-        /// Set when a file throws or is aborted. A rollback discards every change made since the
-        /// writer's last commit, which covers all operations for that project in the current
-        /// Execute pass, not only the failing file.
+        /// Set when a file throws or is aborted. Execute then takes back that file's changes alone:
+        /// a reindex by a rollback to the commit made just before it, an add by deleting the
+        /// documents it wrote.
         /// </summary>
         private volatile bool _rollingBack;
         /// <summary>
@@ -118,8 +119,8 @@ namespace MailIndexer
 
         /// <summary>
         /// If the file is being indexed right now, no remove is queued. Only the abort flag is
-        /// raised, and the resulting rollback also undoes the delete done before parsing, so
-        /// documents committed earlier for that file stay in the index.
+        /// raised. For a reindex, the resulting rollback also undoes the delete done before
+        /// parsing, so documents committed earlier for that file stay in the index.
         /// </summary>
         public void RemoveFromIndex(FileResource resource, Project proj)
         {
@@ -203,9 +204,9 @@ namespace MailIndexer
         #endregion
 
         /// <summary>
-        /// Returns when the queue is empty or Stop has been called, then settles the open writer by
-        /// committing or rolling back. Exceptions from ProcessOperation are not caught, so they
-        /// leave this method with the writer still open.
+        /// Returns when the queue is empty or Stop has been called, taking back each failed or
+        /// aborted file's changes as it ends and committing the rest at the end. Exceptions from
+        /// ProcessOperation are not caught, so they leave this method with the writer still open.
         /// </summary>
         public void Execute()
         {
@@ -228,20 +229,30 @@ namespace MailIndexer
 
                 _currentOperation = op;
                 ProcessOperation(_currentOperation);
+
+                // A failed or aborted file takes back its own changes alone, and the flag is
+                // cleared for the next file. A reindex was committed before it began, so the
+                // rollback restores the file's earlier documents; a new file only had its own
+                // documents written since, and those are deleted.
+                if (_currentWriter != null && _rollingBack)
+                {
+                    if (op.Kind == OperationKind.Reindex)
+                    {
+                        _currentWriter.Rollback();
+                        _currentWriter = null;
+                    }
+                    else
+                    {
+                        LuceneHelper.DeleteMailFileFromIndex(_currentWriter, op.Resource.Path.ToLower());
+                    }
+                    _rollingBack = false;
+                }
             }
 
-            // Commits the pending work, unless a failure or abort in this pass asked for a
-            // rollback. In that case the writer is discarded and the flag is cleared for the next
-            // pass.
-            if (_currentWriter != null && !_rollingBack)
+            // Commits the pending work of the pass.
+            if (_currentWriter != null)
             {
                 FlushWriter();
-            }
-            else if (_currentWriter != null && _rollingBack)
-            {
-                _currentWriter.Rollback();
-                _currentWriter = null;
-                _rollingBack = false;
             }
         }
 
@@ -272,7 +283,12 @@ namespace MailIndexer
                 { 
                     // The lowercased path is passed for add, reindex and remove alike, so all
                     // three address the same documents. Deleting first, and dropping the errors of
-                    // the earlier run, keeps a reindex from leaving duplicates.
+                    // the earlier run, keeps a reindex from leaving duplicates. A reindex commits
+                    // the work before it, so that its rollback takes back this file alone.
+                    if (op.Kind == OperationKind.Reindex)
+                    {
+                        _currentWriter.Commit();
+                    }
                     LuceneHelper.DeleteMailFileFromIndex(_currentWriter, op.Resource.Path.ToLower());
                     op.Resource.Errors = null;
                     IndexResource(op.Resource, noExtThunderbirdFile);
@@ -364,8 +380,8 @@ namespace MailIndexer
                 }
                 catch (Exception ex)
                 {
-                    // Besides recording the failure, the exception turns on a rollback, so the
-                    // writer's uncommitted changes are discarded when Execute finishes.
+                    // Besides recording the failure, the exception turns on a rollback, so this
+                    // file's changes are taken back once it ends.
                     Log.Fatal("Error indexing resource.", ex);
                     success = false;
                     errorMsg = ex.Message;
