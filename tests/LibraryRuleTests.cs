@@ -88,6 +88,12 @@ namespace Zaltenor.Mail.Tests
             // An OST message opens again by its link, as a PST one does.
             using (var item = manager.LoadMail(headers[1]))
                 Assert.Equal("o", item.Header.Subject);
+            // A link that names the OST format is read from its store too.
+            var ost = new MailLink { SourcePath = headers[1].SourcePath, EntryId = headers[1].EntryId, SourceFormat = MailFileFormat.OST };
+            using (var item = manager.LoadMail(ost))
+                Assert.Equal("o", item.Header.Subject);
+            manager.SaveMail(ost, Path.Combine(dir, "o.eml"));
+            Assert.Equal("o", MimeKit.MimeMessage.Load(Path.Combine(dir, "o.eml")).Subject);
         }
 
         [Fact]

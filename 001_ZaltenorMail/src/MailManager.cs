@@ -278,9 +278,9 @@ namespace Zaltenor.Mail
     }
     
     /// <summary>
-    /// Only PST and MBOX go through a container reader with entryId; OST and every other format are
-    /// read as a standalone file from sourcePath, and entryId is not used. An empty sourcePath
-    /// throws before either branch.
+    /// PST, OST and MBOX go through a container reader with entryId; every other format is read as
+    /// a standalone file from sourcePath, and entryId is not used. An empty sourcePath throws
+    /// before either branch.
     /// </summary>
     public MailItem LoadMailUnsafe(string sourcePath, string entryId, MailFileFormat sourceFormat)
     {
@@ -289,6 +289,7 @@ namespace Zaltenor.Mail
         throw new CriticalException("info.SourcePath is empty!");
       
       if (MailFileFormat.PST == sourceFormat ||
+        MailFileFormat.OST == sourceFormat ||
         MailFileFormat.MBOX == sourceFormat)
         result = _LoadMailUnsafePst(sourcePath, entryId);
       else
@@ -586,10 +587,11 @@ namespace Zaltenor.Mail
 
     public void SaveMail(MailLink link, string path)
     {
-      // PST and MBOX messages are loaded and written with MailItem.Save, then disposed; any other
-      // source is copied byte for byte, and File.Copy without overwrite throws when path already
-      // exists.
-      if (link.SourceFormat == MailFileFormat.PST || link.SourceFormat == MailFileFormat.MBOX)
+      // PST, OST and MBOX messages are loaded and written with MailItem.Save, then disposed; any
+      // other source is copied byte for byte, and File.Copy without overwrite throws when path
+      // already exists.
+      if (link.SourceFormat == MailFileFormat.PST || link.SourceFormat == MailFileFormat.OST ||
+        link.SourceFormat == MailFileFormat.MBOX)
       {
         using (MailItem mailItem = LoadMailUnsafe(link))
         {
