@@ -97,12 +97,12 @@ namespace Zaltenor.Mail.Tests
 
             Assert.Equal(3, n);
             Assert.Equal(new[] { "m1", "m2", "e" }, headers.Select(h => h.Subject));
-            Assert.Equal(new[] { "0/2", "1/2", "2/2", "3/2" }, steps);
+            Assert.Equal(new[] { "0/2", "1/2", "2/2", "3/3" }, steps);
             Assert.Equal(new[] { "bad.pst" }, failed);
 
             var again = new List<MailHeader>();
-            Assert.Equal(2, manager.CollectHeaders(new MailLink[] { headers[1] }, again));
-            Assert.Equal(headers[0].EntryId, again[0].EntryId);
+            Assert.Equal(1, manager.CollectHeaders(new MailLink[] { headers[1] }, again));
+            Assert.Equal(headers[1].EntryId, again.Single().EntryId);
         }
 
         [Fact]

@@ -3,7 +3,8 @@
  * per-file failure events along the way, and loads or saves single messages. CollectHeaders groups
  * paths or links by source file into a CollectList, then _CollectHeaders visits each existing file
  * in order. Container files are opened with a MailReader and walked folder by folder via
- * GetAllHeadersFromContainer. Other files are read as one message through Broker2Class. The static
+ * GetAllHeadersFromContainer, or read entry by entry when links name their messages. Other files
+ * are read as one message through Broker2Class. The static
  * library object must be created once through InitMVCOM, _busy rejects a collection started while
  * another runs, and reader calls on the folder walk and the container load path take the
  * MailReader.SyncObj lock.
@@ -167,7 +168,10 @@ namespace Zaltenor.Mail
           // does not stop the rest of the folder.
           try
           {
-            mailItem = reader.ReadItem(mailHeader.EntryId);
+            lock (MailReader.SyncObj)
+            {
+              mailItem = reader.ReadItem(mailHeader.EntryId);
+            }
             mailItems.Add(mailItem);
           }
           catch (Exception ex)
@@ -326,8 +330,8 @@ namespace Zaltenor.Mail
 
     /// <summary>
     /// Links sharing a source path merge into one CollectPath whose entry list grows. The
-    /// collection pass reads every header of each existing file, so the gathered entry ids do not
-    /// narrow what is added.
+    /// collection pass reads only the named entries of a container, and every header of a
+    /// container whose links name none.
     /// </summary>
     public long CollectHeaders(IEnumerable<MailLink> links, ICollection<MailHeader> to)
     {
@@ -368,20 +372,25 @@ namespace Zaltenor.Mail
 
     internal bool _CollectHeaders(MailReader reader, string[] entries, ICollection<MailHeader> to, ProgressStatus status, ProgressStatusEventArgs args)
     {
-      // Each listed entry id is read as a full item and only its header is kept. Returns true only
-      // when a ProgressStep handler sets Canceled, which stops the loop; with no handler every
-      // entry is read.
+      // Each listed entry id is read as a full item and only its header is kept, and the item is
+      // released. Returns true only when a ProgressStep handler sets Canceled, which stops the
+      // loop; with no handler every entry is read.
       bool result = false;
       foreach (string entryId in entries)
       {
-        MailItem item = reader.ReadItem(entryId);
-        to.Add(item.Header);
+        MailHeader header;
+        lock (MailReader.SyncObj)
+        {
+          using (MailItem item = reader.ReadItem(entryId))
+            header = item.Header;
+        }
+        to.Add(header);
 
         status.Step++;
         if (ProgressStep != null)
         {
           if (status.Total <= status.Step)
-            status.Total = status.Total;
+            status.Total = status.Step;
           // args is reused across events; its Status is overwritten with a snapshot of the counter
           // before each raise, so a handler sees the current step.
           status.CopyTo(args.Status);
@@ -418,7 +427,7 @@ namespace Zaltenor.Mail
         if (ProgressStep != null)
         {
           if (status.Total <= status.Step)
-            status.Total = status.Total;
+            status.Total = status.Step;
           status.CopyTo(args.Status);
           ProgressStep(this, args);
 
@@ -484,7 +493,7 @@ namespace Zaltenor.Mail
       status.Text = Localizer.MailManager_PrepareCaption;
       // Total comes from CollectList.Count, which adds 1 per single file and EmailInPST per
       // container. Example: one container and two single files give 2 + 0 = 2, whatever the
-      // container holds.
+      // container holds; a step past that estimate raises Total with it.
       status.Total = clist.Count;
       if (ProgressStep != null)
       {
@@ -511,7 +520,10 @@ namespace Zaltenor.Mail
             try
             {
               reader = MailReader.ReaderForPath(cpath.Path, true, dateFormat);
-              if (reader != null)
+              // Links naming messages read those entries alone; a whole container is walked.
+              if (reader != null && !cpath.LoadAll)
+                quit = _CollectHeaders(reader, cpath.Entries, to, status, args);
+              else if (reader != null)
               {
                 List<MailHeader> mailItems = new List<MailHeader>();
                 // The whole container tree is read into a local list before anything reaches `to`,
@@ -523,6 +535,8 @@ namespace Zaltenor.Mail
                   status.Step++;
                   if (ProgressStep != null)
                   {
+                    if (status.Total <= status.Step)
+                      status.Total = status.Step;
                     status.CopyTo(args.Status);
                     ProgressStep(this, args);
                     quit = args.Canceled;
@@ -557,14 +571,14 @@ namespace Zaltenor.Mail
             // only when a handler exists and is otherwise skipped.
             try
             {
-              MailHeader mailHeader = MailReader._ExtractHeader(
-                (new Broker2Class()).ReadHeaderAsItem(cpath.Path), 
-                dateFormat);
+              MailHeader mailHeader = LoadMailHeader(cpath.Path);
               
               to.Add(mailHeader);
               status.Step++;
               if (ProgressStep != null)
               {
+                if (status.Total <= status.Step)
+                  status.Total = status.Step;
                 status.CopyTo(args.Status);
                 ProgressStep(this, args);
                 quit = args.Canceled;
