@@ -115,7 +115,16 @@ namespace Zaltenor.Mail.Tests
             manager.CollectHeaders(new[] { mbox, eml }, headers);
 
             using (var item = manager.LoadMail(headers[1]))
+            {
                 Assert.Equal("plain m2", item.BodyAsPlainText.Trim());
+                item.CopyTo(Path.Combine(dir, "m2.eml"));
+            }
+            Assert.Equal("m2", MimeKit.MimeMessage.Load(Path.Combine(dir, "m2.eml")).Subject);
+            var box = new MVCOM.ContainerClass();
+            box.Open(mbox);
+            using (var direct = new DirectMailItem(box.ReadItem(headers[1].EntryId)))
+                direct.CopyTo(Path.Combine(dir, "direct.eml"));
+            Assert.Equal("m2", MimeKit.MimeMessage.Load(Path.Combine(dir, "direct.eml")).Subject);
             using (var item = manager.LoadMail(eml, "", MailFileFormat.EML))
                 Assert.Equal("e", item.Header.Subject);
 

@@ -285,12 +285,14 @@ namespace Zaltenor.Mail {
 		override public void CopyTo(string path) {
 			try {
 				// The numeric file type is cast into the private MVCOM_FileType enum, and a PST
-				// file extension overrides it.
+				// file extension or an MBOX item overrides it.
 				MVCOM_FileType type = (MVCOM_FileType)this.ItemHandler.FileType;
-				if (Helper.GetFileTypeByExtension(this.ItemHandler.FileName) == MailFileFormat.PST)
+				if (Helper.GetFileTypeByExtension(this.ItemHandler.FileName) == MailFileFormat.PST ||
+					(int)MVCOM.MAPIFileType.acMBOX == this.ItemHandler.FileType)
 					type = MVCOM_FileType.FilePST;
 				// A stand-alone message file is copied whole, creating its folder and overwriting
-				// the target, while an item inside a PST is written out through ItemHandler.Save.
+				// the target, while an item inside a PST or MBOX is written out through
+				// ItemHandler.Save.
 				if (MVCOM_FileType.FilePST != type) {
 					string parent_dir = Path.GetDirectoryName(path);
 					if (!Directory.Exists(parent_dir))

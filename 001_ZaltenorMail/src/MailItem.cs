@@ -448,15 +448,16 @@ namespace Zaltenor.Mail
 				MVCOM_FileType type = (MVCOM_FileType)ItemHandler.FileType;
 
 				// The file extension overrides the library's type code, so an item whose file has
-				// a PST extension is always treated as a PST item.
-				if (Helper.GetFileTypeByExtension(ItemHandler.FileName) == MailFileFormat.PST)
+				// a PST extension is always treated as a PST item; an MBOX item (code 4) is one
+				// message of its store too.
+				if (Helper.GetFileTypeByExtension(ItemHandler.FileName) == MailFileFormat.PST || 4 == ItemHandler.FileType)
 				{
 					type = MVCOM_FileType.FilePST;
 				}
 
 				// Items of other types are copied byte for byte from their source file, creating
-				// the target folder first and overwriting an existing file; PST items are written
-				// out through the library's Save instead.
+				// the target folder first and overwriting an existing file; PST and MBOX items are
+				// written out through the library's Save instead.
 				if (type != MVCOM_FileType.FilePST)
 				{
 					string folder = Path.GetDirectoryName(path);
