@@ -185,12 +185,15 @@ namespace Zaltenor.Mail.Tests
             var list = new MailAddresses { new MailAddress("Ann", "ann@example.com", MailAddressType.SMTP), new MailAddress("Ex", "", MailAddressType.Exchange) };
             Assert.Equal("Ann <ann@example.com>; Ex", list.ToString());
             var back = MailAddresses.UnpackFromString(list.PackToString());
-            Assert.Equal("ann@example.com", back.Single().Address);
+            Assert.Equal(list.ToString(), back.ToString());
+            Assert.Equal(MailAddressType.Exchange, back[1].Type);
+            Assert.Equal("Ann+", new MailAddresses { list[0], new MailAddress() }.PackNamesToString());
 
             var path = MailContainerPath.Parse(new MailContainerPath("a.pst", @"\Inbox\Sub", true).ToString());
             Assert.Equal(new object[] { "a.pst", @"\Inbox\Sub", true }, new object[] { path.FilePath, path.Folder, path.Recursively });
             Assert.Equal("Sub", MailContainerPath.GetLastFolder(MailContainerPath.CombinePath(@"\Inbox\", @"\Sub")));
             Assert.Null(MailContainerPath.Parse("::x"));
+            Assert.Equal(@"\Inbox", MailContainerPath.Parse(@"a.pst::\Inbox").Folder);
         }
 
         [Fact]

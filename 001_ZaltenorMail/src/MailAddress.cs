@@ -59,20 +59,21 @@ namespace Zaltenor.Mail {
 
 		public static MailAddress UnpackFromString(string address) {
 			string[] items = address.Split(new char[] { ',' });
-			// Only three-field text is accepted, so two-field packs, or names or addresses that
-			// contain a comma, give null here.
-			if (3 != items.Length)
+			// Three-field text (name, address, type) and the two-field text that PackToString
+			// writes without an address (name, type) are accepted; other field counts, such as
+			// names or addresses that contain a comma, give null here.
+			if (3 != items.Length && 2 != items.Length)
 				return null;
 			else {
 				MailAddressType type = MailAddressType.SMTP;
 				// When the type text is not a MailAddressType name, the type stays SMTP.
 				try {
-					type = (MailAddressType)Enum.Parse(typeof(MailAddressType), items[2]);
+					type = (MailAddressType)Enum.Parse(typeof(MailAddressType), items[items.Length - 1]);
 				}
 				catch {
 
 				}
-				return new MailAddress(items[0], items[1], type);
+				return new MailAddress(items[0], 3 == items.Length ? items[1] : string.Empty, type);
 			}
 		}
 	}
@@ -93,7 +94,7 @@ namespace Zaltenor.Mail {
 			foreach (MailAddress addr in this) {
 				if (!string.IsNullOrEmpty(names))
 					names += delimiter;
-				names += addr.Name.ToString();
+				names += addr.Name;
 			}
 			return names;
 		}

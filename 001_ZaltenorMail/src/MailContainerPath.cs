@@ -62,8 +62,8 @@ namespace Zaltenor.Mail {
 				int iRf_start = path.IndexOf(@"|", iFile_end);
 				// "a.pst::\Inbox|T" gives FilePath "a.pst", Folder "\Inbox" and Recursively true;
 				// any flag character other than 'T' means not recursive.
+				iFile_end += 2;
 				if (iRf_start > 0 && iRf_start < (path.Length - 1)) {
-					iFile_end += 2;
 					p.Recursively = path[iRf_start + 1] == 'T';
 					p.Folder = path.Substring(iFile_end, iRf_start - iFile_end);
 				}
