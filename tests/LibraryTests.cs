@@ -201,8 +201,10 @@ namespace Zaltenor.Mail.Tests
         {
             string eml = Eml(Path.Combine(dir, "c.eml"), Message("shown & told"));
             MailHeader header = new MailManager().LoadMailHeader(eml);
+            Control subjectCaption;
             using (var control = new HeaderInfoControl("yyyy-MM-dd HH:mm"))
             {
+                subjectCaption = control.Controls["labelSubject"];
                 control.Header = header;
                 Assert.Equal("shown && told", control.Controls["labelSubjectInfo"].Text);
                 Assert.Equal("Ann <ann@example.com>", control.Controls["labelFromInfo"].Text);
@@ -216,6 +218,9 @@ namespace Zaltenor.Mail.Tests
                 control.Header = null;
                 Assert.Equal("", control.Controls["labelSubjectInfo"].Text);
             }
+            // A disposed control no longer follows the captions.
+            LocalizerContext.Update();
+            Assert.Equal("Topic:", subjectCaption.Text);
             using (var control = new LinkInfoControl())
             {
                 control.Link = header;

@@ -156,6 +156,7 @@ namespace Zaltenor.Mail.Controls
 		{
 			if( disposing )
 			{
+				Toys.LocalizerContext.EventUpdate -= new EventHandler(_LocalizerContext_EventUpdate);
 				if (components != null) 
 				{
 					components.Dispose();

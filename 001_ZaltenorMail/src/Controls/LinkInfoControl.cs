@@ -107,6 +107,7 @@ namespace Zaltenor.Mail.Controls
         {
             if( disposing )
             {
+                LocalizerContext.EventUpdate -= new EventHandler(_LocalizerContext_EventUpdate);
                 if (components != null)
                 {
                     components.Dispose();
