@@ -132,9 +132,13 @@ namespace Zaltenor.Mail {
 		}
 
 		public override object Clone() {
-			// MemberwiseClone is shallow, so the clone shares the cached attachment list and the
-			// same ItemHandler with this instance.
-			return this.MemberwiseClone() as DirectMailItem;
+			// MemberwiseClone is shallow, so the clone shares the same ItemHandler with this
+			// instance; it loads its own attachments and holds its own reference to the handler,
+			// so destroying either instance releases only its own.
+			DirectMailItem item = this.MemberwiseClone() as DirectMailItem;
+			item._atts = null;
+			Marshal.AddRef(item.ItemHandler);
+			return item;
 		}
 
 		override public string GetAttachmentName(int index) {

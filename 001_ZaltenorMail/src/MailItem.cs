@@ -255,10 +255,13 @@ namespace Zaltenor.Mail
 
         public override object Clone()
         {
-			// MemberwiseClone is shallow, so the clone shares this item's cached attachment list,
-			// bodies and handler.
+			// MemberwiseClone is shallow, so the clone shares this item's bodies and handler; it
+			// loads its own attachments and holds its own reference to the handler, so destroying
+			// either item releases only its own.
 			MailItem item = (MailItem)this.MemberwiseClone();
 			item.AttachmentCount = this.AttachmentCount;
+			item._atts = null;
+			Marshal.AddRef(item.ItemHandler);
 			
 			return item;
         }
