@@ -451,6 +451,7 @@ namespace Zaltenor.Mail {
 				foreach (MVCOM.AttachmentItem att in atts) {
 					_atts.Add(att);
 				}
+				Marshal.ReleaseComObject(atts);
 			}
 		}
 

@@ -64,9 +64,8 @@ namespace Zaltenor.Mail
         #region "Constructors"
 
         /// <summary>
-        /// Equality falls back to comparing hash codes, which come from ToString, so two distinct
-        /// items are equal when their packed header, body and attachment count concatenate to
-        /// strings with the same hash.
+        /// Equality compares ToString, so two distinct items are equal when their packed header,
+        /// body and attachment count concatenate to the same string.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -79,7 +78,7 @@ namespace Zaltenor.Mail
             {
                 return true;
             }
-            return (other.GetHashCode() == GetHashCode());
+            return (other.ToString() == ToString());
         }
 
         /// <summary>
@@ -661,10 +660,12 @@ namespace Zaltenor.Mail
 			if (this._atts == null)
 			{
 				this._atts = new List<MVCOM.AttachmentItem>();
-				foreach (MVCOM.AttachmentItem att in this.ItemHandler.Attachments)
+				MVCOM.Attachments atts = this.ItemHandler.Attachments;
+				foreach (MVCOM.AttachmentItem att in atts)
 				{
 					_atts.Add(att);
 				}
+				Marshal.ReleaseComObject(atts);
 			}
         }
 

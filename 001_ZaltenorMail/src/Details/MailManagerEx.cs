@@ -117,6 +117,9 @@ namespace Zaltenor.Mail.Details
                     MailReadEventArgs margs = new MailReadEventArgs(mi, header, 0, null, isReadItemError, readItemException);    
 					this.OnMailRead(this, margs);
 				}
+				// As in a container, the item is disposed as soon as the handler returns.
+				if (mi != null)
+					mi.Dispose();
 			}
 			if (this.OnMailFileReadFinished != null)
 				this.OnMailFileReadFinished(this, new EventArgs());
