@@ -1,6 +1,7 @@
 /*
  * Engine tests, background indexing: IndexingManager's thread, saving the projects when stopped,
- * a large PST, a changed and a removed file, and a failed file rolled back (ResourceWatcher, Indexer).
+ * a large PST, a changed and a removed file, a failed file rolled back, a file removed while or after it is
+ * indexed and one deleted while queued (ResourceWatcher, Indexer).
  */
 using System;
 using System.Diagnostics;
@@ -92,6 +93,52 @@ namespace MailIndexer.Tests
             Assert.Equal((1, 2), (p.ProjectStatus.IndexedCount, p.ProjectStatus.InError));
             // The delete that preceded the failed reading is rolled back with it, and a good file indexed before it and before a new file that fails stays.
             Assert.Equal(new[] { "erin", "finn" }, Find(p, G(C(MessageIndexingFields.SUBJECT, ComparisonOperator.EQ, "invoice"))));
+        }
+
+        /// <summary>A file removed from its project while it is being reindexed leaves the index and the counts.</summary>
+        [Fact]
+        public void FileRemovedWhileBeingIndexedLeavesTheIndex()
+        {
+            var pm = Fresh();
+            var p = pm.CreateIndexingProject("RemovedWhileIndexing");
+            var path = Eml(Path.Combine(Root, "removed-while-indexing.eml"), Msg("alice@example.com", "s", "apple", "2024-01-01 00:00:00"));
+            var res = pm.AddFileToProject(p.Uid, path);
+            Pass();
+            Eml(path, Msg("carol@example.com", "s", "cherry tree", "2024-01-01 00:00:00"));
+            res.StatusChanged += (s, e) => { if (res.Status == IndexingStatus.IndexingInProgress) pm.RemoveResourceFromProject(p.Uid, res); };
+            Pass();
+            Assert.Empty(Find(p, G(C(MessageIndexingFields.BODY, ComparisonOperator.REG_EXP, "apple|cherry"))));
+            Assert.Equal((0, 0, 0, 0L), (p.ProjectStatus.TotalCount, p.ProjectStatus.IndexedCount, p.ProjectStatus.InError, p.ProjectStatus.IndexedMailCount));
+        }
+
+        /// <summary>A remove asked for once a file is read stops no other file.</summary>
+        [Fact]
+        public void FileRemovedAfterItsReadingStopsNoOtherFile()
+        {
+            var pm = Fresh();
+            var p = pm.CreateIndexingProject("RemovedAfterReading");
+            var a = pm.AddFileToProject(p.Uid, Eml(Path.Combine(Root, "read-then-removed.eml"), Msg("dora@example.com", "s", "plum", "2024-01-01 00:00:00")));
+            pm.AddFileToProject(p.Uid, Eml(Path.Combine(Root, "read-next.eml"), Msg("eve@example.com", "s", "plum", "2024-01-01 00:00:00")));
+            a.StatusChanged += (s, e) => { if (a.Status == IndexingStatus.Indexed) pm.RemoveResourceFromProject(p.Uid, a); };
+            Pass();
+            Assert.Equal(new[] { "eve" }, Find(p, G(C(MessageIndexingFields.BODY, ComparisonOperator.EQ, "plum"))));
+        }
+
+        /// <summary>A queued file deleted before its turn fails alone; the files after it are indexed.</summary>
+        [Fact]
+        public void FileDeletedWhileQueuedFailsAlone()
+        {
+            var pm = Fresh();
+            var p = pm.CreateIndexingProject("DeletedWhileQueued");
+            var gone = pm.AddFileToProject(p.Uid, Eml(Path.Combine(Root, "deleted-while-queued.eml"), Msg("gil@example.com", "s", "quince", "2024-01-01 00:00:00")));
+            pm.AddFileToProject(p.Uid, Eml(Path.Combine(Root, "queued-after.eml"), Msg("kim@example.com", "s", "quince", "2024-01-01 00:00:00")));
+            ResourceWatcher.Instance.Execute();
+            File.Delete(gone.Path);
+            Indexer.Instance.Execute();
+            Assert.Equal(IndexingStatus.IndexingError, gone.Status);
+            Assert.Equal(new[] { "kim" }, Find(p, G(C(MessageIndexingFields.BODY, ComparisonOperator.EQ, "quince"))));
+            Pass();
+            Assert.Equal((1, 1, 0), (p.ProjectStatus.TotalCount, p.ProjectStatus.IndexedCount, p.ProjectStatus.InError));
         }
 
         /// <summary>A folder's counts and the project's through a reindex, a failure and its Restart, a watched add and a delete on disk.</summary>

@@ -94,7 +94,7 @@ namespace MailIndexer
         /// <summary>
         /// Raised by RemoveFromIndex, the cancel methods and Stop. The next message callback
         /// consumes it: that callback cancels the parser and resets the flag, so it affects one
-        /// file only.
+        /// file only; a flag that no callback consumed is cleared when its operation ends.
         /// </summary>
         private volatile bool _abortCurrentOperation;
         
@@ -118,16 +118,15 @@ namespace MailIndexer
         }
 
         /// <summary>
-        /// If the file is being indexed right now, no remove is queued. Only the abort flag is
-        /// raised. For a reindex, the resulting rollback also undoes the delete done before
-        /// parsing, so documents committed earlier for that file stay in the index.
+        /// If the file is being indexed right now, the abort flag is raised as well, and the remove
+        /// queued behind it deletes what the rollback of that file leaves in the index.
         /// </summary>
         public void RemoveFromIndex(FileResource resource, Project proj)
         {
-            if (_currentOperation != null && resource == _currentOperation.Resource)
+            var current = _currentOperation;
+            if (current != null && resource == current.Resource)
             {
                 _abortCurrentOperation = true;
-                return;
             }
 
             _operationQueue.Enqueue(new Operation(resource, proj, OperationKind.Remove));
@@ -167,8 +166,9 @@ namespace MailIndexer
         /// </summary>
         public bool ScheduledOrCurrent(FileResource res)
         {
+            var current = _currentOperation;
             return _operationQueue.Count(x => x.Resource.Path == res.Path) > 0 ||
-                (_currentOperation != null && _currentOperation.Resource.Path == res.Path);
+                (current != null && current.Resource.Path == res.Path);
         }
 
         /// <summary>
@@ -219,12 +219,11 @@ namespace MailIndexer
 
                 Operation op = null;
                 
-                var dequeueResult = false;
-                // Retries TryDequeue until an operation is taken; the checks just above have seen
-                // at least one item in the queue.
-                while (!dequeueResult)
+                // A cancel on another thread may have emptied the queue since the checks above;
+                // the loop's condition then ends the pass.
+                if (!_operationQueue.TryDequeue(out op))
                 {
-                    dequeueResult = _operationQueue.TryDequeue(out op);
+                    continue;
                 }
 
                 _currentOperation = op;
@@ -313,6 +312,9 @@ namespace MailIndexer
                     _mailManager_OnMailFileReadFinished(operation);    
                 }
                 _currentOperation = null;
+                // An abort raised for this operation that no message callback consumed (a remove,
+                // an empty file, or a file already read) must not stop the next one.
+                _abortCurrentOperation = false;
             }
         }
 
@@ -336,8 +338,8 @@ namespace MailIndexer
         }
 
         /// <summary>
-        /// An empty file is marked indexed by IsEmptyFile and skipped entirely, so the project and
-        /// folder counters are not touched for it.
+        /// An empty file is marked indexed by IsEmptyFile and is not read; it is counted as an
+        /// indexed file with no messages. A file whose reading was aborted is not counted.
         /// </summary>
         private void IndexResource(FileResource pres, bool noExtThunderbirdFile)
         {
@@ -356,6 +358,7 @@ namespace MailIndexer
                 
                 var folders = new List<Folder>();
                 bool success = false; 
+                bool aborted = false;
 
                 try
                 {
@@ -370,6 +373,8 @@ namespace MailIndexer
                     {
                         success = _mailManager.MailItemsFromFileNew(pres.Path, ref errorMsg, ref folders, noExtThunderbirdFile);
                     }
+                    // Only a message callback that consumed an abort has asked for a rollback so far.
+                    aborted = _rollingBack;
                     
                     if (success)
                     {
@@ -400,7 +405,21 @@ namespace MailIndexer
                     pres.IndexingEndTime = DateTime.Now;
                 }
 
-                this.updateResAndProjectStats(pres, success, errorMsg);
+                if (aborted)
+                {
+                    // An aborted file is neither indexed nor in error: a removed one has left its
+                    // project, and one stopped with the program stays in progress, which the
+                    // watcher reads again.
+                    setIndexingInProgressRecursively(pres, false);
+                }
+                else
+                {
+                    this.updateResAndProjectStats(pres, success, errorMsg);
+                }
+            }
+            else
+            {
+                this.updateResAndProjectStats(pres, true, null);
             }
         }
 
@@ -473,7 +492,8 @@ namespace MailIndexer
         /// </summary>
         public void CancelResourceOperations(List<Resource> ress, CancelOperationReason reason)
         {
-            if (_currentOperation != null && ress.Exists(x => x == _currentOperation.Resource || (x.IsDirectory && (x as DirectoryResource).SubitemExists(_currentOperation.Resource))))
+            var current = _currentOperation;
+            if (current != null && ress.Exists(x => x == current.Resource || (x.IsDirectory && (x as DirectoryResource).SubitemExists(current.Resource))))
             {
                 _abortCurrentOperation = true;    
             }
@@ -499,7 +519,9 @@ namespace MailIndexer
         /// </summary>
         public void CancelProjectOperations(Project proj, CancelOperationReason reason)
         {
-            if (_currentOperation != null && _currentOperation.Project == proj)
+            // Read once: the indexing thread clears the field when its operation ends.
+            var current = _currentOperation;
+            if (current != null && current.Project == proj)
             {
                 _abortCurrentOperation = true;
             }
@@ -508,14 +530,14 @@ namespace MailIndexer
 
             _operationQueue = new ConcurrentQueue<Operation>(_operationQueue.Where(x => x.Project.Uid != op.Project.Uid).ToList());
 
-            var isCurrentlyIndexingInSameProject = _currentOperation != null && _currentOperation.Project.Uid == op.Project.Uid;
+            var isCurrentlyIndexingInSameProject = current != null && current.Project.Uid == op.Project.Uid;
 
             var isProjectDeleting = op.CancelOperationReason == CancelOperationReason.Deleting;
             
             if (isCurrentlyIndexingInSameProject)
             {
-                _currentOperation.Cancel = true;
-                _currentOperation.DeletingProject = isProjectDeleting;
+                current.Cancel = true;
+                current.DeletingProject = isProjectDeleting;
             }
             else if(isProjectDeleting)
             {
@@ -525,12 +547,13 @@ namespace MailIndexer
 
         /// <summary>
         /// A zero-length file is marked Indexed with zero items and counts as done. The status and
-        /// end time are set here as a side effect of the check.
+        /// end time are set here as a side effect of the check. A file deleted since it was queued
+        /// is not empty here: reading it fails and records the error.
         /// </summary>
         private bool IsEmptyFile(FileResource res)
         {
             var f = new FileInfo(res.Path);
-            if (f.Length <= 0)
+            if (f.Exists && f.Length <= 0)
             {
                 res.Status = IndexingStatus.Indexed;
                 res.IndexingEndTime = DateTime.Now;
