@@ -53,11 +53,12 @@ namespace MailIndexer
             indexOptions.StoreTermVectorPositions = true;
             indexOptions.StoreTermVectors = true;
 
-            var subjectField = new Field(MessageIndexingFields.SUBJECT, mailItem.Subject, indexOptions);
+            // A message without a subject has a null Subject, which a field does not take.
+            var subjectField = new Field(MessageIndexingFields.SUBJECT, mailItem.Subject ?? string.Empty, indexOptions);
             doc.Add(subjectField);
             // .mht files take the HTML body and reduce it to text; other files use the item's
-            // plain body.
-            string Body = MHT ? HtmlToRtfConverter.ConvertHtmlToTxt(mailItem.BodyHtmlText) : mailItem.Body;
+            // plain body, or the text of its HTML body when it has no plain one (empty with neither).
+            string Body = MHT ? HtmlToRtfConverter.ConvertHtmlToTxt(mailItem.BodyHtmlText) : mailItem.Body ?? HtmlToRtfConverter.ConvertHtmlToTxt(mailItem.BodyHtmlText ?? string.Empty);
             //Do NOT change BODY to STRING, as this will make the body not text analyzed.
             var bodyField = new Field(MessageIndexingFields.BODY, Body, indexOptions);
             doc.Add(bodyField);

@@ -5,7 +5,8 @@
  * folder list in order and attaches each folder either to the output list or to its parent, which
  * findParent finds by Id. Next it pages through that folder's items 100 at a time and raises
  * OnMailRead for each "IPM.Note" item, along with a running 1-based index and the folder that
- * holds it. Subscribers to the events do all further processing.
+ * holds it; a subscriber that sets Cancel stops the reading. OnMailFileReadFinished follows a
+ * completed read. Subscribers to the events do all further processing.
  */
 using System;
 using System.Collections.Generic;
@@ -99,7 +100,12 @@ namespace MailIndexer
                                 currentMailIndex += 1;
                                 if (this.OnMailRead != null)
                                 {
-                                    this.OnMailRead(this, new MailReadEventArgs(item, currentMailIndex, mailFolder, false, null));
+                                    var margs = new MailReadEventArgs(item, currentMailIndex, mailFolder, false, null);
+                                    this.OnMailRead(this, margs);
+                                    // A subscriber that sets Cancel stops the reading, and the
+                                    // method returns false.
+                                    if (margs.Cancel)
+                                        return false;
                                 }
 
                             }
@@ -108,6 +114,8 @@ namespace MailIndexer
 
                 }
             }
+            if (this.OnMailFileReadFinished != null)
+                this.OnMailFileReadFinished(this, EventArgs.Empty);
             return true;
         }
         /// <summary>
