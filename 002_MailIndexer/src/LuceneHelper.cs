@@ -45,9 +45,10 @@ namespace MailIndexer
         /// Characters and operators that have meaning in Lucene query syntax, in the order
         /// EscapeQueryValue replaces them. The backslash must stay first: if it were escaped later,
         /// the backslashes already added for the other entries would be doubled. The space is in
-        /// the list, so spaces are escaped like the rest.
+        /// the list, so spaces are escaped like the rest, and so is the slash, which starts a regular
+        /// expression in query syntax.
         /// </summary>
-        public static string[] SpecialChars = { @"\", "+", "-", "&&", "||", "!", "(", ")", "{", "}", "[", "]", "^", "\"", "~", "*", "?", ":", " " };
+        public static string[] SpecialChars = { @"\", "+", "-", "&&", "||", "!", "(", ")", "{", "}", "[", "]", "^", "\"", "~", "*", "?", ":", " ", "/" };
 
         /// <summary>
         /// Opens a writer on the directory at dirPath. The four address fields are tokenized by
@@ -412,18 +413,24 @@ namespace MailIndexer
         /// <summary>
         /// Produces four lists of 120 terms each: body and subject, each ranked by document
         /// frequency and by total term frequency. All four share one reader, which is disposed at
-        /// the end.
+        /// the end, also when a lookup throws.
         /// </summary>
         public static void GetTopTermsForProjectDb(Project proj, out List<TopTermDTO> bodyDFTerms, out List<TopTermDTO> subjectDfTermsList, out List<TopTermDTO> bodyTTFTerms, out List<TopTermDTO> subjectTTFTermsList)
         {
             var reader = CreateReader(proj.DatabaseLocation);
-            bodyDFTerms = LuceneHelper.GetTopTermsForField(reader, MessageIndexingFields.BODY, 120, new HighFreqTerms.DocFreqComparer());
-            subjectDfTermsList = LuceneHelper.GetTopTermsForField(reader, MessageIndexingFields.SUBJECT, 120, new HighFreqTerms.DocFreqComparer());
+            try
+            {
+                bodyDFTerms = LuceneHelper.GetTopTermsForField(reader, MessageIndexingFields.BODY, 120, new HighFreqTerms.DocFreqComparer());
+                subjectDfTermsList = LuceneHelper.GetTopTermsForField(reader, MessageIndexingFields.SUBJECT, 120, new HighFreqTerms.DocFreqComparer());
 
-            bodyTTFTerms = LuceneHelper.GetTopTermsForField(reader, MessageIndexingFields.BODY, 120, new HighFreqTerms.TotalTermFreqComparer());
-            subjectTTFTermsList = LuceneHelper.GetTopTermsForField(reader, MessageIndexingFields.SUBJECT, 120, new HighFreqTerms.TotalTermFreqComparer());
-            reader.Dispose();
-            reader = null;
+                bodyTTFTerms = LuceneHelper.GetTopTermsForField(reader, MessageIndexingFields.BODY, 120, new HighFreqTerms.TotalTermFreqComparer());
+                subjectTTFTermsList = LuceneHelper.GetTopTermsForField(reader, MessageIndexingFields.SUBJECT, 120, new HighFreqTerms.TotalTermFreqComparer());
+            }
+            finally
+            {
+                reader.Dispose();
+                reader = null;
+            }
         }
     }
 }
