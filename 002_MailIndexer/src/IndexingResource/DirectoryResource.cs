@@ -49,8 +49,8 @@ namespace MailIndexer.IndexingResource
         public static DirectoryResource FromPath(string path, Project project)
         {
             // Paths of 260 characters or more get the extended-length prefix so that the Windows
-            // file APIs accept them.
-            if (path.Length >= 260)
+            // file APIs accept them; a child's full name under a prefixed folder already has it.
+            if (path.Length >= 260 && !path.StartsWith(@"\\?\"))
                 path = @"\\?\" + path;
 
             var dirRes = new DirectoryResource();
@@ -81,8 +81,8 @@ namespace MailIndexer.IndexingResource
                 var subDirres = DirectoryResource.FromPath(sd.FullName, project);
                 subDirres.Parent = dirRes;
                 // Name becomes the path relative to this directory: with path C:\Mail and child
-                // C:\Mail\Inbox, Replace leaves \Inbox and Trim gives Inbox.
-                subDirres.Name = subDirres.Path.Replace(path, string.Empty).Trim('\\');
+                // C:\Mail\Inbox it is Inbox, whether or not either path carries the prefix.
+                subDirres.Name = sd.Name;
                 subDirres.StatusChanged += dirRes.SubDirRes_StatusChanged;
                 dirRes.AddSubItem(subDirres);
                 // TotalCount counts files across the subtree. A folder with 2 files of its own and
@@ -94,7 +94,7 @@ namespace MailIndexer.IndexingResource
             {
                 var fileRes = FileResource.FromPath(file.FullName, project);
                 fileRes.Parent = dirRes;
-                fileRes.Name = fileRes.Path.Replace(path, string.Empty).Trim('\\');
+                fileRes.Name = file.Name;
                 fileRes.StatusChanged += dirRes.SubFileRes_StatusChanged;
                 dirRes.AddSubItem(fileRes);
                 dirRes.DirectoryStatus.TotalCount++;

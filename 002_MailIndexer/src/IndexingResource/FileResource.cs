@@ -194,7 +194,8 @@ namespace MailIndexer.IndexingResource
 
         public static FileResource FromPath(string path, Project project)
         {
-            if (path.Length >= 260)
+            // A file's full name under a folder that got the extended-length prefix already has it.
+            if (path.Length >= 260 && !path.StartsWith(@"\\?\"))
                 path = @"\\?\" + path;
 
             var file = new FileInfo(path);
