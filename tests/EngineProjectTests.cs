@@ -128,5 +128,27 @@ namespace MailIndexer.Tests
             pm.RemoveResourceFromProject(p.Uid, good);
             Assert.Equal((0, 0, 0L), (s.TotalCount, s.IndexedCount, s.IndexedMailCount));
         }
+
+        [Fact]
+        public void StatusChangeAtAnyDepthReachesTheProjectOnceAlsoAfterLoad()
+        {
+            var pm = Fresh();
+            var p = pm.CreateIndexingProject("Depth");
+            var dir = Dir("depth");
+            Eml(Path.Combine(Directory.CreateDirectory(Path.Combine(dir, "a", "b")).FullName, "deep.eml"), Msg("a@example.com", "s", "b", "2024-01-01 00:00:00"));
+            pm.AddDirectoryToProject(p.Uid, dir);
+            pm.AddFileToProject(p.Uid, Eml(Path.Combine(Root, "top.eml"), Msg("a@example.com", "s", "b", "2024-01-01 00:00:00")));
+            int n = 0;
+            pm.Projects.ProjectStatusChanged += (s, e) => n++;
+            FileRes(p, "deep.eml").Status = IndexingStatus.Queued;
+            Assert.Equal(1, n);
+            pm.SaveProjects();
+            pm.LoadProjects();
+            var q = pm.Projects.Single();
+            pm.Projects.ProjectStatusChanged += (s, e) => n++;
+            FileRes(q, "deep.eml").Status = IndexingStatus.Queued;
+            FileRes(q, "top.eml").Status = IndexingStatus.Queued;
+            Assert.Equal(3, n);
+        }
     }
 }

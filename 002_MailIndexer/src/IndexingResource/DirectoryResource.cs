@@ -5,7 +5,7 @@
  * StatusChanged as its own, so a status change on any file reaches every ancestor folder. Children
  * live in a HashSet keyed by Path and guarded by one lock for all instances. AllFiles flattens the
  * subtree into its files. After deserialization the event wiring is gone, and BindChangedEvent
- * restores it one directory at a time.
+ * restores it for the whole subtree.
  */
 using System;
 using System.Collections.Generic;
@@ -83,7 +83,7 @@ namespace MailIndexer.IndexingResource
                 // Name becomes the path relative to this directory: with path C:\Mail and child
                 // C:\Mail\Inbox it is Inbox, whether or not either path carries the prefix.
                 subDirres.Name = sd.Name;
-                subDirres.StatusChanged += dirRes.SubDirRes_StatusChanged;
+                // AddSubItem subscribes to the child's StatusChanged, once.
                 dirRes.AddSubItem(subDirres);
                 // TotalCount counts files across the subtree. A folder with 2 files of its own and
                 // one subfolder holding 3 ends with 2 + 3 = 5.
@@ -95,7 +95,6 @@ namespace MailIndexer.IndexingResource
                 var fileRes = FileResource.FromPath(file.FullName, project);
                 fileRes.Parent = dirRes;
                 fileRes.Name = file.Name;
-                fileRes.StatusChanged += dirRes.SubFileRes_StatusChanged;
                 dirRes.AddSubItem(fileRes);
                 dirRes.DirectoryStatus.TotalCount++;
             }
@@ -229,7 +228,7 @@ namespace MailIndexer.IndexingResource
 
         /// <summary>
         /// Event subscriptions are not data members, so they are absent after deserialization. This
-        /// re-adds them for direct subitems only, so each directory in the tree needs its own call.
+        /// re-adds them for the whole subtree, each child once even when called again.
         /// </summary>
         public void BindChangedEvent()
         {
@@ -239,9 +238,16 @@ namespace MailIndexer.IndexingResource
                 foreach (var resource in this.SubItems)
                 {
                     if (resource.IsDirectory)
+                    {
+                        (resource as DirectoryResource).StatusChanged -= SubDirRes_StatusChanged;
                         (resource as DirectoryResource).StatusChanged += SubDirRes_StatusChanged;
+                        (resource as DirectoryResource).BindChangedEvent();
+                    }
                     else
+                    {
+                        (resource as FileResource).StatusChanged -= SubFileRes_StatusChanged;
                         (resource as FileResource).StatusChanged += SubFileRes_StatusChanged;
+                    }
                 }
             }
         }

@@ -255,8 +255,9 @@ namespace MailIndexer.ProjectManagement
         }
 
         /// <summary>
-        /// Calls BindChangedEvent on each top-level folder resource and leaves file resources as
-        /// they are; Projects calls this after loading and whenever a project is added.
+        /// Hooks each top-level resource's StatusChanged to this project, once even when called
+        /// again, and calls BindChangedEvent on each top-level folder resource; Projects calls this
+        /// after loading and whenever a project is added.
         /// </summary>
         public void BindChangedEventRecursievly()
         {
@@ -268,7 +269,14 @@ namespace MailIndexer.ProjectManagement
                     {
                         if (resource.IsDirectory)
                         {
+                            (resource as DirectoryResource).StatusChanged -= Project_StatusChanged;
+                            (resource as DirectoryResource).StatusChanged += Project_StatusChanged;
                             (resource as DirectoryResource).BindChangedEvent();
+                        }
+                        else
+                        {
+                            (resource as FileResource).StatusChanged -= Project_StatusChanged;
+                            (resource as FileResource).StatusChanged += Project_StatusChanged;
                         }
                     }
                 }

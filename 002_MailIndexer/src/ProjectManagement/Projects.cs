@@ -271,13 +271,15 @@ namespace MailIndexer.ProjectManagement
         }
 
         /// <summary>
-        /// Hooks each loaded project's status event and has it bind its folders' events; Load calls
-        /// this once after reading the file.
+        /// Hooks each loaded project's status event and has it bind its resources' events; Load calls
+        /// this once after reading the file. The serializer has already passed each project through
+        /// Add, which hooks the same events, so each is hooked only once.
         /// </summary>
         private void bindChangedEvent()
         {
             foreach (Project proj in IndexingProjects)
             {
+                proj.StatusChanged -= IndexingProject_StatusChanged;
                 proj.StatusChanged += IndexingProject_StatusChanged;
                 proj.BindChangedEventRecursievly();
             }
