@@ -150,5 +150,18 @@ namespace MailIndexer.Tests
             FileRes(q, "top.eml").Status = IndexingStatus.Queued;
             Assert.Equal(3, n);
         }
+
+        [Fact]
+        public void FolderAppearingInsideAWatchedFolderIsAddedAndIndexed()
+        {
+            var pm = Fresh();
+            var p = pm.CreateIndexingProject("Grow");
+            var dir = Dir("grow");
+            pm.AddDirectoryToProject(p.Uid, dir);
+            Pass();
+            Eml(Path.Combine(Directory.CreateDirectory(Path.Combine(dir, "new")).FullName, "n.eml"), Msg("a@example.com", "s", "b", "2024-01-01 00:00:00"));
+            Pass();
+            Assert.Equal((1, 1), (p.ProjectStatus.TotalCount, p.ProjectStatus.IndexedCount));
+        }
     }
 }

@@ -165,11 +165,12 @@ namespace MailIndexer.IndexingResource
                             project.ProjectStatus.TotalCount += newRes.DirectoryStatus.TotalCount;
                             // Raised once per new folder. The files inside newRes came with it and
                             // get no FileAdded of their own.
-                            DirectoryAdded(this, new DirectoryAddedEventArgs()
-                            {
-                                Project = project,
-                                Resource = newRes
-                            });
+                            if (DirectoryAdded != null)
+                                DirectoryAdded(this, new DirectoryAddedEventArgs()
+                                {
+                                    Project = project,
+                                    Resource = newRes
+                                });
                         }
                     }
 
