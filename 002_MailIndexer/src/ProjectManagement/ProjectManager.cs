@@ -30,6 +30,7 @@ namespace MailIndexer.ProjectManagement
         /// another thread has published it.
         /// </summary>
         private static volatile ProjectManager instance = null;
+        private const int SAVE_ATTEMPTS = 10;
         #endregion Private fields
 
         #region Constructor
@@ -182,14 +183,16 @@ namespace MailIndexer.ProjectManagement
         #endregion Properties
 
         /// <summary>
-        /// Saves projects, retrying until the save succeeds.
+        /// Saves projects, retrying a few times when the list changes while it is written.
         /// </summary>
         public void SaveProjects()
         {
             // Loops until Save completes. Only InvalidOperationException is caught and logged, so
             // any other error, such as a disk failure, escapes on the first attempt. The catch
-            // assumes the list changed during serialization, so the next pass writes it again.
+            // assumes the list changed during serialization, so the next pass writes it again; an
+            // InvalidOperationException that lasts escapes on the last attempt.
             bool saved = false;
+            int attempts = 0;
             while (!saved)
             {
                 try
@@ -197,7 +200,7 @@ namespace MailIndexer.ProjectManagement
                     _projects.Save();
                     saved = true;
                 }
-                catch (InvalidOperationException e)
+                catch (InvalidOperationException e) when (++attempts < SAVE_ATTEMPTS)
                 {
                     // project collection has been modified
                     // try to save it again
