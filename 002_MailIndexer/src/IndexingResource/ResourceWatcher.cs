@@ -52,19 +52,22 @@ namespace MailIndexer.IndexingResource
             }
         }
 
+        /// <summary>
+        /// Set only by Stop and never reset, like the indexer's stop, so once stopped Execute does
+        /// nothing.
+        /// </summary>
         public void Stop() { this._running = false; }
-        volatile bool _running;
+        volatile bool _running = true;
 
         public Projects Projects { get; set; }
 
         /// <summary>
-        /// Does nothing when Projects is null or empty. An InvalidOperationException, raised when a
-        /// collection changes during enumeration, ends only this pass; the next call walks
-        /// everything again.
+        /// Does nothing when stopped or when Projects is null or empty. An
+        /// InvalidOperationException, raised when a collection changes during enumeration, ends
+        /// only this pass; the next call walks everything again.
         /// </summary>
         public void Execute()
         {
-            _running = true;
             if (_running && Projects != null && Projects.Count > 0)
             {
                 try
