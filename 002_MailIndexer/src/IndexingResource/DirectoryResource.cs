@@ -5,7 +5,7 @@
  * StatusChanged as its own, so a status change on any file reaches every ancestor folder. Children
  * live in a HashSet keyed by Path and guarded by one lock for all instances. AllFiles flattens the
  * subtree into its files. After deserialization the event wiring is gone, and BindChangedEvent
- * restores it one directory at a time.
+ * restores it for the whole subtree.
  */
 using System;
 using System.Collections.Generic;
@@ -49,8 +49,8 @@ namespace MailIndexer.IndexingResource
         public static DirectoryResource FromPath(string path, Project project)
         {
             // Paths of 260 characters or more get the extended-length prefix so that the Windows
-            // file APIs accept them.
-            if (path.Length >= 260)
+            // file APIs accept them; a child's full name under a prefixed folder already has it.
+            if (path.Length >= 260 && !path.StartsWith(@"\\?\"))
                 path = @"\\?\" + path;
 
             var dirRes = new DirectoryResource();
@@ -81,9 +81,9 @@ namespace MailIndexer.IndexingResource
                 var subDirres = DirectoryResource.FromPath(sd.FullName, project);
                 subDirres.Parent = dirRes;
                 // Name becomes the path relative to this directory: with path C:\Mail and child
-                // C:\Mail\Inbox, Replace leaves \Inbox and Trim gives Inbox.
-                subDirres.Name = subDirres.Path.Replace(path, string.Empty).Trim('\\');
-                subDirres.StatusChanged += dirRes.SubDirRes_StatusChanged;
+                // C:\Mail\Inbox it is Inbox, whether or not either path carries the prefix.
+                subDirres.Name = sd.Name;
+                // AddSubItem subscribes to the child's StatusChanged, once.
                 dirRes.AddSubItem(subDirres);
                 // TotalCount counts files across the subtree. A folder with 2 files of its own and
                 // one subfolder holding 3 ends with 2 + 3 = 5.
@@ -94,8 +94,7 @@ namespace MailIndexer.IndexingResource
             {
                 var fileRes = FileResource.FromPath(file.FullName, project);
                 fileRes.Parent = dirRes;
-                fileRes.Name = fileRes.Path.Replace(path, string.Empty).Trim('\\');
-                fileRes.StatusChanged += dirRes.SubFileRes_StatusChanged;
+                fileRes.Name = file.Name;
                 dirRes.AddSubItem(fileRes);
                 dirRes.DirectoryStatus.TotalCount++;
             }
@@ -229,7 +228,7 @@ namespace MailIndexer.IndexingResource
 
         /// <summary>
         /// Event subscriptions are not data members, so they are absent after deserialization. This
-        /// re-adds them for direct subitems only, so each directory in the tree needs its own call.
+        /// re-adds them for the whole subtree, each child once even when called again.
         /// </summary>
         public void BindChangedEvent()
         {
@@ -239,9 +238,16 @@ namespace MailIndexer.IndexingResource
                 foreach (var resource in this.SubItems)
                 {
                     if (resource.IsDirectory)
+                    {
+                        (resource as DirectoryResource).StatusChanged -= SubDirRes_StatusChanged;
                         (resource as DirectoryResource).StatusChanged += SubDirRes_StatusChanged;
+                        (resource as DirectoryResource).BindChangedEvent();
+                    }
                     else
+                    {
+                        (resource as FileResource).StatusChanged -= SubFileRes_StatusChanged;
                         (resource as FileResource).StatusChanged += SubFileRes_StatusChanged;
+                    }
                 }
             }
         }
