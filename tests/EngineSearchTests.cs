@@ -85,7 +85,13 @@ namespace MailIndexer.Tests
             Assert.Equal(S("alice"), Find(p, G(C(F.SUBMITTIME, CO.EQ, "01/15/2024"))));
             Assert.Equal(S("alice"), Find(p, G(C(F.SUBMITTIME, CO.EQ, "01/15/2024 10:30:00"))));
             Assert.Empty(Find(p, G(C(F.SUBMITTIME, CO.EQ, "01/15/2024 10:31:00"))));
+            // A date that only the general parse reads is a date without time all the same.
+            Assert.Equal(S("alice"), Find(p, G(C(F.SUBMITTIME, CO.EQ, "1/15/2024"))));
+            // A search that throws leaves no file of the index open.
+            Func<int> mapped = () => File.ReadAllLines("/proc/self/maps").Count(l => l.Contains(p.DatabaseLocation));
+            var before = mapped();
             Assert.Throws<ArgumentException>(() => Find(p, G(C(F.SUBMITTIME, CO.EQ, "soon"))));
+            Assert.Equal(before, mapped());
         }
 
         [Fact]

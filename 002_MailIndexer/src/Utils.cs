@@ -47,8 +47,8 @@ namespace MailIndexer
         /// Tries each date/time pattern of the current UI culture in turn, parsing with the
         /// invariant culture. The first match wins, and the time flag is set when its pattern
         /// contains a time specifier: "dd.MM.yyyy" gives false, "dd.MM.yyyy HH:mm" gives true. If
-        /// no pattern fits, a general current-culture parse is tried and is assumed to include a
-        /// time.
+        /// no pattern fits, a general current-culture parse is tried, and the time flag is set
+        /// when the text has a ':' or the parsed value a time of day ("1/15/2024" gives false).
         /// </summary>
         public static bool ParseDateTimeWithTimeDifferentiation(string str, out bool bOutTimePresent, out DateTime? dateTime)
         {
@@ -69,7 +69,7 @@ namespace MailIndexer
             }
             if (DateTime.TryParse(str, out parsed))
             {
-                bOutTimePresent = true;
+                bOutTimePresent = str.IndexOf(':') >= 0 || parsed.TimeOfDay != TimeSpan.Zero;
                 dateTime = parsed;
                 return true;
             }

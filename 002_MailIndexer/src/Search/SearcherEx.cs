@@ -60,63 +60,92 @@ namespace MailIndexer.Search
             _containsAttachmentClause = false;
 
             // The reader stays open until all result documents are loaded and is disposed before
-            // returning.
+            // returning, or when building the query or searching throws.
             IndexReader indexReader = LuceneHelper.CreateReader(searchSubject.DbPath);
             IndexSearcher indexSearcher = new IndexSearcher(indexReader);
-            
-            BooleanQuery finalQuery = new BooleanQuery();
-            BooleanQuery constantQuery = CreateConstantQuery(searchSubject, mailFolder, includeMailFolderSubfolders);
-
-            // The scope query is empty when there is neither a ResPath nor a mail folder, and it
-            // is only added when it holds clauses, so an unscoped search is not tied to an empty
-            // query.
-            if (constantQuery != null && constantQuery.Clauses != null && constantQuery.Clauses.Count > 0)
+            try
             {
-                finalQuery.Add(constantQuery, Occur.MUST);
-            }
-            
-            Query query = CreateQueryRec(rootGroup);
-            finalQuery.Add(query, Occur.MUST);
-            LuceneQueryReady?.Invoke(this, new LuceneQueryReadyEventArgs { Query = finalQuery.ToString() });
+                BooleanQuery finalQuery = new BooleanQuery();
+                BooleanQuery constantQuery = CreateConstantQuery(searchSubject, mailFolder, includeMailFolderSubfolders);
 
-            List<MailDescriptor> mailDescriptors = new List<MailDescriptor>();
-
-            // This flag is known only after CreateQueryRec has run, which is why the tree is built
-            // before the path is chosen.
-            if (_containsAttachmentClause)
-            {
-                // Collects up to MaxMailsToReturn parent messages by relevance, tracking scores
-                // and the max score.
-                var parentCollector = new ToParentBlockJoinCollector(Sort.RELEVANCE, MaxMailsToReturn, true, true);
-                indexSearcher.Search(finalQuery, parentCollector);
-
-                // Groups hits by the first join query; the arguments are group offset 0, up to
-                // MaxMailsToReturn children per group, child offset 0, and fill sort fields.
-                ITopGroups<int> parentJoinResults = parentCollector.GetTopGroups(_childJoinQueries[0], null, 0, MaxMailsToReturn, 0, true);
-
-                if (parentJoinResults != null)
+                // The scope query is empty when there is neither a ResPath nor a mail folder, and it
+                // is only added when it holds clauses, so an unscoped search is not tied to an empty
+                // query.
+                if (constantQuery != null && constantQuery.Clauses != null && constantQuery.Clauses.Count > 0)
                 {
-                    foreach (IGroupDocs<int> groupResults in parentJoinResults.Groups)
-                    {
-                        foreach (var childScoreDoc in groupResults.ScoreDocs)
-                        {
-                            Document childDoc = indexSearcher.Doc(childScoreDoc.Doc);
-                        }
+                    finalQuery.Add(constantQuery, Occur.MUST);
+                }
+            
+                Query query = CreateQueryRec(rootGroup);
+                finalQuery.Add(query, Occur.MUST);
+                LuceneQueryReady?.Invoke(this, new LuceneQueryReadyEventArgs { Query = finalQuery.ToString() });
 
-                        // GroupValue is the parent's document id, so the descriptor is read from
-                        // the message and not from the matching attachment.
-                        Document doc = indexSearcher.Doc(groupResults.GroupValue);
+                List<MailDescriptor> mailDescriptors = new List<MailDescriptor>();
+
+                // This flag is known only after CreateQueryRec has run, which is why the tree is built
+                // before the path is chosen.
+                if (_containsAttachmentClause)
+                {
+                    // Collects up to MaxMailsToReturn parent messages by relevance, tracking scores
+                    // and the max score.
+                    var parentCollector = new ToParentBlockJoinCollector(Sort.RELEVANCE, MaxMailsToReturn, true, true);
+                    indexSearcher.Search(finalQuery, parentCollector);
+
+                    // Groups hits by the first join query; the arguments are group offset 0, up to
+                    // MaxMailsToReturn children per group, child offset 0, and fill sort fields.
+                    ITopGroups<int> parentJoinResults = parentCollector.GetTopGroups(_childJoinQueries[0], null, 0, MaxMailsToReturn, 0, true);
+
+                    if (parentJoinResults != null)
+                    {
+                        foreach (IGroupDocs<int> groupResults in parentJoinResults.Groups)
+                        {
+                            foreach (var childScoreDoc in groupResults.ScoreDocs)
+                            {
+                                Document childDoc = indexSearcher.Doc(childScoreDoc.Doc);
+                            }
+
+                            // GroupValue is the parent's document id, so the descriptor is read from
+                            // the message and not from the matching attachment.
+                            Document doc = indexSearcher.Doc(groupResults.GroupValue);
+                            string submitTimeString = doc.Get(MessageIndexingFields.SUBMITTIME);
+                            string deliveryTimeString = doc.Get(MessageIndexingFields.DELIVERYTIME);
+
+                            // Dates are stored as DateTools strings; a missing field yields a null
+                            // DateTime rather than a parse error.
+                            MailDescriptor mailDescriptor = new MailDescriptor()
+                            {
+                                EntryID = doc.Get(MessageIndexingFields.ID),
+                                FilePath = doc.Get(IndexingFields.FILEPATH),
+                                DateSent = (submitTimeString != null) ? DateTools.StringToDate(submitTimeString) : (DateTime?)null,
+                                DateReceived =  (deliveryTimeString != null) ? DateTools.StringToDate(deliveryTimeString) : (DateTime?)null,
+                                Recipients = doc.GetValues(MessageIndexingFields.RECIPIENTS),
+                                Sender = doc.Get(MessageIndexingFields.SENDER),
+                                CCRecipients = doc.GetValues(MessageIndexingFields.CCRECIPIENTS),
+                                BCCRecipients = doc.GetValues(MessageIndexingFields.BCCRECIPIENTS)
+                            };
+
+                            mailDescriptors.Add(mailDescriptor);
+                        }
+                    }
+                }
+                else
+                {
+                    // Sorts by the FILEPATH string and asks for scores and the max score; only this
+                    // path is sorted by path.
+                    foreach (ScoreDoc hit in indexSearcher.Search(finalQuery, null, MaxMailsToReturn, new Sort(new SortField(IndexingFields.FILEPATH, SortFieldType.STRING)), true, true).ScoreDocs)
+                    {
+                        // Loads only the stored fields the descriptor needs, which avoids reading
+                        // large body fields.
+                        Document doc = indexSearcher.Doc(hit.Doc, new HashSet<string> { MessageIndexingFields.ID, IndexingFields.FILEPATH, MessageIndexingFields.SUBMITTIME, MessageIndexingFields.DELIVERYTIME, MessageIndexingFields.RECIPIENTS, MessageIndexingFields.SENDER, MessageIndexingFields.CCRECIPIENTS, MessageIndexingFields.BCCRECIPIENTS });
                         string submitTimeString = doc.Get(MessageIndexingFields.SUBMITTIME);
                         string deliveryTimeString = doc.Get(MessageIndexingFields.DELIVERYTIME);
 
-                        // Dates are stored as DateTools strings; a missing field yields a null
-                        // DateTime rather than a parse error.
                         MailDescriptor mailDescriptor = new MailDescriptor()
                         {
                             EntryID = doc.Get(MessageIndexingFields.ID),
                             FilePath = doc.Get(IndexingFields.FILEPATH),
                             DateSent = (submitTimeString != null) ? DateTools.StringToDate(submitTimeString) : (DateTime?)null,
-                            DateReceived =  (deliveryTimeString != null) ? DateTools.StringToDate(deliveryTimeString) : (DateTime?)null,
+                            DateReceived = (deliveryTimeString != null) ? DateTools.StringToDate(deliveryTimeString) : (DateTime?)null,
                             Recipients = doc.GetValues(MessageIndexingFields.RECIPIENTS),
                             Sender = doc.Get(MessageIndexingFields.SENDER),
                             CCRecipients = doc.GetValues(MessageIndexingFields.CCRECIPIENTS),
@@ -126,39 +155,14 @@ namespace MailIndexer.Search
                         mailDescriptors.Add(mailDescriptor);
                     }
                 }
+
+                return mailDescriptors;
             }
-            else
+            finally
             {
-                // Sorts by the FILEPATH string and asks for scores and the max score; only this
-                // path is sorted by path.
-                foreach (ScoreDoc hit in indexSearcher.Search(finalQuery, null, MaxMailsToReturn, new Sort(new SortField(IndexingFields.FILEPATH, SortFieldType.STRING)), true, true).ScoreDocs)
-                {
-                    // Loads only the stored fields the descriptor needs, which avoids reading
-                    // large body fields.
-                    Document doc = indexSearcher.Doc(hit.Doc, new HashSet<string> { MessageIndexingFields.ID, IndexingFields.FILEPATH, MessageIndexingFields.SUBMITTIME, MessageIndexingFields.DELIVERYTIME, MessageIndexingFields.RECIPIENTS, MessageIndexingFields.SENDER, MessageIndexingFields.CCRECIPIENTS, MessageIndexingFields.BCCRECIPIENTS });
-                    string submitTimeString = doc.Get(MessageIndexingFields.SUBMITTIME);
-                    string deliveryTimeString = doc.Get(MessageIndexingFields.DELIVERYTIME);
-
-                    MailDescriptor mailDescriptor = new MailDescriptor()
-                    {
-                        EntryID = doc.Get(MessageIndexingFields.ID),
-                        FilePath = doc.Get(IndexingFields.FILEPATH),
-                        DateSent = (submitTimeString != null) ? DateTools.StringToDate(submitTimeString) : (DateTime?)null,
-                        DateReceived = (deliveryTimeString != null) ? DateTools.StringToDate(deliveryTimeString) : (DateTime?)null,
-                        Recipients = doc.GetValues(MessageIndexingFields.RECIPIENTS),
-                        Sender = doc.Get(MessageIndexingFields.SENDER),
-                        CCRecipients = doc.GetValues(MessageIndexingFields.CCRECIPIENTS),
-                        BCCRecipients = doc.GetValues(MessageIndexingFields.BCCRECIPIENTS)
-                    };
-
-                    mailDescriptors.Add(mailDescriptor);
-                }
+                indexReader.Dispose();
+                indexReader = null;
             }
-
-            indexReader.Dispose();
-            indexReader = null;
-
-            return mailDescriptors;
         }
 
         /// <summary>
@@ -293,18 +297,18 @@ namespace MailIndexer.Search
             {
                 if (clause.Field == MessageIndexingFields.DELIVERYTIME || clause.Field == MessageIndexingFields.SUBMITTIME)
                 {
-                    bool onlyDateGiven;
+                    bool timeGiven;
                     DateTime? parsedDateTime;
 
                     // Unparsable date text aborts the whole search with an ArgumentException
                     // naming the field and value.
-                    if (!Utils.ParseDateTimeWithTimeDifferentiation(clause.Value, out onlyDateGiven, out parsedDateTime))
+                    if (!Utils.ParseDateTimeWithTimeDifferentiation(clause.Value, out timeGiven, out parsedDateTime))
                         throw new ArgumentException(String.Format("Date time string is not parsable. Param name: {0}, String: {1}", clause.Field, clause.Value));
 
-                    // When onlyDateGiven is true, the clause matches the exact second-resolution
-                    // term. Otherwise it matches an inclusive range from the parsed instant to one
-                    // second short of a day later; a value at 00:00:00 covers through 23:59:59.
-                    if (onlyDateGiven)
+                    // When the value gives a time, the clause matches the exact second-resolution
+                    // term. A date alone matches an inclusive range from its midnight to one
+                    // second short of a day later, 00:00:00 through 23:59:59.
+                    if (timeGiven)
                     {
                         string from = DateTools.DateToString(parsedDateTime.Value, DateResolution.SECOND);
                         query = new TermQuery(new Term(clause.Field, from));
