@@ -103,6 +103,10 @@ namespace MailIndexer.Tests
             Assert.Equal(S("gina"), Find(p, G(C(F.SUBJECT, CO.EQ, "team", LO.AND_NOT), C(F.BODY, CO.EQ, "pizza"))));
             var either = G(LO.AND_NOT, C(F.SUBJECT, CO.EQ, "invoice", LO.OR), C(F.SUBJECT, CO.EQ, "team"));
             Assert.Equal(S("erin", "frank", "gina"), Find(p, G(either, C(F.BODY, CO.EQ, "pizza"))));
+            // A group whose rows were all removed is left out.
+            var emptied = G(C(F.BODY, CO.EQ, "pizza"));
+            emptied.GroupsAndClauses.Clear();
+            Assert.Equal(S("gina", "hank"), Find(p, G(C(F.SUBJECT, CO.EQ, "team"), emptied)));
         }
 
         [Fact]

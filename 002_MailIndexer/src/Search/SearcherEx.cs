@@ -188,8 +188,10 @@ namespace MailIndexer.Search
                 {
                     UI.Group subgroup = expressionEntry as UI.Group;
                     
-                    if (subgroup.GroupsAndClauses != null && subgroup.GroupsAndClauses.Count >= 0)
-                        processGroup(subgroup, ref lastOperator, ref groupQuery, ref subgroupQuery);
+                    // A group with no entries (all of its rows removed) is left out, as it would
+                    // otherwise be an empty query that matches nothing.
+                    if (subgroup.GroupsAndClauses != null && subgroup.GroupsAndClauses.Count > 0)
+                        processGroup(@group, subgroup, ref lastOperator, ref groupQuery, ref subgroupQuery);
                 }
             }
 
@@ -253,9 +255,9 @@ namespace MailIndexer.Search
         /// Mirrors processClause's case logic, but the operand is the subgroup's recursively built
         /// query, so nested groups follow the same left-to-right operator rules.
         /// </summary>
-        private void processGroup(UI.Group subgroup, ref LogicalOperator lastOperator, ref BooleanQuery groupQuery, ref BooleanQuery subgroupQuery)
+        private void processGroup(UI.Group group, UI.Group subgroup, ref LogicalOperator lastOperator, ref BooleanQuery groupQuery, ref BooleanQuery subgroupQuery)
         {
-            bool lastInGrp = subgroup.GroupsAndClauses.Count - 1 == subgroup.GroupsAndClauses.IndexOf(subgroup);
+            bool lastInGrp = group.GroupsAndClauses.Count - 1 == group.GroupsAndClauses.IndexOf(subgroup);
 
             if ((subgroup.LogicalOperator == LogicalOperator.NONE || subgroup.LogicalOperator == LogicalOperator.AND || subgroup.LogicalOperator == LogicalOperator.AND_NOT))
             {
