@@ -189,6 +189,31 @@ namespace MailIndexer.Tests
         }
 
         [Fact]
+        public void LogicalOperatorPickedInAnotherLanguageIsKept()
+        {
+            Clean();
+            var english = new[] { Localizer.AND, Localizer.OR, Localizer.AND_NOT };
+            Localizer.AND = "UND"; Localizer.OR = "ODER"; Localizer.AND_NOT = "UND NICHT";
+            try
+            {
+                using (var q = new QueryForm())
+                {
+                    var labels = ((RepositoryItemComboBox)Named<TreeList>(q, "treeList1").Columns[3].ColumnEdit).Items;
+                    AddClause(q, QRoot(q), F.BODY, "=", "walrus", (string)labels[1]);
+                    var group = AddGroup(q, QRoot(q));
+                    group.SetValue(3, labels[2]);
+                    AddClause(q, group, F.SUBJECT, "=", "budget");
+                    AddClause(q, QRoot(q), F.SENDER, "=", "x");
+                    Assert.Equal("(body=walrus OR (subject=budget) AND NOT sender=x)", q.RootGroup.ToString());
+                }
+            }
+            finally
+            {
+                Localizer.AND = english[0]; Localizer.OR = english[1]; Localizer.AND_NOT = english[2];
+            }
+        }
+
+        [Fact]
         public void FindInTheWindowListsTheMessagesFoundAndShowsTheLuceneQuery()
         {
             var p = Indexed();

@@ -165,6 +165,7 @@ namespace MailIndexer.UI
     private void InitComboBoxes()
     {
       repositoryItemComboBoxField.Items.AddRange(_fields);
+      // AcceptNodeChange maps these labels to AND, OR and AND_NOT by their place.
       repositoryItemComboBoxLogicalOperator.Items.AddRange(new object[] { Localizer.AND, Localizer.OR, Localizer.AND_NOT });
       repositoryItemComboBoxComparisonOperators.Items.AddRange(ExpressionEntry.StringComparisonOperators);
       // The Tag records which operator list is loaded, so treeList1_ShowingEditor can tell when it
@@ -311,9 +312,15 @@ namespace MailIndexer.UI
         if (column.Name == this.treeListColumnOperator.Name)
         {
           LogicalOperator op;
-          // Spaces become underscores before a case-insensitive enum match, so a label such as
-          // "AND NOT" matches AND_NOT; when no member matches, op keeps the enum's default value.
-          Enum.TryParse(value.ToString().Replace(" ", "_"), true, out op);
+          // A label picked from the combo gives the operator at its place there, whatever the
+          // captions' language. Other text has its spaces turned into underscores before a
+          // case-insensitive enum match, so "AND NOT" matches AND_NOT; when no member matches,
+          // op keeps the enum's default value.
+          int picked = repositoryItemComboBoxLogicalOperator.Items.IndexOf(value);
+          if (picked >= 0)
+            op = new[] { LogicalOperator.AND, LogicalOperator.OR, LogicalOperator.AND_NOT }[picked];
+          else
+            Enum.TryParse(value.ToString().Replace(" ", "_"), true, out op);
           group.LogicalOperator = op;
         }
       }
@@ -334,7 +341,11 @@ namespace MailIndexer.UI
         {
 
           LogicalOperator op;
-          Enum.TryParse(value.ToString().Replace(" ", "_"), true, out op);
+          int picked = repositoryItemComboBoxLogicalOperator.Items.IndexOf(value);
+          if (picked >= 0)
+            op = new[] { LogicalOperator.AND, LogicalOperator.OR, LogicalOperator.AND_NOT }[picked];
+          else
+            Enum.TryParse(value.ToString().Replace(" ", "_"), true, out op);
           clause.LogicalOperator = op;
         }
         else if (column.Name == this.treeListColumnComparisonOperator.Name)
