@@ -107,10 +107,10 @@ namespace MailIndexer.UI
     {
       InitializeComponent();
       // Relabels the toolbar whenever the localizer raises its update event, so a language change
-      // takes effect without rebuilding the control.
+      // takes effect without rebuilding the control; a disposed control stops listening.
       if (!DesignMode)
       {
-        Zaltenor.Toys.LocalizerContext.EventUpdate += (object sender, EventArgs args) =>
+        EventHandler relabel = (object sender, EventArgs args) =>
         {
           this.buttonDsiplayAsString.Text = Localizer.Display_as_string;
           this.toolStripButtonAddClause.Text = Localizer.Add_Clause;
@@ -122,6 +122,8 @@ namespace MailIndexer.UI
           this.toolStripButtonDelete.Text = Localizer.Delete;
           this.Text = Localizer.Advanced_Search;
         };
+        Zaltenor.Toys.LocalizerContext.EventUpdate += relabel;
+        this.Disposed += (sender, args) => Zaltenor.Toys.LocalizerContext.EventUpdate -= relabel;
       }
 
 
