@@ -38,13 +38,13 @@ namespace MailIndexer.Converters
             // For each sheet, collect its shared string values
             foreach (var DOCsheet in sheetId)
             {
-                // A sheet is paired with a part by text match on the part's URI containing the
-                // sheet's SheetId; for example, SheetId 2 matches a URI ending in sheet2.xml.
+                // A sheet is paired with the part that its relationship id names, whatever the
+                // part's file is called and however many sheets there are.
                 foreach (var xlPart in wSheetPart)//iterates through the tabs of the excel doc
                 {
                     Worksheet wSheet = xlPart.Worksheet;
                     // Seek for the specific sheet
-                    if (xlPart.Uri.ToString().Contains(DOCsheet.SheetId.ToString()))// Sheet Id is an INT from 1+
+                    if (wBookPart.GetPartById(DOCsheet.Id) == xlPart)
                     {
                         // Iterate the cells in the previous selected tab (sheet)
                         foreach (var sheetdata in wSheet)
@@ -127,41 +127,41 @@ namespace MailIndexer.Converters
             WorkbookPart workbookPart = spreadsheetDocument.WorkbookPart;
 
             foreach (WorksheetPart worksheetPart in workbookPart.WorksheetParts) {
-                OpenXmlReader reader = OpenXmlReader.Create(worksheetPart);
+                using (OpenXmlReader reader = OpenXmlReader.Create(worksheetPart)) {
+                    while (reader.Read()) {
 
-                while (reader.Read()) {
+                        if (reader.ElementType == typeof(Cell)) {
 
-                    if (reader.ElementType == typeof(Cell)) {
+                            Cell c = (Cell)reader.LoadCurrentElement();
 
-                        Cell c = (Cell)reader.LoadCurrentElement();
+                            // A shared-string cell stores a zero-based index into the shared string
+                            // table, so a value of 3 selects the fourth SharedStringItem.
+                            if (c.DataType != null && c.DataType == CellValues.SharedString) {
 
-                        // A shared-string cell stores a zero-based index into the shared string
-                        // table, so a value of 3 selects the fourth SharedStringItem.
-                        if (c.DataType != null && c.DataType == CellValues.SharedString) {
+                                SharedStringItem ssi = workbookPart.SharedStringTablePart.SharedStringTable
+                                    .Elements<SharedStringItem>().ElementAt<SharedStringItem>(int.Parse(c.CellValue.InnerText));
 
-                            SharedStringItem ssi = workbookPart.SharedStringTablePart.SharedStringTable
-                                .Elements<SharedStringItem>().ElementAt<SharedStringItem>(int.Parse(c.CellValue.InnerText));
+                                sb.Append(ssi.InnerText);
+                                sb.Append(" ");
 
-                            sb.Append(ssi.InnerText);
-                            sb.Append(" ");
+                            }
+                            else {
+                                // Other cells give their raw stored text, and a cell with no CellValue
+                                // appends nothing but the separating space.
+                                var value = c.CellValue?.InnerText;
+                                sb.Append(value);
+                                sb.Append(" ");
+                            }
+
+
 
                         }
-                        else {
-                            // Other cells give their raw stored text, and a cell with no CellValue
-                            // appends nothing but the separating space.
-                            var value = c.CellValue?.InnerText;
-                            sb.Append(value);
-                            sb.Append(" ");
+                        if (reader.ElementType == typeof(Row)) {
+
+                            sb.AppendLine();
                         }
 
-
-
                     }
-                    if (reader.ElementType == typeof(Row)) {
-
-                        sb.AppendLine();
-                    }
-
                 }
 
             }
