@@ -107,10 +107,10 @@ namespace MailIndexer.UI
     {
       InitializeComponent();
       // Relabels the toolbar whenever the localizer raises its update event, so a language change
-      // takes effect without rebuilding the control.
+      // takes effect without rebuilding the control; a disposed control stops listening.
       if (!DesignMode)
       {
-        Zaltenor.Toys.LocalizerContext.EventUpdate += (object sender, EventArgs args) =>
+        EventHandler relabel = (object sender, EventArgs args) =>
         {
           this.buttonDsiplayAsString.Text = Localizer.Display_as_string;
           this.toolStripButtonAddClause.Text = Localizer.Add_Clause;
@@ -122,6 +122,8 @@ namespace MailIndexer.UI
           this.toolStripButtonDelete.Text = Localizer.Delete;
           this.Text = Localizer.Advanced_Search;
         };
+        Zaltenor.Toys.LocalizerContext.EventUpdate += relabel;
+        this.Disposed += (sender, args) => Zaltenor.Toys.LocalizerContext.EventUpdate -= relabel;
       }
 
 
@@ -165,6 +167,7 @@ namespace MailIndexer.UI
     private void InitComboBoxes()
     {
       repositoryItemComboBoxField.Items.AddRange(_fields);
+      // AcceptNodeChange maps these labels to AND, OR and AND_NOT by their place.
       repositoryItemComboBoxLogicalOperator.Items.AddRange(new object[] { Localizer.AND, Localizer.OR, Localizer.AND_NOT });
       repositoryItemComboBoxComparisonOperators.Items.AddRange(ExpressionEntry.StringComparisonOperators);
       // The Tag records which operator list is loaded, so treeList1_ShowingEditor can tell when it
@@ -311,9 +314,15 @@ namespace MailIndexer.UI
         if (column.Name == this.treeListColumnOperator.Name)
         {
           LogicalOperator op;
-          // Spaces become underscores before a case-insensitive enum match, so a label such as
-          // "AND NOT" matches AND_NOT; when no member matches, op keeps the enum's default value.
-          Enum.TryParse(value.ToString().Replace(" ", "_"), true, out op);
+          // A label picked from the combo gives the operator at its place there, whatever the
+          // captions' language. Other text has its spaces turned into underscores before a
+          // case-insensitive enum match, so "AND NOT" matches AND_NOT; when no member matches,
+          // op keeps the enum's default value.
+          int picked = repositoryItemComboBoxLogicalOperator.Items.IndexOf(value);
+          if (picked >= 0)
+            op = new[] { LogicalOperator.AND, LogicalOperator.OR, LogicalOperator.AND_NOT }[picked];
+          else
+            Enum.TryParse(value.ToString().Replace(" ", "_"), true, out op);
           group.LogicalOperator = op;
         }
       }
@@ -334,7 +343,11 @@ namespace MailIndexer.UI
         {
 
           LogicalOperator op;
-          Enum.TryParse(value.ToString().Replace(" ", "_"), true, out op);
+          int picked = repositoryItemComboBoxLogicalOperator.Items.IndexOf(value);
+          if (picked >= 0)
+            op = new[] { LogicalOperator.AND, LogicalOperator.OR, LogicalOperator.AND_NOT }[picked];
+          else
+            Enum.TryParse(value.ToString().Replace(" ", "_"), true, out op);
           clause.LogicalOperator = op;
         }
         else if (column.Name == this.treeListColumnComparisonOperator.Name)
