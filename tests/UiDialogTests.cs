@@ -1,6 +1,7 @@
 /*
  * Tests of the import wizards' dialogs and their mail file finder, run under Xvfb: the finder finds
- * mail files (and a Thunderbird mailbox) in subfolders and refuses a missing folder.
+ * mail files (and a Thunderbird mailbox) in subfolders and refuses a missing folder; the import
+ * step keeps the files' ticks across Back and Next.
  */
 using System;
 using System.IO;
@@ -71,6 +72,32 @@ namespace MailIndexer.Tests
         {
             var ex = Assert.Throws<ArgumentException>(() => MailFilesFinder.SearchLocation(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")), Project.ContainerExts, true).ToList());
             Assert.StartsWith(Localizer.Specified_folder_location_does_not_exist_, ex.Message);
+        }
+
+        /// <summary>
+        /// A file unticked in the import step stays unticked after Back and Next.
+        /// </summary>
+        [Fact]
+        public void ImportStepKeepsUntickedFileAfterBackAndNext()
+        {
+            EngineMail.Fresh();
+            var dir = TempFolder();
+            using (var dlg = new ImportSelectedFilesDialog())
+            {
+                string ticks = null;
+                ShowAndDo(() => dlg.ShowDialog(null, new[] { "a.mbox", "b.mbox", "c.pst" }.Select(n => Path.Combine(dir, n)).ToList()), () =>
+                {
+                    var files = Find<ListView>(Find<ImportFilesControl>(dlg, "importFilesControl1"), "listViewFiles");
+                    Find<Button>(dlg, "buttonNext").PerformClick();
+                    files.Items[1].Checked = false;
+                    Find<Button>(dlg, "buttonPrevious").PerformClick();
+                    Find<Button>(dlg, "buttonNext").PerformClick();
+                    ticks = string.Join(",", files.Items.Cast<ListViewItem>().Select(x => x.Checked));
+                    Find<Button>(dlg, "buttonCancel2").PerformClick();
+                });
+                Assert.Equal("True,False,True", ticks);
+            }
+            Directory.Delete(dir, true);
         }
 
         /// <summary>

@@ -81,9 +81,11 @@ namespace MailIndexer.UI
                 allChecked &= lvi.Checked = item.Checked;
             }
 
-            // A change here raises checkBoxSelectAllFiles_CheckedChanged, which writes this value
-            // into every list item.
+            // The box only shows the ticks set above: its change handler, which writes its value
+            // into every list item, is taken off meanwhile.
+            this.checkBoxSelectAllFiles.CheckedChanged -= checkBoxSelectAllFiles_CheckedChanged;
             this.checkBoxSelectAllFiles.Checked = allChecked;
+            this.checkBoxSelectAllFiles.CheckedChanged += checkBoxSelectAllFiles_CheckedChanged;
 
             bindProjects();
 
