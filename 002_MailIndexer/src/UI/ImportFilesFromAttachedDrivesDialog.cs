@@ -81,7 +81,8 @@ public class ImportFilesFromAttachedDrivesDialog : BaseForm
 
     /// <summary>
     /// Clears the list, runs a fresh drive query and shows step one; with no argument every drive
-    /// starts checked, otherwise only drives matching one in the passed list.
+    /// starts checked and Select All is ticked, otherwise only drives matching one in the passed
+    /// list are checked and Select All keeps its state.
     /// </summary>
     private void bindLocationsGroup(List<DriveInfo> selectedDrives = null)
     {
@@ -107,7 +108,8 @@ public class ImportFilesFromAttachedDrivesDialog : BaseForm
         // Both steps fill the same client area; only the Visible flags decide which one is seen.
         panelStep1.Dock = importFilesControl1.Dock = DockStyle.Fill;
 
-        checkBoxSelectAll.Checked = true;
+        if (selectedDrives == null)
+            checkBoxSelectAll.Checked = true;
     }
 
     private void checkBoxSelectAll_CheckedChanged(object sender, EventArgs e)
@@ -244,10 +246,10 @@ public class ImportFilesFromAttachedDrivesDialog : BaseForm
                                 // Reads the logical disk's DeviceID, such as E:, which is compared
                                 // with DriveInfo names like E:\ after the backslash is trimmed;
                                 // Single throws unless exactly one drive matches.
-                                ManagementObject volume =
+                                var volumeSearcher =
                                     new ManagementObjectSearcher(
-                                        $"select DeviceID from Win32_LogicalDisk where Name='{c["Name"]}'").Get()
-                                        .Cast<ManagementObject>().First();
+                                        $"select DeviceID from Win32_LogicalDisk where Name='{c["Name"]}'");
+                                ManagementObject volume = volumeSearcher.Get().Cast<ManagementObject>().First();
 
                                 // This part returns true if disc is Removable-USB.
                                 if (moDrive["InterfaceType"].ToString().ToLowerInvariant().Contains("usb"))
@@ -259,18 +261,21 @@ public class ImportFilesFromAttachedDrivesDialog : BaseForm
                                 }
 
                                 volume.Dispose();
+                                volumeSearcher.Dispose();
                             }
 
                             c.Dispose();
                         }
 
                         volumes.Dispose();
+                        assocSearcher.Dispose();
                     }
 
                     b.Dispose();
                 }
 
                 collection.Dispose();
+                foDisk.Dispose();
                 moDrive.Dispose();
             }
         }
