@@ -10,6 +10,7 @@
  * projects.
  */
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
@@ -66,10 +67,11 @@ namespace MailIndexer.UI
 		readonly ImportSelectedFilesDialog _importWindowsOpenedFiles;
 
 		/// <summary>
-		/// Its Tag holds a pending Operation for a project being deleted; each tick retries the
-		/// deletion until it succeeds and then clears Tag.
+		/// Each tick retries deleting the index files of the first project in
+		/// _projectFilesToDelete until it succeeds and then drops it from the queue.
 		/// </summary>
 		readonly Timer _projectFilesDeleteTimer;
+		readonly ConcurrentQueue<Operation> _projectFilesToDelete = new ConcurrentQueue<Operation>();
 
 		/// <summary>
 		/// Handles the error links drawn in the status column and raises ErrorLinkClicked with the
@@ -203,7 +205,7 @@ namespace MailIndexer.UI
 			treeList1.Appearance.SelectedRow.Font = new Font(treeList1.Appearance.FocusedRow.Font.FontFamily, treeList1.Appearance.FocusedRow.Font.Size , FontStyle.Bold);
 
 			// Created in components, so it is disposed with the control; it ticks every 500 ms
-			// from the start and does nothing while its Tag is null.
+			// from the start and does nothing while no project deletion waits.
 			_projectFilesDeleteTimer = new Timer(components);
 			_projectFilesDeleteTimer.Enabled = true;
 			_projectFilesDeleteTimer.Interval = 500;
@@ -605,8 +607,8 @@ namespace MailIndexer.UI
 
 			if (oper.DeletingProject)
 			{
-				// Store the operation so that the timer can attempt to delete its project files
-				_projectFilesDeleteTimer.Tag = oper;
+				// Queue the operation so that the timer can attempt to delete its project files
+				_projectFilesToDelete.Enqueue(oper);
 			}
 			else
 			{
@@ -645,19 +647,19 @@ namespace MailIndexer.UI
 		}
 
 		/// <summary>
-		/// Tag is cleared only after DeleteProjectIndexFiles returns. On an exception the error is
-		/// logged and Tag is kept, so the next tick, 500 ms later, tries again until deletion
-		/// succeeds. A newer deletion replaces the stored operation.
+		/// The first queued operation is dropped only after DeleteProjectIndexFiles returns. On an
+		/// exception the error is logged and it is kept, so the next tick, 500 ms later, tries
+		/// again until deletion succeeds; later deletions wait behind it.
 		/// </summary>
 		void ProjectFilesDeleteTimerOnTick(object sender, EventArgs eventArgs)
 		{
-			var op = _projectFilesDeleteTimer.Tag as Operation;
-			if(op != null)
+			Operation op;
+			if(_projectFilesToDelete.TryPeek(out op))
 			{
 				try
 				{
 					ProjectManager.Instance.DeleteProjectIndexFiles(op.Project);
-					_projectFilesDeleteTimer.Tag = null;
+					_projectFilesToDelete.TryDequeue(out op);
 				}
 				catch(Exception ex)
 				{
