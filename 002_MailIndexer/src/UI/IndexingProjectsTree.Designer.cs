@@ -340,7 +340,7 @@ namespace MailIndexer.UI
 			// 
 			// openFileDialog1
 			// 
-			this.openFileDialog1.Filter = "Mail files (*.pst, *.ost, *.mbox, *.mht)|*.pst; *.ost; *.mbox, *.mht|pst files|*.pst|ost files|*.ost|mbox files|*.mbox|mht files| *.mht|All files|*.*";
+			this.openFileDialog1.Filter = "Mail files (*.pst, *.ost, *.mbox, *.mht)|*.pst;*.ost;*.mbox;*.mht|pst files|*.pst|ost files|*.ost|mbox files|*.mbox|mht files| *.mht|All files|*.*";
 			this.openFileDialog1.Multiselect = true;
 			// 
 			// imageList1
