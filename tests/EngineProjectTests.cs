@@ -68,6 +68,8 @@ namespace MailIndexer.Tests
             var p2 = pm.CreateIndexingProject("P2");
             pm.AddDirectoryToProject(p1.Uid, dir);
             Assert.Throws<ResourceAlreadyExistsInProjectException>(() => pm.AddFileToProject(p1.Uid, eml));
+            Assert.Throws<ResourceAlreadyExistsInProjectException>(() => pm.AddDirectoryToProject(p1.Uid, dir));
+            Assert.Throws<ResourceAlreadyExistsInProjectException>(() => pm.AddDirectoryToProject(p2.Uid, dir));
             var e = Assert.Throws<ResourceAlreadyExistsInProjectException>(() => pm.AddFileToProject(p2.Uid, eml));
             Assert.Contains("P1", e.Message);
             var txt = Path.Combine(Root, "x.txt");

@@ -186,7 +186,8 @@ namespace MailIndexer.ProjectManagement
 
         /// <summary>
         /// Checks run in order: the same path in this project (case-sensitive), the same path in
-        /// any project known to ProjectManager (case-insensitive), then the extension. The first
+        /// any project known to ProjectManager (case-insensitive), then the extension. A path is
+        /// held by a project when one of its files or top-level folders has it. The first
         /// failure throws, and only a newly created empty Resources list is left behind. Example:
         /// adding C:\Mail\a.PST when another project holds c:\mail\a.pst throws with that project's
         /// name.
@@ -199,7 +200,7 @@ namespace MailIndexer.ProjectManagement
                 {
                     Resources = new List<Resource>();
                 }
-                if (Resources != null && AllFiles.Count(x => x.Path == resource.Path) > 0)
+                if (Resources != null && (AllFiles.Count(x => x.Path == resource.Path) > 0 || Resources.Count(x => x.Path == resource.Path) > 0))
                 {
                     throw new ResourceAlreadyExistsInProjectException(Localizer.Resource_with_the_same_path_already_exists_within_this_project_);
                 }
@@ -210,7 +211,7 @@ namespace MailIndexer.ProjectManagement
                 {
                     if (p.Resources != null)
                     {                        
-                        if (p.AllFiles.Count(x => x.Path.ToLower() == resource.Path.ToLower()) > 0)
+                        if (p.AllFiles.Count(x => x.Path.ToLower() == resource.Path.ToLower()) > 0 || p.Resources.Count(x => x.Path.ToLower() == resource.Path.ToLower()) > 0)
                         {
                             throw new ResourceAlreadyExistsInProjectException(String.Format(Localizer.Resource_with_the_same_path_already_exists_within_a_project_, p.ProjectName));
                         }

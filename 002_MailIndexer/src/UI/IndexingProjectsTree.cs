@@ -881,7 +881,7 @@ namespace MailIndexer.UI
 			}
 			foreach (var item in forRemove)
 			{
-				treeList1.Nodes.Remove(item);
+				treeList1.DeleteNode(item);
 			}
 		}
 
@@ -939,7 +939,7 @@ namespace MailIndexer.UI
 
 		/// <summary>
 		/// Opens the folder dialog at the remembered folder and stores the chosen folder back in
-		/// Settings before adding it; only IOException is caught here.
+		/// Settings before adding it; an IOException, or a folder refused by the project, is shown.
 		/// </summary>
 		private void buttonAddDirectory_Click(object sender, EventArgs e)
 		{
@@ -960,7 +960,7 @@ namespace MailIndexer.UI
 					}
 				}
 			}
-			catch (IOException ex)
+			catch (Exception ex) when (ex is IOException || ex is ArgumentException)
 			{
 				Log.Error(ex.Message, ex);
 				MessageBox.Show(this, ex.Message, Localizer.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -996,7 +996,7 @@ namespace MailIndexer.UI
 			}
 			foreach (var item in forRemove)
 			{
-				treeList1.Nodes.Remove(item);
+				treeList1.DeleteNode(item);
 			}
 
 			Indexer.Instance.CancelResourceOperations(resources, CancelOperationReason.Deleting);

@@ -1,8 +1,8 @@
 /*
  * Stands in for DevExpress.XtraTreeList.Nodes.TreeListNode and TreeListNodes (DevExpress, not available
  * here): a tree-list row with one value per column, its child nodes, images, expanded state and Tag.
- * Selecting a node focuses it (the tree list selects one node at a time); removing a node from any
- * TreeListNodes takes it out of the tree wherever it sits.
+ * Selecting a node focuses it (the tree list selects one node at a time); a TreeListNodes removes only
+ * its own child nodes, while TreeList.DeleteNode takes a node out wherever it sits.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -91,8 +91,10 @@ namespace DevExpress.XtraTreeList.Nodes {
 			get { return index >= 0 && index < List.Count ? List[index] : null; }
 		}
 
+		/// <summary>Removes the node if it is one of this collection's own; a deeper node stays.</summary>
 		public void Remove(TreeListNode node) {
-			_tree.DeleteNode(node);
+			if (List.Contains(node))
+				_tree.DeleteNode(node);
 		}
 
 		public void Clear() {
