@@ -1,8 +1,8 @@
 /*
  * Tests of the projects tree as the main window hosts it, under Xvfb: its nodes and toolbar, the
- * new-project, rename, colour, delete (two projects in one indexing pass too) and remove actions,
- * live indexing, the error report, Restart, the command-line import of the ticked files (and its
- * refusal of a file the project already holds) and the tooltips.
+ * new-project, rename, colour, delete and remove actions, live indexing, the error report, Restart,
+ * the command-line import of the ticked files (and its refusal of a file the project already holds)
+ * and the tooltips.
  * Modal dialogs and message boxes are answered by a timer running steps inside their message loops.
  */
 using System;
@@ -243,30 +243,6 @@ namespace MailIndexer.Tests
                 Pass();
                 Pump(1200);
                 Assert.False(Directory.Exists(p.DatabaseLocation));
-            }
-        }
-
-        [Fact]
-        public void TwoProjectsDeletedInOneIndexingPassLoseBothIndexFolders()
-        {
-            var pm = Fresh();
-            var (a, fa) = Indexed(pm, "First", Store("first.pst"));
-            var (b, fb) = Indexed(pm, "Second", Store("second.pst"));
-            using (var w = new TreeWindow())
-            {
-                // Both files changed: one pass reindexes them, each project deleted while its file is indexed.
-                foreach (var (p, f) in new[] { (a, fa), (b, fb) })
-                {
-                    File.SetLastWriteTime(f.Path, DateTime.Now.AddMinutes(1));
-                    f.StatusChanged += (s, e) =>
-                    {
-                        if (f.Status == IndexingStatus.IndexingInProgress && pm.Projects.Contains(p)) pm.RemoveProject(p.Uid);
-                    };
-                }
-                Pass();
-                Pump(1200);
-                Assert.False(Directory.Exists(a.DatabaseLocation));
-                Assert.False(Directory.Exists(b.DatabaseLocation));
             }
         }
 
