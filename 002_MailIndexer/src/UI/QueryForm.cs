@@ -167,7 +167,7 @@ namespace MailIndexer.UI
     private void InitComboBoxes()
     {
       repositoryItemComboBoxField.Items.AddRange(_fields);
-      // AcceptNodeChange maps these labels to AND, OR and AND_NOT by their place.
+      // LogicalOperatorOf maps these labels to AND, OR and AND_NOT by their place.
       repositoryItemComboBoxLogicalOperator.Items.AddRange(new object[] { Localizer.AND, Localizer.OR, Localizer.AND_NOT });
       repositoryItemComboBoxComparisonOperators.Items.AddRange(ExpressionEntry.StringComparisonOperators);
       // The Tag records which operator list is loaded, so treeList1_ShowingEditor can tell when it
@@ -306,6 +306,22 @@ namespace MailIndexer.UI
     #region [Button Event Handlers]
     #endregion
 
+    /// <summary>
+    /// A label picked from the combo gives the operator at its place there, whatever the captions'
+    /// language. Other text has its spaces turned into underscores before a case-insensitive enum
+    /// match, so "AND NOT" matches AND_NOT; when no member matches, the enum's default is given.
+    /// </summary>
+    private LogicalOperator LogicalOperatorOf(object value)
+    {
+      LogicalOperator op;
+      int picked = repositoryItemComboBoxLogicalOperator.Items.IndexOf(value);
+      if (picked >= 0)
+        op = new[] { LogicalOperator.AND, LogicalOperator.OR, LogicalOperator.AND_NOT }[picked];
+      else
+        Enum.TryParse(value.ToString().Replace(" ", "_"), true, out op);
+      return op;
+    }
+
     private void AcceptNodeChange(TreeListNode node, TreeListColumn column, object value)
     {
       if (node.Tag.GetType() == typeof(Group))
@@ -313,17 +329,7 @@ namespace MailIndexer.UI
         Group group = node.Tag as Group;
         if (column.Name == this.treeListColumnOperator.Name)
         {
-          LogicalOperator op;
-          // A label picked from the combo gives the operator at its place there, whatever the
-          // captions' language. Other text has its spaces turned into underscores before a
-          // case-insensitive enum match, so "AND NOT" matches AND_NOT; when no member matches,
-          // op keeps the enum's default value.
-          int picked = repositoryItemComboBoxLogicalOperator.Items.IndexOf(value);
-          if (picked >= 0)
-            op = new[] { LogicalOperator.AND, LogicalOperator.OR, LogicalOperator.AND_NOT }[picked];
-          else
-            Enum.TryParse(value.ToString().Replace(" ", "_"), true, out op);
-          group.LogicalOperator = op;
+          group.LogicalOperator = LogicalOperatorOf(value);
         }
       }
       else if (node.Tag.GetType() == typeof(Clause))
@@ -342,13 +348,7 @@ namespace MailIndexer.UI
         else if (column.Name == this.treeListColumnOperator.Name)
         {
 
-          LogicalOperator op;
-          int picked = repositoryItemComboBoxLogicalOperator.Items.IndexOf(value);
-          if (picked >= 0)
-            op = new[] { LogicalOperator.AND, LogicalOperator.OR, LogicalOperator.AND_NOT }[picked];
-          else
-            Enum.TryParse(value.ToString().Replace(" ", "_"), true, out op);
-          clause.LogicalOperator = op;
+          clause.LogicalOperator = LogicalOperatorOf(value);
         }
         else if (column.Name == this.treeListColumnComparisonOperator.Name)
         {
