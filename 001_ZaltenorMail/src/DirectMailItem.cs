@@ -143,7 +143,7 @@ namespace Zaltenor.Mail {
 
 		override public string GetAttachmentName(int index) {
 			lock (mailItemLocker) {
-				string rs = "";
+				string name = "";
 				_InitAttachments();
 
 				// The index is not range-checked here; an index outside 0..AttachmentCount-1
@@ -152,38 +152,38 @@ namespace Zaltenor.Mail {
 				// Name is preferred, then FileName, then a generated name such as "Attachment2"
 				// for index 2.
 				if (!string.IsNullOrEmpty(att.Name))
-					rs += att.Name;
+					name += att.Name;
 				else if (!string.IsNullOrEmpty(att.FileName))
-					rs += att.FileName;
+					name += att.FileName;
 				else
-					rs += "Attachment" + index.ToString();
-				return rs;
+					name += "Attachment" + index.ToString();
+				return name;
 			}
 		}
 
 		override public string GetAttachmentFileName(int index) {
 			lock (mailItemLocker) {
-				string rs = "";
+				string name = "";
 				_InitAttachments();
 
 				MVCOM.AttachmentItem att = _atts[index];
 				if (!string.IsNullOrEmpty(att.FileName))
-					rs += att.FileName;
+					name += att.FileName;
 				else if (!string.IsNullOrEmpty(att.Name))
-					rs += att.Name;
+					name += att.Name;
 				else
-					rs += "Attachment" + index.ToString();
+					name += "Attachment" + index.ToString();
 
-				rs = new Zaltenor.Toys.Folders().NormalizeFileName(rs);
+				name = new Zaltenor.Toys.Folders().NormalizeFileName(name);
 			
 				// By-value attachments are given a ".msg" extension unless they already have one
 				// (the check ignores case): "Report" becomes "Report.msg", while "Note.MSG" is
 				// left unchanged.
 				if ((int)MVCOM.AttachmentType.atByValue == att.Type 
-			   	   && 0 != string.Compare(".msg", Path.GetExtension(rs), true))
-					rs += ".msg";
+			   	   && 0 != string.Compare(".msg", Path.GetExtension(name), true))
+					name += ".msg";
 	
-				return rs;
+				return name;
 			}
 		}
 
@@ -323,14 +323,14 @@ namespace Zaltenor.Mail {
 		public static DateTime ConvertToLocalTime(string time) {
 			DateTime dt;
 			try {
-				string[] sa = time.Split(new char[] { ' ' });
+				string[] parts = time.Split(new char[] { ' ' });
 				dt = new DateTime(
-				 int.Parse(sa[2]),			/// year
-				 int.Parse(sa[1]),			/// month
-				 int.Parse(sa[0]),			/// day
-				 int.Parse(sa[3]),			/// hour
-				 int.Parse(sa[4]),			/// min
-				 int.Parse(sa[5])			/// sec
+				 int.Parse(parts[2]),			/// year
+				 int.Parse(parts[1]),			/// month
+				 int.Parse(parts[0]),			/// day
+				 int.Parse(parts[3]),			/// hour
+				 int.Parse(parts[4]),			/// min
+				 int.Parse(parts[5])			/// sec
 				);
 				dt = dt.ToLocalTime();
 			}
@@ -377,21 +377,21 @@ namespace Zaltenor.Mail {
 
 				// Each recipient collection is copied into MailAddresses and then released before
 				// the next one is fetched.
-				MVCOM.Recipients rDim;
-				rDim = mail.To;
-				header.To = _ExtractRecipients(rDim);
-				Marshal.ReleaseComObject(rDim);
-				rDim = null;
+				MVCOM.Recipients recipients;
+				recipients = mail.To;
+				header.To = _ExtractRecipients(recipients);
+				Marshal.ReleaseComObject(recipients);
+				recipients = null;
 
-				rDim = mail.CC;
-				header.CC = _ExtractRecipients(rDim);
-				Marshal.ReleaseComObject(rDim);
-				rDim = null;
+				recipients = mail.CC;
+				header.CC = _ExtractRecipients(recipients);
+				Marshal.ReleaseComObject(recipients);
+				recipients = null;
 
-				rDim = mail.BCC;
-				header.BCC = _ExtractRecipients(rDim);
-				Marshal.ReleaseComObject(rDim);
-				rDim = null;
+				recipients = mail.BCC;
+				header.BCC = _ExtractRecipients(recipients);
+				Marshal.ReleaseComObject(recipients);
+				recipients = null;
 
 				return header;
 			}
@@ -411,18 +411,18 @@ namespace Zaltenor.Mail {
 		/// is (Unspecified kind), and the header stores it in its UTC fields.
 		/// </summary>
 		public static DateTime _ExtractDateTime(string dt) {
-			string[] data = dt.Split(new char[] { ' ' });
+			string[] parts = dt.Split(new char[] { ' ' });
 			try {
-				if (6 != data.Length)
+				if (6 != parts.Length)
 					return DateTime.MinValue;
 				else {
 					return new DateTime(
-						 int.Parse(data[2]),			/// year
-						 int.Parse(data[1]),			/// month
-						 int.Parse(data[0]),			/// day
-						 int.Parse(data[3]),			/// hour
-						 int.Parse(data[4]),			/// min
-						 int.Parse(data[5])				/// sec
+						 int.Parse(parts[2]),			/// year
+						 int.Parse(parts[1]),			/// month
+						 int.Parse(parts[0]),			/// day
+						 int.Parse(parts[3]),			/// hour
+						 int.Parse(parts[4]),			/// min
+						 int.Parse(parts[5])				/// sec
 						);
 				}
 			}
@@ -431,9 +431,9 @@ namespace Zaltenor.Mail {
 			}
 		}
 
-		private static MailAddresses _ExtractRecipients(MVCOM.Recipients rDim) {
+		private static MailAddresses _ExtractRecipients(MVCOM.Recipients recipients) {
 			MailAddresses list = new MailAddresses();
-			foreach (MVCOM.RecipientItem r in rDim) {
+			foreach (MVCOM.RecipientItem r in recipients) {
 				list.Add(new MailAddress(r.Name, r.Address, _ExtractAddrType(r.AddressType)));
 				Marshal.ReleaseComObject(r);
 			}
@@ -463,9 +463,9 @@ namespace Zaltenor.Mail {
 					int btype = this.ItemHandler.GetProperBodyType();
 					// 2 maps to HTML and 1 to RTF; 0 and any other value map to Text.
 					switch (btype) {
-						case 2: _bodyType = BodyType.HTML; break;
-						case 1: _bodyType = BodyType.RTF; break;
-						case 0:
+						case (int)BodyType.HTML: _bodyType = BodyType.HTML; break;
+						case (int)BodyType.RTF: _bodyType = BodyType.RTF; break;
+						case (int)BodyType.Text:
 						default: _bodyType = BodyType.Text; break;
 					}
 					_body = this.ItemHandler.GetBody(btype);
@@ -524,7 +524,6 @@ namespace Zaltenor.Mail {
 		public void ExportBodyHTML(string path) {
 			string body = this.ItemHandler.GetBody(MVCOM.BodyType.btHTML);
 
-			DirectMailItem diMail = this;
 			string pattern1 = @"""(cid:([^""]+))""";
 			string pattern2 = @"src=""([^""]+)"" ng\-cid\=""([^""]+)""";
 
@@ -537,15 +536,15 @@ namespace Zaltenor.Mail {
 				foreach (Match m in mc) {
 					// Groups.Count includes group 0, so a count above 2 means both captures exist.
 					if (m.Success && 2 < m.Groups.Count) {
-						int attCount = diMail.AttachmentCount;
+						int attCount = AttachmentCount;
 						for (int i = 0; i < attCount; ++i) {
 							try {
-								if (diMail.GetAttachmentCID(i).Equals(m.Groups[2].Value)) {
+								if (GetAttachmentCID(i).Equals(m.Groups[2].Value)) {
 									string folder = Path.GetDirectoryName(path);
-									string fName = diMail.GetAttachmentFileName(i);
+									string fName = GetAttachmentFileName(i);
 									fName = Path.GetFileNameWithoutExtension(fName) + "_" + Guid.NewGuid().ToString("N") + Path.GetExtension(fName);
 									string attPath = Path.Combine(folder, fName);
-									diMail.SaveAttachment(i, attPath);
+									SaveAttachment(i, attPath);
 									body = body.Replace(m.Groups[1].Value, fName);
 								}
 							}
@@ -586,11 +585,11 @@ namespace Zaltenor.Mail {
 
 	#region === enumerator ==========================================================================
 	public class MailEnumerator : IMailEnumerator {
-		private System.Collections.IEnumerator einfo;
+		private System.Collections.IEnumerator links;
 		private int count;
 
 		public MailEnumerator(System.Collections.Generic.ICollection<MailLink> items) {
-			this.einfo = items.GetEnumerator();
+			this.links = items.GetEnumerator();
 			this.count = items.Count;
 		}
 
@@ -611,7 +610,7 @@ namespace Zaltenor.Mail {
 		public MailItem Current {
 			get {
 				// Gives null whenever the underlying MailLink enumerator's current entry is null.
-				if (null == einfo.Current)
+				if (null == links.Current)
 					return null;
 				else {
 					return current;
@@ -619,7 +618,7 @@ namespace Zaltenor.Mail {
 			}
 		}
 		public void Dispose() {
-			einfo = null;
+			links = null;
 			this.count = 0;
 			ReleaseCurrent();
 		}
@@ -655,15 +654,15 @@ namespace Zaltenor.Mail {
 			// The previous MailItem is disposed before advancing, so at most one item stays alive
 			// during enumeration; the next link's message is then loaded.
 			ReleaseCurrent();
-			bool moved = einfo.MoveNext();
-			if (moved && null != einfo.Current)
-				current = new MailManager().LoadMailUnsafe((MailLink)einfo.Current);
+			bool moved = links.MoveNext();
+			if (moved && null != links.Current)
+				current = new MailManager().LoadMailUnsafe((MailLink)links.Current);
 			return moved;
 		}
 
 		public void Reset() {
 			ReleaseCurrent();
-			einfo.Reset();
+			links.Reset();
 		}
 
 		#endregion

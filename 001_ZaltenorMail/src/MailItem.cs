@@ -29,7 +29,7 @@ namespace Zaltenor.Mail
 
         /// <summary>
         /// Mirrors the library's numeric FileType codes; the library also reports 4 for MBOX, which
-        /// has no member here and is tested as a literal.
+        /// has no member here and is tested as MVCOM.MAPIFileType.acMBOX.
         /// </summary>
         private enum MVCOM_FileType
         {
@@ -226,14 +226,12 @@ namespace Zaltenor.Mail
                     {
                         // Enum.GetName returns null for a tag that PropTags does not define, so
                         // the library's own name is used instead.
-                        string mapiName = Enum.GetName(typeof(MVCOM.PropTags), (MVCOM.PropTags)prop.MAPITag);
+                        string mapiName = Enum.GetName(typeof(MVCOM.PropTags), prop.MAPITag);
 
                         if (String.IsNullOrEmpty(mapiName))
                             mapiName = prop.Name;
 
-                        MailProperty mP = new MailProperty(prop.Id, prop.ParentId, prop.MAPITag, mapiName, prop.Value);
-
-                        properties.Add(mP);
+                        properties.Add(new MailProperty(prop.Id, prop.ParentId, prop.MAPITag, mapiName, prop.Value));
 
                         // Each property's values are copied into MailProperty before its COM
                         // object is released, so the cached array holds no COM references.
@@ -311,10 +309,10 @@ namespace Zaltenor.Mail
 
 				name = new Folders().NormalizeFileName(name);
 
-				// Type 3 is the code that GetAttachmentType maps to Message, so such an attachment
+				// A by-value attachment, which GetAttachmentType maps to Message,
 				// gets ".msg" unless it already ends in it, compared case-insensitively: "Report"
 				// becomes "Report.msg", while "Note.MSG" is left as is.
-				if (3 == att.Type && String.Compare(".msg", Path.GetExtension(name), true) != 0)
+				if ((int)MVCOM.AttachmentType.atByValue == att.Type && String.Compare(".msg", Path.GetExtension(name), true) != 0)
 				{
 					name += ".msg";
 				}
@@ -334,10 +332,10 @@ namespace Zaltenor.Mail
 				// code are treated as plain data.
 				switch (_atts[index].Type)
 				{
-					case 4: result = AttachmentType.OLE; break;
-					case 3: result = AttachmentType.Message; break;
-					case 2: result = AttachmentType.Embedded; break;
-					case 0: 
+					case (int)MVCOM.AttachmentType.atOLE: result = AttachmentType.OLE; break;
+					case (int)MVCOM.AttachmentType.atByValue: result = AttachmentType.Message; break;
+					case (int)MVCOM.AttachmentType.atEmbeddedMessage: result = AttachmentType.Embedded; break;
+					case (int)MVCOM.AttachmentType.atByReference: 
 					default: result = AttachmentType.Data; break;
 				}
 
@@ -371,7 +369,7 @@ namespace Zaltenor.Mail
 			{
 				_InitAttachments();
 
-				MVCOM.AttachmentItem att = (MVCOM.AttachmentItem)_atts[index];
+				MVCOM.AttachmentItem att = _atts[index];
 
 				// The name is read before saving only so the error message can quote it.
 				string fileName = att.Name;
@@ -452,7 +450,7 @@ namespace Zaltenor.Mail
 				// The file extension overrides the library's type code, so an item whose file has
 				// a PST extension is always treated as a PST item; an MBOX item (code 4) is one
 				// message of its store too.
-				if (Helper.GetFileTypeByExtension(ItemHandler.FileName) == MailFileFormat.PST || 4 == ItemHandler.FileType)
+				if (Helper.GetFileTypeByExtension(ItemHandler.FileName) == MailFileFormat.PST || (int)MVCOM.MAPIFileType.acMBOX == ItemHandler.FileType)
 				{
 					type = MVCOM_FileType.FilePST;
 				}
@@ -496,15 +494,15 @@ namespace Zaltenor.Mail
 			try
 			{
 				// "DD MM YYYY hh mm ss"
-				string[] parvs = time.Split(' ');
+				string[] parts = time.Split(' ');
 
 				dt = new DateTime(
-					Int32.Parse(parvs[2]),
-					Int32.Parse(parvs[1]),
-					Int32.Parse(parvs[0]),
-					Int32.Parse(parvs[3]),
-					Int32.Parse(parvs[4]),
-					Int32.Parse(parvs[5]));
+					Int32.Parse(parts[2]),
+					Int32.Parse(parts[1]),
+					Int32.Parse(parts[0]),
+					Int32.Parse(parts[3]),
+					Int32.Parse(parts[4]),
+					Int32.Parse(parts[5]));
 
 				// The parsed value has Unspecified kind, and ToLocalTime treats that as UTC.
 				dt = dt.ToLocalTime();
@@ -572,24 +570,24 @@ namespace Zaltenor.Mail
 
 				h.InternalPath = mail.Path;
 
-				Recipients rDim;
+				Recipients recipients;
 
 				// Each recipient collection is released once it has been copied into
 				// MailAddresses, and each of its items is released inside _ExtractRecipients.
-				rDim = mail.To;
-				h.To = _ExtractRecipients(rDim);
-				Marshal.ReleaseComObject(rDim);
-				rDim = null;
+				recipients = mail.To;
+				h.To = _ExtractRecipients(recipients);
+				Marshal.ReleaseComObject(recipients);
+				recipients = null;
 
-				rDim = mail.CC;
-				h.CC = _ExtractRecipients(rDim);
-				Marshal.ReleaseComObject(rDim);
-				rDim = null;
+				recipients = mail.CC;
+				h.CC = _ExtractRecipients(recipients);
+				Marshal.ReleaseComObject(recipients);
+				recipients = null;
 
-				rDim = mail.BCC;
-				h.BCC = _ExtractRecipients(rDim);
-				Marshal.ReleaseComObject(rDim);
-				rDim = null;
+				recipients = mail.BCC;
+				h.BCC = _ExtractRecipients(recipients);
+				Marshal.ReleaseComObject(recipients);
+				recipients = null;
 
 				return h;
 			}
@@ -620,18 +618,18 @@ namespace Zaltenor.Mail
 		/// </summary>
 		public static DateTime _ExtractDateTime(string dt)
 		{
-			string[] parvs = dt.Split(' ');
+			string[] parts = dt.Split(' ');
 
 			try
 			{
-				if (parvs.Length != 6)
+				if (parts.Length != 6)
 				{
 					return DateTime.MinValue;
 				}
 				else
 				{
-					return new DateTime(Int32.Parse(parvs[2]), Int32.Parse(parvs[1]), Int32.Parse(parvs[0]),
-										Int32.Parse(parvs[3]), Int32.Parse(parvs[4]), Int32.Parse(parvs[5]));
+					return new DateTime(Int32.Parse(parts[2]), Int32.Parse(parts[1]), Int32.Parse(parts[0]),
+										Int32.Parse(parts[3]), Int32.Parse(parts[4]), Int32.Parse(parts[5]));
 				}
 			}
 			//ANY exceptions - bad data, unsupported mail format. for ex.: "@ActiveSync:BOSTONREAD:"
@@ -641,10 +639,10 @@ namespace Zaltenor.Mail
 			}
 		}
 
-		private static MailAddresses _ExtractRecipients(Recipients rDim)
+		private static MailAddresses _ExtractRecipients(Recipients recipients)
         {
             MailAddresses r = new MailAddresses();
-			foreach (RecipientItem it in rDim)
+			foreach (RecipientItem it in recipients)
 			{
 				r.Add(new MailAddress(it.Name, it.Address, _ExtractAddrType(it.AddressType)));
 				Marshal.ReleaseComObject(it);				
@@ -725,7 +723,7 @@ namespace Zaltenor.Mail
 			// Code 4 is MBOX and code 2 is EML; for codes 0 and 1 the file extension decides
 			// between PST and MSG, and every other code, such as 3, falls through to the MSG
 			// default.
-			if (4 == mail.FileType) // MBOX
+			if ((int)MVCOM.MAPIFileType.acMBOX == mail.FileType)
 			{
 				result = MailFileFormat.MBOX;
 			}
@@ -754,8 +752,6 @@ namespace Zaltenor.Mail
 
 			string body = ItemHandler.GetBody((int)MVCOM.BodyType.HTML);
 
-			MailItem _this = this;
-
 			// Matches a quoted "cid:..." reference: group 1 is the reference without its quotes
 			// and group 2 is the bare content ID.
 			string toSearch = "\"(cid:([^\"]+))\"";
@@ -775,7 +771,7 @@ namespace Zaltenor.Mail
 				{
 					if (match.Success && match.Groups.Count > 2)
 					{
-						int count = _this.AttachmentCount;
+						int count = AttachmentCount;
 						for (int i = 0; i < count; i++)
 						{
 							try
@@ -784,10 +780,10 @@ namespace Zaltenor.Mail
 								// example, "cid:img1" matching an attachment "logo.png" with CID
 								// img1 saves the attachment as logo_ followed by 32 hex digits and
 								// .png, then replaces "cid:img1" in the body with that name.
-								if (_this.GetAttachmentCID(i).Equals(match.Groups[2].Value))
+								if (GetAttachmentCID(i).Equals(match.Groups[2].Value))
 								{
 									string filePath = Path.GetDirectoryName(path);
-									string fileName = _this.GetAttachmentFileName(i);
+									string fileName = GetAttachmentFileName(i);
 
 									// The GUID suffix keeps the saved copies from overwriting each
 									// other or existing files in the target folder.
@@ -796,7 +792,7 @@ namespace Zaltenor.Mail
 
 									string fullPath = System.IO.Path.Combine(filePath, fileName);
 
-									_this.SaveAttachment(i, fullPath);
+									SaveAttachment(i, fullPath);
 
 									// Replace changes every occurrence of the reference, and the
 									// bare file name is used so that it resolves relative to the
