@@ -64,7 +64,7 @@ namespace Zaltenor.Mail
     /// keep applying. Each reader call takes the lock on its own rather than holding it across the
     /// walk. Always returns true; reader errors propagate to the caller.
     /// </summary>
-    private bool GetAllHeadersFromContainer(MailReader reader, ref List<MailHeader> mailItems, bool recursive)
+    private bool GetAllHeadersFromContainer(MailReader reader, ref List<MailHeader> headers, bool recursive)
     {
       if (recursive)
       {
@@ -73,7 +73,7 @@ namespace Zaltenor.Mail
         {
           currentFolder = reader.CurrentFolder;
         }
-        this.GetAllHeadersFromContainer(reader, ref mailItems, false);
+        this.GetAllHeadersFromContainer(reader, ref headers, false);
         // Stays empty for a folder without subfolders, which ends the recursion at that level.
         string[] subfolders = new string[0];
         lock (MailReader.SyncObj)
@@ -89,7 +89,7 @@ namespace Zaltenor.Mail
           {
             reader.ChangeFolder(subfolders[i]);
           }
-          GetAllHeadersFromContainer(reader, ref mailItems, recursive);
+          GetAllHeadersFromContainer(reader, ref headers, recursive);
           lock (MailReader.SyncObj)
           {
             reader.ChangeFolder(currentFolder);
@@ -108,7 +108,7 @@ namespace Zaltenor.Mail
         }
         while (mailHeader != null)
         {
-          mailItems.Add(mailHeader);
+          headers.Add(mailHeader);
           lock (MailReader.SyncObj)
           {
             mailHeader = reader.ReadNextHeader();
@@ -210,7 +210,6 @@ namespace Zaltenor.Mail
             {
               MailContainerPath mailContainerPath = new MailContainerPath(fileName, "\\", true);
               reader.Open(mailContainerPath);
-              int count = reader.Count;
               this.GetAllMailsFromContainer(reader, ref mailItemList, true);
             }
             else
@@ -525,11 +524,11 @@ namespace Zaltenor.Mail
                 quit = _CollectHeaders(reader, cpath.Entries, to, status, args);
               else if (reader != null)
               {
-                List<MailHeader> mailItems = new List<MailHeader>();
+                List<MailHeader> headers = new List<MailHeader>();
                 // The whole container tree is read into a local list before anything reaches `to`,
                 // so per-header events start only after the full read.
-                this.GetAllHeadersFromContainer(reader, ref mailItems, true);
-                foreach (MailHeader mailHeader in mailItems)
+                this.GetAllHeadersFromContainer(reader, ref headers, true);
+                foreach (MailHeader mailHeader in headers)
                 {
                   to.Add(mailHeader);
                   status.Step++;

@@ -138,10 +138,9 @@ namespace Zaltenor.Mail.Details
 		{
 			if (recursive)
 			{
-				string currentFolder = string.Empty;
 				// Saved because ChangeFolder moves the shared reader, and each subfolder visit
 				// must return here before the next sibling.
-				currentFolder = reader.CurrentFolder;
+				string currentFolder = reader.CurrentFolder;
 				AllMailsFromContainerNew(reader, false, ref currentMailIndex, ref pFolders, parent, ref cancel);
 				if (cancel)
 					return;
