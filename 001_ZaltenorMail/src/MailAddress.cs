@@ -45,12 +45,12 @@ namespace Zaltenor.Mail {
 		}
 
 		public static string PackToString(string name, string address, MailAddressType type) {
-			string stype;
+			string packed;
 			if (MailAddressType.SMTP == type && !string.IsNullOrEmpty(address))
-				stype = name + "," + address + "," + type.ToString();
+				packed = name + "," + address + "," + type.ToString();
 			else
-				stype = name + "," + type.ToString();
-			return stype;
+				packed = name + "," + type.ToString();
+			return packed;
 		}
 
 		public string PackToString() {

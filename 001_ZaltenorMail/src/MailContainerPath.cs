@@ -53,22 +53,22 @@ namespace Zaltenor.Mail {
 			MailContainerPath p;
 			// "::" must follow at least one character; when it is missing or at index 0 the result
 			// is null.
-			int iFile_end = path.IndexOf(@"::");
-			if (iFile_end <= 0)
+			int fileEnd = path.IndexOf(@"::");
+			if (fileEnd <= 0)
 				return null;
 			else {
 				p = new MailContainerPath();
-				p.FilePath = path.Substring(0, iFile_end);
-				int iRf_start = path.IndexOf(@"|", iFile_end);
+				p.FilePath = path.Substring(0, fileEnd);
+				int flagStart = path.IndexOf(@"|", fileEnd);
 				// "a.pst::\Inbox|T" gives FilePath "a.pst", Folder "\Inbox" and Recursively true;
 				// any flag character other than 'T' means not recursive.
-				iFile_end += 2;
-				if (iRf_start > 0 && iRf_start < (path.Length - 1)) {
-					p.Recursively = path[iRf_start + 1] == 'T';
-					p.Folder = path.Substring(iFile_end, iRf_start - iFile_end);
+				fileEnd += 2;
+				if (flagStart > 0 && flagStart < (path.Length - 1)) {
+					p.Recursively = path[flagStart + 1] == 'T';
+					p.Folder = path.Substring(fileEnd, flagStart - fileEnd);
 				}
 				else {
-					p.Folder = path.Substring(iFile_end);
+					p.Folder = path.Substring(fileEnd);
 				}
 			}
 			return p;

@@ -66,8 +66,7 @@ namespace Zaltenor.Mail.Controls
 			labelEntryIdInfo.Text = Link.EntryId;
 			// A .mht extension, in any case, shows MHT whatever SourceFormat says; other files
 			// show SourceFormat's enum name.
-			var format = Path.GetExtension(Link.SourcePath).ToLower() == ".mht" ? MailFileFormat.MHT.ToString() : Link.SourceFormat.ToString();
-			labelFormatInfo.Text = format;
+			labelFormatInfo.Text = Path.GetExtension(Link.SourcePath).ToLower() == ".mht" ? MailFileFormat.MHT.ToString() : Link.SourceFormat.ToString();
 			try
 			{
 				// The size is read by opening the file, so a missing or unreadable file leaves the
