@@ -46,7 +46,7 @@ namespace MVCOM {
 		public Attachments Attachments { get { return new AttachmentList(attachments); } }
 
 		public int GetProperBodyType() {
-			return htmlBody != null ? 2 : rtfBody != null ? 1 : 0;
+			return htmlBody != null ? (int)BodyType.btHTML : rtfBody != null ? 1 : (int)BodyType.btText;
 		}
 
 		public string GetBody(BodyType bodyType) {
@@ -59,7 +59,7 @@ namespace MVCOM {
 		/// </summary>
 		public string GetBody(int bodyType) {
 			switch (bodyType) {
-				case 2: return htmlBody ?? (textBody == null ? "" : new TextToHtml().Convert(textBody));
+				case (int)BodyType.btHTML: return htmlBody ?? (textBody == null ? "" : new TextToHtml().Convert(textBody));
 				case 1: return rtfBody ?? "";
 				default: return textBody ?? (htmlBody == null ? "" : _HtmlToText(htmlBody));
 			}
