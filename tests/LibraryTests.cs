@@ -1,5 +1,5 @@
 /*
- * Tests of the mail library (001_ZaltenorMail) through its own classes: one per job (reading a
+ * Tests of the mail library (Zaltenor.Mail) through its own classes: one per job (reading a
  * whole file with its folder tree, collecting headers, loading/saving/walking messages, a message's
  * parts, text forms of addresses and container paths, the controls), then the rules they rest on.
  */
