@@ -32,7 +32,7 @@ namespace MailIndexer.TreeListLinkHelper
                 if (!string.IsNullOrEmpty(link))
                 {
                     (sender as TreeList).Tag = true;
-                    HyperlinkClick(link, ((RowInfo)cell.RowInfo).Node.Tag as FileResource);
+                    HyperlinkClick(link, cell.RowInfo.Node.Tag as FileResource);
                 }
             }
         }

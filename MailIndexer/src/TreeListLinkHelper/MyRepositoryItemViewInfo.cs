@@ -35,10 +35,9 @@ namespace MailIndexer.TreeListLinkHelper
         {
             if (StringInfo != null && StringInfo.HasHyperlink)
             {
-                Point p = location;
                 for (int i = 0; i < StringInfo.BlocksBounds.Count; i++)
                 {
-                    if (StringInfo.BlocksBounds[i].Contains(p) && StringInfo.Blocks[i].Type == StringBlockType.Link)
+                    if (StringInfo.BlocksBounds[i].Contains(location) && StringInfo.Blocks[i].Type == StringBlockType.Link)
                         return StringInfo.Blocks[i].Text;
                 }
             }

@@ -23,10 +23,10 @@ namespace MailIndexer.TreeListLinkHelper
         }
         void Tl_MouseDown(object sender, MouseEventArgs e)
         {
-            RowInfo hi = _TreeList.ViewInfo.RowsInfo.Rows.OfType<RowInfo>().FirstOrDefault(x => x.Bounds.Contains(e.Location));
-            if (hi == null)
+            RowInfo row = _TreeList.ViewInfo.RowsInfo.Rows.OfType<RowInfo>().FirstOrDefault(x => x.Bounds.Contains(e.Location));
+            if (row == null)
                 return;
-            CellInfo cell = hi.Cells.OfType<CellInfo>().FirstOrDefault(x => x.Bounds.Contains(e.Location));
+            CellInfo cell = row.Cells.OfType<CellInfo>().FirstOrDefault(x => x.Bounds.Contains(e.Location));
             if (cell == null)
                 return;
             // An empty rectangle makes the base keep the click location unchanged.
