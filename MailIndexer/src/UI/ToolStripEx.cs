@@ -8,7 +8,7 @@ namespace MailIndexer.UI
 {
 	public class ToolStripEx : ToolStrip
 	{
-		const int WM_MOUSEACTIVE = 0x0021;
+		const int WM_MOUSEACTIVATE = 0x0021;
 
 		public ToolStripEx()
 			: base()
@@ -17,7 +17,7 @@ namespace MailIndexer.UI
 
 		protected override void WndProc(ref Message m)
 		{
-			if (m.Msg == WM_MOUSEACTIVE && CanFocus && !Focused)
+			if (m.Msg == WM_MOUSEACTIVATE && CanFocus && !Focused)
 				Focus();
 			
 			base.WndProc(ref m);
