@@ -83,7 +83,7 @@ namespace MailIndexer.UI
 		/// One error report dialog serves every file; ShowErrorReport sets its FileResource before
 		/// each showing.
 		/// </summary>
-		ErrorReport _er;
+		ErrorReport _errorReport;
 
 
 		/// <summary>
@@ -211,8 +211,8 @@ namespace MailIndexer.UI
 			_projectFilesDeleteTimer.Interval = 500;
 			_projectFilesDeleteTimer.Tick += ProjectFilesDeleteTimerOnTick;
 
-			_er = new ErrorReport();
-			_er.ErrorReportItemClicked += ErOnErrorReportItemClicked;
+			_errorReport = new ErrorReport();
+			_errorReport.ErrorReportItemClicked += ErrorReportOnErrorReportItemClicked;
 		}
 
 	    /// <summary>
@@ -224,7 +224,7 @@ namespace MailIndexer.UI
 	    /// <summary>
 	    /// Forwards the event with the dialog as sender.
 	    /// </summary>
-	    private void ErOnErrorReportItemClicked(object sender, IndexingErrorDisplayWrapper indexingError)
+	    private void ErrorReportOnErrorReportItemClicked(object sender, IndexingErrorDisplayWrapper indexingError)
 		{
 			if (ErrorReportItemClicked != null)
 				ErrorReportItemClicked(sender, indexingError);
@@ -241,8 +241,8 @@ namespace MailIndexer.UI
 		/// </summary>
 		void ShowErrorReport(FileResource fres)
 		{
-			_er.FileResource = fres;
-			_er.ShowDialog(this);
+			_errorReport.FileResource = fres;
+			_errorReport.ShowDialog(this);
 		}
 
 		void Projects_ProjectRemoved(object sender, EventArgs e)
