@@ -355,7 +355,7 @@ namespace MailIndexer.UI
 		/// <summary>
 		/// Encodes the image as PNG into memory and returns the Base64 text of those bytes.
 		/// </summary>
-		string GetBase64DateFromStream(Image currentImage)
+		string GetBase64DataFromImage(Image currentImage)
 		{
 			MemoryStream ms = new MemoryStream();
 			currentImage.Save(ms, Drawing.Imaging.ImageFormat.Png);
@@ -458,10 +458,10 @@ namespace MailIndexer.UI
 				{
 					var resNode = treeList1.AppendNode(new object[] { res.Name, res.StatusStr }, projectNode, res);
 					resNode.ImageIndex = resNode.SelectImageIndex= (int)NodeIconIndex.DocumentNew;
-					var mFilesCollection = (res as FileResource).MailFolders;
-					if (mFilesCollection != null && mFilesCollection.Count > 0)
+					var mailFolders = (res as FileResource).MailFolders;
+					if (mailFolders != null && mailFolders.Count > 0)
 					{
-						foreach (var item in mFilesCollection)
+						foreach (var item in mailFolders)
 						{
 							AppendMailDirectoryNode(item, resNode);
 						}
@@ -569,10 +569,10 @@ namespace MailIndexer.UI
 	            {
 	                var fileNode = treeList1.AppendNode(new object[] {subItem.Name, subItem.StatusStr}, resNode, subItem);
 	                fileNode.ImageIndex = fileNode.SelectImageIndex = (int) NodeIconIndex.DocumentNew;
-	                var mFilesCollection = (subItem as FileResource).MailFolders;
-	                if (mFilesCollection != null && mFilesCollection.Count > 0)
+	                var mailFolders = (subItem as FileResource).MailFolders;
+	                if (mailFolders != null && mailFolders.Count > 0)
 	                {
-	                    foreach (var item in mFilesCollection)
+	                    foreach (var item in mailFolders)
 	                    {
 	                        AppendMailDirectoryNode(item, fileNode);
 	                    }
@@ -693,10 +693,10 @@ namespace MailIndexer.UI
 					// For a file node the children are only mail folder nodes, so clearing loses
 					// no resources.
 					resNode.Nodes.Clear();
-					var mFilesCollection = fileRes.MailFolders;
-					if (mFilesCollection != null && mFilesCollection.Count > 0)
+					var mailFolders = fileRes.MailFolders;
+					if (mailFolders != null && mailFolders.Count > 0)
 					{
-						foreach (var item in mFilesCollection)
+						foreach (var item in mailFolders)
 						{
 							AppendMailDirectoryNode(item, resNode);
 						}
@@ -921,9 +921,9 @@ namespace MailIndexer.UI
 								}
 								return;
 							}
-							FileResource res2 = ProjectManager.Instance.AddFileToProject((selectedNode.Tag as Project).Uid, path);
+							FileResource fileRes = ProjectManager.Instance.AddFileToProject((selectedNode.Tag as Project).Uid, path);
 
-							AppendResourceNode(res2, selectedNode);
+							AppendResourceNode(fileRes, selectedNode);
 						}
 						selectedNode.Expanded = true;
 					}
@@ -1536,8 +1536,8 @@ namespace MailIndexer.UI
 				{
 					// For the link C:\Mail\a.pst this builds /e, /select, "C:\Mail\a.pst", and
 					// Explorer opens the containing folder with the item selected.
-					string mySelectedFileOrFolder = string.Format("/e, /select, \"{0}\"", e.Link);
-					ProcessStartInfo sInfo = new ProcessStartInfo("explorer", mySelectedFileOrFolder);
+					string arguments = string.Format("/e, /select, \"{0}\"", e.Link);
+					ProcessStartInfo sInfo = new ProcessStartInfo("explorer", arguments);
 					Process.Start(sInfo);
 				}
 			}
