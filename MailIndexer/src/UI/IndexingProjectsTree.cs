@@ -1082,7 +1082,7 @@ namespace MailIndexer.UI
 			if (tl != null && tl.Tag != null && (bool)tl.Tag == true)
 			{
 				e.CanFocus = false;
-				(sender as TreeList).Tag = false;
+				tl.Tag = false;
 				return;
 			}
 			e.CanFocus = true;
@@ -1265,8 +1265,7 @@ namespace MailIndexer.UI
 
 			if (op != null)
 			{
-				ProjectStatus stat = op.Project.ProjectStatus;
-				labelProjectStatus.Text = stat.ToString();
+				labelProjectStatus.Text = op.Project.ProjectStatus.ToString();
 				linkLabelIndexingProject.Text = op.Project.ProjectName;
 				linkLabelIndexingProject.Tag = op.Project;
 				linkLabelIndexingResource.Text = op.Resource.Name;
@@ -1442,9 +1441,9 @@ namespace MailIndexer.UI
 			foreach (string status in stat.ToString().Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
 			{
 				superToolTip.Items.AddSeparator();
-				ToolTipItem toolTipItem2 = new ToolTipItem();
-				toolTipItem2.Text = status.Trim();
-				superToolTip.Items.Add(toolTipItem2);
+				ToolTipItem toolTipItem = new ToolTipItem();
+				toolTipItem.Text = status.Trim();
+				superToolTip.Items.Add(toolTipItem);
 			}
 		}
 
@@ -1469,9 +1468,9 @@ namespace MailIndexer.UI
 			foreach (string status in statusSplit.ToArray())
 			{
 				superToolTip.Items.AddSeparator();
-				ToolTipItem toolTipItem2 = new ToolTipItem();
-				toolTipItem2.Text = status.Trim();
-				superToolTip.Items.Add(toolTipItem2);
+				ToolTipItem toolTipItem = new ToolTipItem();
+				toolTipItem.Text = status.Trim();
+				superToolTip.Items.Add(toolTipItem);
 			}
 		}
 
@@ -1488,9 +1487,9 @@ namespace MailIndexer.UI
 			foreach (string status in statusSplit.ToArray())
 			{
 				superToolTip.Items.AddSeparator();
-				ToolTipItem toolTipItem2 = new ToolTipItem();
-				toolTipItem2.Text = status.Trim();
-				superToolTip.Items.Add(toolTipItem2);
+				ToolTipItem toolTipItem = new ToolTipItem();
+				toolTipItem.Text = status.Trim();
+				superToolTip.Items.Add(toolTipItem);
 			}
 		}
 
