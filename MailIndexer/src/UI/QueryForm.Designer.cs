@@ -173,7 +173,7 @@ namespace MailIndexer.UI
       this.buttonDsiplayAsString.TabIndex = 3;
       this.buttonDsiplayAsString.Text = "Display as string";
       this.buttonDsiplayAsString.UseVisualStyleBackColor = true;
-      this.buttonDsiplayAsString.Click += new System.EventHandler(this.button3_Click);
+      this.buttonDsiplayAsString.Click += new System.EventHandler(this.buttonDsiplayAsString_Click);
       // 
       // textBox1
       // 

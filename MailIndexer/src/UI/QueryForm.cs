@@ -358,7 +358,7 @@ namespace MailIndexer.UI
 
     }
 
-    private void button3_Click(object sender, EventArgs e)
+    private void buttonDsiplayAsString_Click(object sender, EventArgs e)
     {
       this.textBox1.Text = (root.Tag as ExpressionEntry).ToString(true);
     }
