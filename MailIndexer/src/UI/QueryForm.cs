@@ -489,8 +489,7 @@ namespace MailIndexer.UI
     /// </summary>
     private void RecursivelyAppendNodes(Group group, ref bool first, TreeListNode parentNode)
     {
-      TreeListNode node = null;
-      node = this.treeList1.AppendNode(
+      TreeListNode node = this.treeList1.AppendNode(
           new object[]
           {
                             first?Localizer.Search:"( )",
@@ -526,7 +525,7 @@ namespace MailIndexer.UI
                     ExpressionEntry.ComparisonOperatorToString(clause.ComparisonOperator),
                    clause.Value,
                     ExpressionEntry.LogicalOperatorToString(clause.LogicalOperator)
-          }, node, entry as Clause);
+          }, node, clause);
         }
       }
 
@@ -642,8 +641,7 @@ namespace MailIndexer.UI
     private void SaveQueryAs()
     {
       this.treeList1.CloseEditor();
-      Group grp = Utils.DeepCopy<Group>(this.root.Tag as Group);
-      this._queriesList.Insert(0, grp);
+      this._queriesList.Insert(0, Utils.DeepCopy<Group>(this.root.Tag as Group));
       DoSave();
       this.rebindSavedSearchesCombo(0);
      
