@@ -76,8 +76,7 @@ namespace MailIndexer.Search
                     finalQuery.Add(constantQuery, Occur.MUST);
                 }
             
-                Query query = CreateQueryRec(rootGroup);
-                finalQuery.Add(query, Occur.MUST);
+                finalQuery.Add(CreateQueryRec(rootGroup), Occur.MUST);
                 LuceneQueryReady?.Invoke(this, new LuceneQueryReadyEventArgs { Query = finalQuery.ToString() });
 
                 List<MailDescriptor> mailDescriptors = new List<MailDescriptor>();
@@ -101,7 +100,7 @@ namespace MailIndexer.Search
                         {
                             foreach (var childScoreDoc in groupResults.ScoreDocs)
                             {
-                                Document childDoc = indexSearcher.Doc(childScoreDoc.Doc);
+                                indexSearcher.Doc(childScoreDoc.Doc);
                             }
 
                             // GroupValue is the parent's document id, so the descriptor is read from
@@ -171,18 +170,17 @@ namespace MailIndexer.Search
         /// the result is (+A) OR (+B +C). Here A goes into groupQuery as a SHOULD subgroup and B
         /// starts a new subgroup that C joins.
         /// </summary>
-        private Query CreateQueryRec(UI.Group @group)
+        private Query CreateQueryRec(UI.Group group)
         {
             BooleanQuery groupQuery = new BooleanQuery();
             BooleanQuery subgroupQuery = new BooleanQuery();
             LogicalOperator lastOperator = LogicalOperator.NONE;
 
-            foreach (var expressionEntry in @group.GroupsAndClauses)
+            foreach (var expressionEntry in group.GroupsAndClauses)
             {
                 if (expressionEntry is Clause)
                 {
-                    Clause clause = expressionEntry as Clause;
-                    processClause(@group, clause, ref lastOperator, ref groupQuery, ref subgroupQuery);
+                    processClause(group, expressionEntry as Clause, ref lastOperator, ref groupQuery, ref subgroupQuery);
                 }
                 else
                 {
@@ -191,7 +189,7 @@ namespace MailIndexer.Search
                     // A group with no entries (all of its rows removed) is left out, as it would
                     // otherwise be an empty query that matches nothing.
                     if (subgroup.GroupsAndClauses != null && subgroup.GroupsAndClauses.Count > 0)
-                        processGroup(@group, subgroup, ref lastOperator, ref groupQuery, ref subgroupQuery);
+                        processGroup(group, subgroup, ref lastOperator, ref groupQuery, ref subgroupQuery);
                 }
             }
 
