@@ -322,13 +322,13 @@ namespace MailIndexer.Search
                 }
                 else if (clause.Field != AttachmentIndexingFields.FILE_NAME && clause.Value.IndexOfAny(new char[] { ' ', '@', '.', '<', '>' }) >= 1)
                 {
-                    var features = clause.Value.ToLower().Split(new char[] { ' ', '@', '.', '<', '>' }, StringSplitOptions.RemoveEmptyEntries);
+                    var words = clause.Value.ToLower().Split(new char[] { ' ', '@', '.', '<', '>' }, StringSplitOptions.RemoveEmptyEntries);
 
                     PhraseQuery pq = new PhraseQuery();
 
-                    foreach (string feature in features)
+                    foreach (string word in words)
                     {
-                        pq.Add(new Term(clause.Field, feature));
+                        pq.Add(new Term(clause.Field, word));
                     }
 
                     query = pq;
