@@ -306,10 +306,9 @@ namespace MailIndexer
             {
                 // Runs even when processing threw. IndexingComplete is raised for every add or
                 // reindex, including failed and empty files, but never for removes.
-                Operation operation = _currentOperation;
                 if (op.Kind != OperationKind.Remove)
                 {
-                    _mailManager_OnMailFileReadFinished(operation);    
+                    _mailManager_OnMailFileReadFinished(_currentOperation);    
                 }
                 _currentOperation = null;
                 // An abort raised for this operation that no message callback consumed (a remove,
@@ -475,8 +474,7 @@ namespace MailIndexer
         /// </summary>
         private void setIndexingInProgressRecursively(FileResource pres, bool inProgress)
         {
-            Resource r = null;
-            r = pres.Parent;
+            Resource r = pres.Parent;
             while (r is DirectoryResource)
             {
                 (r as DirectoryResource).DirectoryStatus.IndexingInProgress = inProgress;
@@ -752,9 +750,9 @@ namespace MailIndexer
         /// <summary>
         /// Called from ProcessOperation's finally block rather than by a parser event.
         /// </summary>
-        private void _mailManager_OnMailFileReadFinished(Operation paramOperation)
+        private void _mailManager_OnMailFileReadFinished(Operation operation)
         {
-            IndexingComplete?.Invoke(this, paramOperation);
+            IndexingComplete?.Invoke(this, operation);
         }
     }
 
