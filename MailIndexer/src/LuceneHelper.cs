@@ -9,7 +9,6 @@
  */
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -187,8 +186,7 @@ namespace MailIndexer
         public static List<Document> CreateMessageAndAttsDocuments(MailItem mailItem, MailHeader header, string filePath, Folder mailFolder, out List<IndexingError> attachmentIndexingErrors)
         {
             var docMessage = CreateMessageDoc(mailItem, header, filePath, mailFolder);
-            List<Document> listAttDocs = null;
-            listAttDocs = GetAttachmentsDocuments(mailItem, header, filePath, out attachmentIndexingErrors);
+            List<Document> listAttDocs = GetAttachmentsDocuments(mailItem, header, filePath, out attachmentIndexingErrors);
             if (listAttDocs == null)
             {
                 listAttDocs = new List<Document>();
@@ -203,8 +201,6 @@ namespace MailIndexer
         /// appended for each attachment. Entries are lowercase and have a leading dot.
         /// </summary>
         public static string[] SupportedExtensions = { ".pdf", ".txt", ".log", ".doc", ".docx", ".xls", ".xlsx", ".rtf", ".html", ".htm" };
-
-        static System.Diagnostics.Stopwatch _sw = new Stopwatch();
 
         /// <summary>
         /// Builds one document per attachment. Each attachment is handled in its own try block: a
@@ -255,8 +251,7 @@ namespace MailIndexer
                             if (converter != null)
                             {
                                 var data = ConvData.CreateFromFile(fullAttachmentTempPath, "");
-                                IConvData convertResult = null;
-                                convertResult = converter.Convert(data, DateTime.Now.AddHours(1));
+                                IConvData convertResult = converter.Convert(data, DateTime.Now.AddHours(1));
                                 // A null result becomes an exception, and the catch below records
                                 // it as this attachment's error.
                                 if (convertResult != null)

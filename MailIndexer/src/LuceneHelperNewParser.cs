@@ -9,7 +9,6 @@
  */
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using Independentsoft.Pst;
 using Zaltenor.Mail.Details;
@@ -93,8 +92,7 @@ namespace MailIndexer
         public static List<Document> CreateMessageAndAttsDocuments(Item mailItem, string filePath, Folder mailFolder, out List<IndexingError> attachmentIndexingErrors)
         {
             var docMessage = CreateMessageDoc(mailItem, filePath, mailFolder);
-            List<Document> listAttDocs = null;
-            listAttDocs = GetAttachmentsDocuments(mailItem, filePath, out attachmentIndexingErrors);
+            List<Document> listAttDocs = GetAttachmentsDocuments(mailItem, filePath, out attachmentIndexingErrors);
             if (listAttDocs == null)
             {
                 listAttDocs = new List<Document>();
@@ -125,8 +123,6 @@ namespace MailIndexer
                 throw new IOException($"Attachment file name '{attName}' is not a valid file name.");
             return fullPath;
         }
-
-        static System.Diagnostics.Stopwatch _sw = new Stopwatch();
 
         /// <summary>
         /// Builds one document per attachment, each inside its own try block. Returns null when the
@@ -184,8 +180,7 @@ namespace MailIndexer
                                 // back either in memory or as a file, as the Memory status flag
                                 // indicates, and a result file is deleted after it is read.
                                 var data = ConvData.CreateFromBytes(attach.Data);
-                                IConvData convertResult = null;
-                                convertResult = converter.Convert(data, DateTime.Now.AddHours(1));
+                                IConvData convertResult = converter.Convert(data, DateTime.Now.AddHours(1));
                                 // A null result becomes an exception, which the catch below
                                 // records as this attachment's error.
                                 if (convertResult != null)
