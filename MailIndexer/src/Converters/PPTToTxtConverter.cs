@@ -28,8 +28,7 @@ namespace MailIndexer.Converters
                 IEnumerable<string> text = GetAllText(presentationDocument);
                 // Joining with \r\n puts each paragraph on its own line; a presentation with no
                 // text yields an empty string.
-                string str = string.Join("\r\n", text);
-                return str;
+                return string.Join("\r\n", text);
             }
         }
 
@@ -39,8 +38,7 @@ namespace MailIndexer.Converters
             using (PresentationDocument presentationDocument = PresentationDocument.Open(s, false))
             {
                 IEnumerable<string> text = GetAllText(presentationDocument);
-                string str = string.Join("\r\n", text);
-                return str;
+                return string.Join("\r\n", text);
             }
         }
 
