@@ -15,12 +15,12 @@ namespace MailIndexer
             // CreateNew makes the call throw IOException if the file already exists.
             using (Stream output = new FileStream(path, FileMode.CreateNew, FileAccess.Write, FileShare.None))
             {
-                StreamWriter sr = new StreamWriter(output);
-                sr.WriteLine("Term, Total Term Freq");
-                sr.Write(string.Join(System.Environment.NewLine, report.Select<KeyValuePair<string, long>, string>(x => x.Key + ", " + x.Value.ToString())));
-                sr.WriteLine();
-                sr.Flush();
-                sr.Close();
+                StreamWriter writer = new StreamWriter(output);
+                writer.WriteLine("Term, Total Term Freq");
+                writer.Write(string.Join(System.Environment.NewLine, report.Select<KeyValuePair<string, long>, string>(x => x.Key + ", " + x.Value.ToString())));
+                writer.WriteLine();
+                writer.Flush();
+                writer.Close();
             }
         }
     }
