@@ -52,13 +52,13 @@ namespace MailIndexer
         /// </summary>
         public static bool ParseDateTimeWithTimeDifferentiation(string str, out bool bOutTimePresent, out DateTime? dateTime)
         {
-            var dt = CultureInfo.CurrentUICulture.DateTimeFormat;
+            var formatInfo = CultureInfo.CurrentUICulture.DateTimeFormat;
             DateTime parsed;
             var styles = DateTimeStyles.AllowLeadingWhite |
                          DateTimeStyles.AllowTrailingWhite |
                          DateTimeStyles.AllowInnerWhite |
                          DateTimeStyles.AssumeLocal;
-            foreach (var pattern in dt.GetAllDateTimePatterns())
+            foreach (var pattern in formatInfo.GetAllDateTimePatterns())
             {
                 if (DateTime.TryParseExact(str, pattern, CultureInfo.InvariantCulture, styles, out parsed))
                 {
