@@ -16,15 +16,15 @@ namespace MailIndexer.Converters
     {
         public static string Convert(string filePath)
         {
-            string allText = null;
+            string allTest = null;
 
             using (SpreadsheetDocument
                 spreadsheetDocument = SpreadsheetDocument.Open(filePath,false )) {
 
-                allText = GetAllText(spreadsheetDocument);
+                allTest = GetAllText(spreadsheetDocument);
 
             }
-            return allText;
+            return allTest;
 
         }
 
@@ -32,15 +32,15 @@ namespace MailIndexer.Converters
 
         public static string Convert(System.IO.Stream s)
         {
-            string allText = null;
+            string allTest = null;
 
             using (SpreadsheetDocument
                 spreadsheetDocument = SpreadsheetDocument.Open(s, false)) {
 
-                allText = GetAllText(spreadsheetDocument);
+                allTest = GetAllText(spreadsheetDocument);
 
             }
-            return allText;
+            return allTest;
         }
 
 
@@ -77,7 +77,8 @@ namespace MailIndexer.Converters
                             else {
                                 // Other cells give their raw stored text, and a cell with no CellValue
                                 // appends nothing but the separating space.
-                                sb.Append(c.CellValue?.InnerText);
+                                var value = c.CellValue?.InnerText;
+                                sb.Append(value);
                                 sb.Append(" ");
                             }
 

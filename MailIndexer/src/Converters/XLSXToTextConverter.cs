@@ -16,29 +16,29 @@ namespace MailIndexer.Converters
         static string Convert(SpreadsheetDocument xlDoc)
         {
             var wBookPart = xlDoc.WorkbookPart;
-            var worksheetParts = wBookPart.WorksheetParts;
+            var wSheetPart = wBookPart.WorksheetParts;
 
             // Returns null instead of text when the workbook part reports no worksheet parts.
-            if (worksheetParts == null)
+            if (wSheetPart == null)
             {
                 return null;
             }
 
             // Get all sheets in spread sheet document
-            var sheets = wBookPart.Workbook.Descendants<Sheet>();
+            var sheetId = wBookPart.Workbook.Descendants<Sheet>();
 
             StringBuilder sb = new StringBuilder();
 
             // For each sheet, collect its shared string values
-            foreach (var sheet in sheets)
+            foreach (var DOCsheet in sheetId)
             {
                 // A sheet is paired with the part that its relationship id names, whatever the
                 // part's file is called and however many sheets there are.
-                foreach (var xlPart in worksheetParts)//iterates through the tabs of the excel doc
+                foreach (var xlPart in wSheetPart)//iterates through the tabs of the excel doc
                 {
                     Worksheet wSheet = xlPart.Worksheet;
                     // Seek for the specific sheet
-                    if (wBookPart.GetPartById(sheet.Id) == xlPart)
+                    if (wBookPart.GetPartById(DOCsheet.Id) == xlPart)
                     {
                         // Iterate the cells in the previous selected tab (sheet)
                         foreach (var sheetdata in wSheet)
