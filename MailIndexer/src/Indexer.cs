@@ -196,7 +196,7 @@ namespace MailIndexer
             _mailManager.OnMailRead += _mailManager_OnMailRead;
             _mailManager.OnMailFileReadBegin += _mailManager_OnMailFileReadBegin;
             _mailManagerNewParser = new MailManagerNewParser();
-            _mailManagerNewParser.OnMailRead += MailManagerNewParserOnOnMailRead;
+            _mailManagerNewParser.OnMailRead += _mailManagerNewParser_OnMailRead;
             _mailManagerNewParser.OnMailFileReadFinished += _mailManagerNewParser_OnMailFileReadFinished;
             _mailManagerNewParser.OnMailFileReadBegin += _mailManager_OnMailFileReadBegin;
         }
@@ -628,7 +628,7 @@ namespace MailIndexer
         /// Same abort, error and indexing rules as the other parser's callback. Here the message ID
         /// comes from EntryIDStr of the PST item.
         /// </summary>
-        private void MailManagerNewParserOnOnMailRead(object sender, MailReadEventArgs margs)
+        private void _mailManagerNewParser_OnMailRead(object sender, MailReadEventArgs margs)
         {
             if (_abortCurrentOperation)
             {
