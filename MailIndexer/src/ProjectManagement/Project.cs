@@ -229,8 +229,8 @@ namespace MailIndexer.ProjectManagement
                     bool allowedExt = AllowedExts.Contains(ext);
                     // A file with no extension is still accepted when its lowercased path contains
                     // the fixed text checked here.
-                    bool momzShit = rFile.Path.ToLower().Contains("thunderbird") && string.IsNullOrEmpty(ext);
-                    if(!allowedExt && !momzShit)
+                    bool thunderbirdFile = rFile.Path.ToLower().Contains("thunderbird") && string.IsNullOrEmpty(ext);
+                    if(!allowedExt && !thunderbirdFile)
                         throw new ArgumentException(Localizer.File_extension_is_not_supported_);
                 }
                 // The resource gets this project's Uid, its file name and a back-reference before
