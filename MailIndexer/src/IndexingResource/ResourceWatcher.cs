@@ -30,7 +30,6 @@ namespace MailIndexer.IndexingResource
 
         ResourceWatcher()
         {
-            ;
         }
 
         public static ResourceWatcher Instance
@@ -94,7 +93,7 @@ namespace MailIndexer.IndexingResource
         public delegate void DirectoryRemovedEventHandler(object sender, DirectoryRemovedEventArgs directoryRemovedEventArgs);
         public event DirectoryRemovedEventHandler DirectoryRemoved;
 
-        public delegate void DirectoryAddedEventHandler(object sender, DirectoryAddedEventArgs directoryRemovedEventArgs);
+        public delegate void DirectoryAddedEventHandler(object sender, DirectoryAddedEventArgs directoryAddedEventArgs);
         public event DirectoryAddedEventHandler DirectoryAdded;
 
         public delegate void UnindexedFileEncounteredEventHandler(object sender, FileEventArgs fileEventArgs);
