@@ -176,10 +176,9 @@ namespace MailIndexer.IndexingResource
                         }
                     }
 
-                    var dirInfo = new DirectoryInfo((resource as DirectoryResource).Path);
                     // Uses the same extension filter as DirectoryResource.FromPath, so the watcher
                     // adds only files the initial scan would also have taken.
-                    foreach (var f in dirInfo.GetFilesByExtensions(Project.AllowedExts.ToArray()))
+                    foreach (var f in directory.GetFilesByExtensions(Project.AllowedExts.ToArray()))
                     {
                         //add new
                         var newRes = FileResource.FromPath(f.FullName, project);
