@@ -62,10 +62,10 @@ namespace MailIndexer.IndexingResource
             dirRes.Name = System.IO.Path.GetFileName(path);
             dirRes.IsDirectory = true;
 
-            var subDir = new DirectoryInfo(dirRes.Path);
+            var dir = new DirectoryInfo(dirRes.Path);
             
-            var subDirs = subDir.GetDirectories();
-            var files = subDir.GetFilesByExtensions(Project.AllowedExts.ToArray()).ToArray();
+            var subDirs = dir.GetDirectories();
+            var files = dir.GetFilesByExtensions(Project.AllowedExts.ToArray()).ToArray();
 
             // SubItems is created only when the folder holds something, so an empty folder keeps
             // it null and HasSubItems false.
