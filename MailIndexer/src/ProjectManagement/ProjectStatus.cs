@@ -17,8 +17,7 @@ namespace MailIndexer.ProjectManagement
             get
             {
                 // Example: 10 total, 6 indexed and 1 in error gives 3 not indexed.
-                int count = TotalCount - IndexedCount - InError;
-                return count;
+                return TotalCount - IndexedCount - InError;
             }
         }
         public int InError { get; set; }
