@@ -126,7 +126,7 @@ public class ImportFilesFromAttachedDrivesDialog : BaseForm
     /// </summary>
     private void buttonNext_Click(object sender, EventArgs e)
     {
-        var allFinfs = new List<FileInfo>();
+        var allFiles = new List<FileInfo>();
         foreach (ListViewItem lvi in listViewLocations.Items)
         {
             if (lvi.Checked)
@@ -138,8 +138,8 @@ public class ImportFilesFromAttachedDrivesDialog : BaseForm
                         {
                             // Comparing full paths keeps a file that two checked entries both
                             // return in the list only once.
-                            if (!allFinfs.Exists(y => y.FullName == x.FullName))
-                                allFinfs.Add(x);
+                            if (!allFiles.Exists(y => y.FullName == x.FullName))
+                                allFiles.Add(x);
                         });
                 }
                 catch (ArgumentException) {}
@@ -148,7 +148,7 @@ public class ImportFilesFromAttachedDrivesDialog : BaseForm
 
         // The merged result replaces the control's file list before DataBind; it is empty when no
         // checked drive held a match.
-        importFilesControl1.FileInfos = CheckedFileInfo.FromFileInfos(allFinfs);
+        importFilesControl1.FileInfos = CheckedFileInfo.FromFileInfos(allFiles);
         importFilesControl1.DataBind();
 
         panelStep1.Visible = false;

@@ -78,7 +78,7 @@ namespace MailIndexer.UI
         /// </summary>
         protected override List<FileInfo> FindFiles()
         {
-            var allFinfs = new List<FileInfo>();
+            var allFiles = new List<FileInfo>();
             foreach (ListViewItem lvi in listViewLocations.Items)
             {
                 if (!lvi.Checked)
@@ -87,15 +87,15 @@ namespace MailIndexer.UI
                 {
                     foreach (var fi in MailFilesFinder.SearchLocation(((SearchLocation)lvi.Tag).Path, Project.ContainerExts, true))
                     {
-                        if (!allFinfs.Exists(y => y.FullName == fi.FullName))
-                            allFinfs.Add(fi);
+                        if (!allFiles.Exists(y => y.FullName == fi.FullName))
+                            allFiles.Add(fi);
                     }
                 }
                 catch (ArgumentException)
                 {
                 }
             }
-            return allFinfs;
+            return allFiles;
         }
 
         public new DialogResult ShowDialog(IWin32Window owner)
