@@ -218,37 +218,37 @@ public class ImportFilesFromAttachedDrivesDialog : BaseForm
             foreach (ManagementObject moDrive in moSearcher.Get())
             {
                 // Find partitions:
-                ManagementObjectSearcher foDisk =
+                ManagementObjectSearcher partitionSearcher =
                     new ManagementObjectSearcher(
                         string.Format(
                             "associators of {{Win32_DiskDrive.DeviceID='{0}'}}  where AssocClass = Win32_DiskDriveToDiskPartition",
                             moDrive["DeviceID"]));
 
-                ManagementObjectCollection collection = foDisk.Get();
+                ManagementObjectCollection partitions = partitionSearcher.Get();
 
-                foreach (ManagementObject b in collection)
+                foreach (ManagementObject partition in partitions)
                 {
-                    if (b != null)
+                    if (partition != null)
                     {
                         // Find logical disk (volume) using partition:
                         ManagementObjectSearcher assocSearcher =
                             new ManagementObjectSearcher(
                                 string.Format(
                                     "associators of {{Win32_DiskPartition.DeviceID='{0}'}} where AssocClass = Win32_LogicalDiskToPartition",
-                                    b["DeviceID"]));
+                                    partition["DeviceID"]));
 
                         ManagementObjectCollection volumes = assocSearcher.Get();
 
-                        foreach (ManagementObject c in volumes)
+                        foreach (ManagementObject logicalDisk in volumes)
                         {
-                            if (c != null)
+                            if (logicalDisk != null)
                             {
                                 // Reads the logical disk's DeviceID, such as E:, which is compared
                                 // with DriveInfo names like E:\ after the backslash is trimmed;
                                 // Single throws unless exactly one drive matches.
                                 var volumeSearcher =
                                     new ManagementObjectSearcher(
-                                        $"select DeviceID from Win32_LogicalDisk where Name='{c["Name"]}'");
+                                        $"select DeviceID from Win32_LogicalDisk where Name='{logicalDisk["Name"]}'");
                                 ManagementObject volume = volumeSearcher.Get().Cast<ManagementObject>().First();
 
                                 // This part returns true if disc is Removable-USB.
@@ -264,18 +264,18 @@ public class ImportFilesFromAttachedDrivesDialog : BaseForm
                                 volumeSearcher.Dispose();
                             }
 
-                            c.Dispose();
+                            logicalDisk.Dispose();
                         }
 
                         volumes.Dispose();
                         assocSearcher.Dispose();
                     }
 
-                    b.Dispose();
+                    partition.Dispose();
                 }
 
-                collection.Dispose();
-                foDisk.Dispose();
+                partitions.Dispose();
+                partitionSearcher.Dispose();
                 moDrive.Dispose();
             }
         }
