@@ -427,7 +427,7 @@ public class ImportFilesFromAttachedDrivesDialog : BaseForm
             // 
             // buttonCancel
             // 
-            buttonCancel.Anchor = (AnchorStyles)(AnchorStyles.Bottom | AnchorStyles.Right);
+            buttonCancel.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
             buttonCancel.DialogResult = DialogResult.Cancel;
             buttonCancel.Location = new Point(558, 24);
             buttonCancel.Name = "buttonCancel";
