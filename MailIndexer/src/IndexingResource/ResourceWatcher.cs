@@ -30,7 +30,6 @@ namespace MailIndexer.IndexingResource
 
         ResourceWatcher()
         {
-            ;
         }
 
         public static ResourceWatcher Instance
@@ -94,7 +93,7 @@ namespace MailIndexer.IndexingResource
         public delegate void DirectoryRemovedEventHandler(object sender, DirectoryRemovedEventArgs directoryRemovedEventArgs);
         public event DirectoryRemovedEventHandler DirectoryRemoved;
 
-        public delegate void DirectoryAddedEventHandler(object sender, DirectoryAddedEventArgs directoryRemovedEventArgs);
+        public delegate void DirectoryAddedEventHandler(object sender, DirectoryAddedEventArgs directoryAddedEventArgs);
         public event DirectoryAddedEventHandler DirectoryAdded;
 
         public delegate void UnindexedFileEncounteredEventHandler(object sender, FileEventArgs fileEventArgs);
@@ -177,10 +176,9 @@ namespace MailIndexer.IndexingResource
                         }
                     }
 
-                    var dirInfo = new DirectoryInfo((resource as DirectoryResource).Path);
                     // Uses the same extension filter as DirectoryResource.FromPath, so the watcher
                     // adds only files the initial scan would also have taken.
-                    foreach (var f in dirInfo.GetFilesByExtensions(Project.AllowedExts.ToArray()))
+                    foreach (var f in directory.GetFilesByExtensions(Project.AllowedExts.ToArray()))
                     {
                         //add new
                         var newRes = FileResource.FromPath(f.FullName, project);
