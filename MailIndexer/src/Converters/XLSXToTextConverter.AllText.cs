@@ -16,15 +16,15 @@ namespace MailIndexer.Converters
     {
         public static string Convert(string filePath)
         {
-            string allTest = null;
+            string allText = null;
 
             using (SpreadsheetDocument
                 spreadsheetDocument = SpreadsheetDocument.Open(filePath,false )) {
 
-                allTest = GetAllText(spreadsheetDocument);
+                allText = GetAllText(spreadsheetDocument);
 
             }
-            return allTest;
+            return allText;
 
         }
 
@@ -32,15 +32,15 @@ namespace MailIndexer.Converters
 
         public static string Convert(System.IO.Stream s)
         {
-            string allTest = null;
+            string allText = null;
 
             using (SpreadsheetDocument
                 spreadsheetDocument = SpreadsheetDocument.Open(s, false)) {
 
-                allTest = GetAllText(spreadsheetDocument);
+                allText = GetAllText(spreadsheetDocument);
 
             }
-            return allTest;
+            return allText;
         }
 
 

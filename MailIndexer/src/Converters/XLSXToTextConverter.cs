@@ -16,29 +16,29 @@ namespace MailIndexer.Converters
         static string Convert(SpreadsheetDocument xlDoc)
         {
             var wBookPart = xlDoc.WorkbookPart;
-            var wSheetPart = wBookPart.WorksheetParts;
+            var worksheetParts = wBookPart.WorksheetParts;
 
             // Returns null instead of text when the workbook part reports no worksheet parts.
-            if (wSheetPart == null)
+            if (worksheetParts == null)
             {
                 return null;
             }
 
             // Get all sheets in spread sheet document
-            var sheetId = wBookPart.Workbook.Descendants<Sheet>();
+            var sheets = wBookPart.Workbook.Descendants<Sheet>();
 
             StringBuilder sb = new StringBuilder();
 
             // For each sheet, collect its shared string values
-            foreach (var DOCsheet in sheetId)
+            foreach (var sheet in sheets)
             {
                 // A sheet is paired with the part that its relationship id names, whatever the
                 // part's file is called and however many sheets there are.
-                foreach (var xlPart in wSheetPart)//iterates through the tabs of the excel doc
+                foreach (var xlPart in worksheetParts)//iterates through the tabs of the excel doc
                 {
                     Worksheet wSheet = xlPart.Worksheet;
                     // Seek for the specific sheet
-                    if (wBookPart.GetPartById(DOCsheet.Id) == xlPart)
+                    if (wBookPart.GetPartById(sheet.Id) == xlPart)
                     {
                         // Iterate the cells in the previous selected tab (sheet)
                         foreach (var sheetdata in wSheet)
