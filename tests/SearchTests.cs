@@ -319,9 +319,9 @@ namespace MailIndexer.Tests
         }
 
         [Fact]
-        public void WindowSaysSoWithNothingFocusedOrAProjectNotYetIndexed()
+        public void WindowSaysSoWithNothingFocusedAProjectNotYetIndexedOrAMalformedRegEx()
         {
-            Indexed();
+            var p = Indexed();
             InWindow(f =>
             {
                 AddClause(f.QueryForm, QRoot(f.QueryForm), F.BODY, "=", "walrus");
@@ -330,6 +330,13 @@ namespace MailIndexer.Tests
                 Focus(f, t => t is Project x && x.ProjectName == "Empty");
                 Assert.Equal(Localizer.The_project_is_not_indexed_yet_, Message(() => Press(f.QueryForm, "toolStripButtonFind")));
                 Assert.Empty(f.Results.Items);
+                // A malformed RegEx gives the query's own message; corrected, it searches.
+                Focus(f, t => t == p);
+                var regex = AddClause(f.QueryForm, QRoot(f.QueryForm), F.SENDER, "RegEx", "al(");
+                Assert.Contains("end-of-string", Message(() => Press(f.QueryForm, "toolStripButtonFind")));
+                regex.SetValue(2, "al.*");
+                Press(f.QueryForm, "toolStripButtonFind");
+                Assert.Equal(new[] { "alice" }, Senders(f));
             });
         }
 

@@ -143,6 +143,13 @@ namespace MailIndexer
                 MessageBox.Show(this, Localizer.The_project_is_not_indexed_yet_, Localizer.Search, MessageBoxButtons.OK, MessageBoxIcon.Information);
                 return;
             }
+            catch (ArgumentException ex)
+            {
+                // A clause value the query can't take, such as a malformed RegEx, is refused as the
+                // query form refuses its own bad input.
+                MessageBox.Show(this, ex.Message, Localizer.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
 
             foreach (MailDescriptor mail in mails)
             {
