@@ -98,11 +98,6 @@ namespace MailIndexer.Search
                     {
                         foreach (IGroupDocs<int> groupResults in parentJoinResults.Groups)
                         {
-                            foreach (var childScoreDoc in groupResults.ScoreDocs)
-                            {
-                                indexSearcher.Doc(childScoreDoc.Doc);
-                            }
-
                             // GroupValue is the parent's document id, so the descriptor is read from
                             // the message and not from the matching attachment.
                             Document doc = indexSearcher.Doc(groupResults.GroupValue);
