@@ -292,6 +292,12 @@ namespace MailIndexer.Tests
                 f.StatusChanged -= Poll;
                 Assert.True(seen.Count >= 2);
                 Assert.Equal(new[] { "live.pst " + Localizer.Indexing }, seen.Distinct());
+                // A file left indexing by a close is indexed again under the node it keeps.
+                f.Status = IndexingStatus.IndexingInProgress;
+                Pass();
+                Pass();
+                Assert.Equal("Emails: 3", w.Text(w.Node(f), 1));
+                Assert.Equal(new[] { "Inbox (1)", "Sent (1)" }, w.Node(f).Nodes.Select(n => w.Text(n, 0)));
                 w.Focus(null);
                 Call(w.Tree, "linkLabelIndexingResource_LinkClicked", null, null);
                 Assert.True(w.Node(f).Selected);

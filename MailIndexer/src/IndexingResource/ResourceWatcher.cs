@@ -253,8 +253,8 @@ namespace MailIndexer.IndexingResource
                     }
                     else if (res.Status == IndexingStatus.IndexingInProgress && !Indexer.Instance.ScheduledOrCurrent(res))
                     {
-                        //a previous indexing has been left uncomplete => ...remove resource from index & rescan it 
-                        Indexer.Instance.RemoveFromIndex(res, res.Project);
+                        //a previous indexing has been left uncomplete => ...rescan it: the add deletes
+                        //the file's earlier documents first, and a remove would take its node off the tree
                         // Setting Status raises StatusChanged up the tree, and on the next pass
                         // the NotIndexed branch hands the file back to the indexer.
                         res.Status = IndexingStatus.NotIndexed;
