@@ -347,7 +347,10 @@ namespace MailIndexer.Tests
             var unticked = Mbox(Path.Combine(Dir("tree"), "unticked.mbox"), Msg("dan@example.com", "hi", "x", "2024-01-01 10:00:00"));
             using (var w = new TreeWindow())
             {
-                Run(() => w.Tree.HadleOpeningFilesFromWindows(new[] { mbox, unticked }), () =>
+                // A typing slip names no file: it is refused with a message, and the rest is imported.
+                var slip = Path.Combine(Dir("tree"), "nosuch.mbox");
+                string refusal = null;
+                Run(() => w.Tree.HadleOpeningFilesFromWindows(new[] { mbox, unticked, slip }), () =>
                 {
                     var dlg = Open<ImportSelectedFilesDialog>();
                     if (dlg == null) return false;
@@ -356,9 +359,16 @@ namespace MailIndexer.Tests
                     dlg.Controls.Find("textBoxNewProject", true).Single().Text = "From shell";
                     ((Button)dlg.Controls.Find("buttonOK", true).Single()).PerformClick();
                     return true;
+                }, () =>
+                {
+                    var box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible);
+                    refusal = box == null ? null : Get<string>(box, "msgbox_text");
+                    return Answer("OK");
                 });
                 var p = pm.Projects.Single(x => x.ProjectName == "From shell");
                 Assert.Equal(new[] { "cmd.mbox" }, w.Node(p).Nodes.Select(n => w.Text(n, 0)));
+                Assert.StartsWith(Localizer.File_doesn_t_exist_, refusal);
+                Assert.True(w.Form.Visible);
             }
         }
 

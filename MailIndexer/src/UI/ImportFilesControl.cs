@@ -186,11 +186,19 @@ namespace MailIndexer.UI
                         if (lvi.Checked)
                         {
                             // The path is read back from the first subitem text, which DataBind
-                            // filled with FileInfo.FullName.
-                            var resource = ProjectManager.Instance.AddFileToProject(project.Uid, lvi.SubItems[0].Text);
-                            if (FileAdded != null)
+                            // filled with FileInfo.FullName. A path that is not a file is refused
+                            // with FromPath's message, and the other ticked files are still added.
+                            try
                             {
-                                FileAdded(this, new FileAddedEventArgs { Parent = null, Project = project, Resource = resource });
+                                var resource = ProjectManager.Instance.AddFileToProject(project.Uid, lvi.SubItems[0].Text);
+                                if (FileAdded != null)
+                                {
+                                    FileAdded(this, new FileAddedEventArgs { Parent = null, Project = project, Resource = resource });
+                                }
+                            }
+                            catch (ArgumentException ex)
+                            {
+                                XtraMessageBox.Show(ex.Message, Localizer.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
                             }
                         }
                     }
@@ -212,7 +220,7 @@ namespace MailIndexer.UI
                         // A file the project already holds throws
                         // ResourceAlreadyExistsInProjectException. It is swallowed, so no
                         // FileAdded is raised for that file and the remaining ticked files are
-                        // still added.
+                        // still added. A path that is not a file is refused as above.
                         try
                         {
                             var resource = ProjectManager.Instance.AddFileToProject(project.Uid, lvi.SubItems[0].Text);
@@ -224,6 +232,10 @@ namespace MailIndexer.UI
                         catch (ResourceAlreadyExistsInProjectException)
                         {
 
+                        }
+                        catch (ArgumentException ex)
+                        {
+                            XtraMessageBox.Show(ex.Message, Localizer.Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
                         }
 
                     }
