@@ -1,8 +1,8 @@
 /*
  * Tests of the projects tree as the main window hosts it, under Xvfb: its nodes and toolbar, the
- * new-project, rename, colour, delete and remove actions, live indexing, the error report, Restart,
- * the command-line import of the ticked files (and its refusal of a file the project already holds)
- * and the tooltips.
+ * new-project, rename, colour, delete and remove actions, live indexing (and the rescan of a file
+ * left indexing), the error report, Restart, the command-line import of the ticked files (and its
+ * refusals of a path that is no file and of a file the project already holds) and the tooltips.
  * Modal dialogs and message boxes are answered by a timer running steps inside their message loops.
  */
 using System;
